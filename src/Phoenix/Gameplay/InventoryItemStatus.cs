@@ -1,0 +1,12 @@
+namespace Phoenix.Gameplay
+{
+	/// <summary>
+	/// EverOwned separates items held before from items never held.
+	/// </summary>
+	public enum InventoryItemStatus
+	{
+		NotOwned,
+		Own,
+		EverOwned
+	}
+}

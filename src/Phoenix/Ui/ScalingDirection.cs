@@ -1,0 +1,12 @@
+namespace Phoenix.Ui
+{
+	/// <summary>
+	/// Auto picks the axis for scaling.
+	/// </summary>
+	public enum ScalingDirection
+	{
+		Horizontal,
+		Vertical,
+		Auto,
+	}
+}

@@ -1,0 +1,7 @@
+namespace Phoenix.Utilities
+{
+	/// <summary>
+	/// Invoked when memory runs low.
+	/// </summary>
+	public delegate void MemoryLowDelegate();
+}
