@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using SimpleJSON;
-using Phoenix.GameState;
-using Phoenix.Sound;
-using Phoenix.UI;
+using Phoenix.Ui;
 using Phoenix.Utilities;
 using LogicManager = Phoenix.LogicManager.LogicManager;
 

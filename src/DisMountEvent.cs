@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using Phoenix.GameState;
-using Phoenix.UI;
+using Phoenix.Ui;
 
 /// <summary>
 /// Detaches an object from its parent and optionally moves it to a fixed point, or to a marker and

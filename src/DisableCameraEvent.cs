@@ -1,6 +1,5 @@
 using UnityEngine;
-using Phoenix.GameState;
-using Phoenix.UI;
+using Phoenix.Ui;
 
 /// <summary>
 /// Disables a camera and optionally its lights. Stop never turns either back on.

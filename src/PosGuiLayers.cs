@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
-using Steamworks;
 
 /// <summary>
 /// Static holder for game-wide interface state, mouse hit testing, key triggers, screenshot

@@ -3,11 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-using Melnoro;
-using Melnoro.LogicManager;
-using Melnoro.Ui;
-using Melnoro.Utilities;
-using Melnoro.Gameplay;
+using Phoenix.LogicManager;
+using Phoenix.Ui;
+using Phoenix.Utilities;
+using Phoenix.Gameplay;
 
 
 

@@ -2,13 +2,8 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Phoenix;
-using Phoenix.Logic;
 using Phoenix.LogicManager;
 using Phoenix.Ui;
-using Phoenix.Save;
-using Phoenix.Storage;
-using Phoenix.XaitMap;
-using Phoenix.Points;
 using Phoenix.Gameplay;
 
 public class PosMoeGameOver : MonoBehaviour

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Phoenix;
 using Phoenix.Gameplay;
 using Phoenix.Ui;
-using Phoenix.Utility;
+using Phoenix.Utilities;
 using Phoenix.LogicManager;
 
 public class PosMoeInventoryWindow : MonoBehaviour, IInventoryWindow

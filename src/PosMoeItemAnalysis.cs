@@ -3,17 +3,10 @@ using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
 using Phoenix;
-using Phoenix.IO;
 using Phoenix.Ui;
-using Phoenix.Game;
 using Phoenix.Utilities;
 using Phoenix.Ui.Moe;
 using Phoenix.Gameplay;
-using Phoenix.Clock;
-using Phoenix.World;
-using Phoenix.World.Saveables;
-using Phoenix.Cinematics.Accessors;
-using Phoenix.Cinematics;
 using Phoenix.LogicManager;
 
 public class PosMoeItemAnalysis : MonoBehaviour {

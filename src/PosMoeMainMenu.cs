@@ -5,8 +5,6 @@ using Phoenix.LogicManager;
 using Phoenix.Utilities;
 using System.Collections;
 using System.Collections.Generic;
-using Phoenix.Input;
-using PhoenixExtensions;
 
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [NodePath("Meta/GameObjects")]
 [FriendlyName("Disable Collider")]

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [FriendlyName("Disable Renderer")]
 [NodePath("Meta/GameObjects")]

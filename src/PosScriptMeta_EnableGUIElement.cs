@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [NodePath("Meta/GUI")]
 [FriendlyName("Enable GUI Element")]

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [FriendlyName("Enable Hotspot Button")]
 [NodePath("Meta")]

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [FriendlyName("Hide Overlay GUI")]
 [NodePath("Meta")]

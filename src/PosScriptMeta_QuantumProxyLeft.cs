@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [NodePath("Meta")]
 [FriendlyName("Quantum Proxy (L)", "Allows for transmitting links across long distances.")]

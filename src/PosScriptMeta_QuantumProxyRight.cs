@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [NodePath("Meta")]
 [FriendlyName("Quantum Proxy (R)", "Allows for transmitting links across long distances.")]

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [NodePath("Meta")]
 [FriendlyName("Require Inputs", "Requires a specified number of inputs to progress.")]

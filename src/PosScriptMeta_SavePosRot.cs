@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [FriendlyName("Save Pos + Rot")]
 [NodePath("Meta/GameObjects")]

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [NodePath("Meta/GameObjects")]
 [FriendlyName("Save Position")]

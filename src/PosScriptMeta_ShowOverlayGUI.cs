@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [FriendlyName("Show Overlay GUI")]
 [NodePath("Meta")]

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Pathfinding.Serialization.JsonFx;
 
 [FriendlyName("Toggle GUI Element")]
 [NodePath("Meta/GUI")]

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Xml;
 
-using Melnoro.Utilities;
+using Phoenix.Utilities;
 
 using UnityEngine;
 

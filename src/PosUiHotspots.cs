@@ -1,10 +1,10 @@
-using Melnoro.Ui;
+using Phoenix.Ui;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using UnityEngine;
-using Melnoro.Utilities;
+using Phoenix.Utilities;
 
 public class PosUiHotspots : MonoBehaviour
 {

@@ -1,7 +1,7 @@
-using Melnoro.Gameplay;
-using Melnoro.LogicManager;
-using Melnoro.Ui;
-using Melnoro.Utilities;
+using Phoenix.Gameplay;
+using Phoenix.LogicManager;
+using Phoenix.Ui;
+using Phoenix.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -158,7 +158,7 @@ public class PosUiInventoryWindow : MonoBehaviour, IDisposable, IInventoryWindow
 		IList<string> ownedInventoryItems = PosScript.OwnedInventoryItems;
 		objects = new List<string>();
 		objectsContent = new List<GUIContent>();
-		ICursorManager cursorManager = Melnoro.LogicManager.LogicManager.InterfaceManager.CursorManager;
+		ICursorManager cursorManager = Phoenix.LogicManager.LogicManager.InterfaceManager.CursorManager;
 		foreach (string itemName in ownedInventoryItems)
 		{
 			objects.Add(itemName);

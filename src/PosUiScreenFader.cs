@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PosUiScreenFader : MonoBehaviour, Melnoro.Ui.IScreenFader
+public class PosUiScreenFader : MonoBehaviour, Phoenix.Ui.IScreenFader
 {
 	private static PosUiScreenFader posUiScreenFader;
 	private bool isInitialized;

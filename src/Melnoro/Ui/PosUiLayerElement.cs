@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Melnoro.Ui
+namespace Phoenix.Ui
 {
 	public struct TexturedElement
 	{

@@ -3,7 +3,7 @@ using System.Reflection;
 
 using UnityEngine;
 
-namespace Melnoro.Utilities
+namespace Phoenix.Utilities
 {
 	public class PosTypes
 	{

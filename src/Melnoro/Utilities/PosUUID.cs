@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace Melnoro.Utilities
+namespace Phoenix.Utilities
 {
 	public abstract class PosUUID
 	{

@@ -1,11 +1,8 @@
 using System;
-using Phoenix.Graphics;
 using Phoenix.Gameplay;
 using Phoenix.Ui;
 using Phoenix.Sequence;
 using Phoenix.Utilities;
-using Phoenix.Timing;
-using Phoenix.Xml;
 
 namespace Phoenix.Config
 {

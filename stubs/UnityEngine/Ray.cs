@@ -1,0 +1,45 @@
+// Plain stand-in of the Unity engine's Ray: the members the game's scripts use, with real results.
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
+
+        /// <summary>A ray from origin along direction, which is stored normalized.</summary>
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin
+        {
+            get { return m_Origin; }
+            set { m_Origin = value; }
+        }
+
+        /// <summary>The unit direction; a value set is normalized.</summary>
+        public Vector3 direction
+        {
+            get { return m_Direction; }
+            set { m_Direction = value.normalized; }
+        }
+
+        /// <summary>The point distance units along the ray.</summary>
+        public Vector3 GetPoint(float distance)
+        {
+            return m_Origin + m_Direction * distance;
+        }
+
+        public override string ToString()
+        {
+            return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction);
+        }
+
+        public string ToString(string format)
+        {
+            return string.Format("Origin: {0}, Dir: {1}", m_Origin.ToString(format), m_Direction.ToString(format));
+        }
+    }
+}
