@@ -148,9 +148,9 @@ public class AnimMultiEvent : GameEvent
                 AnimationGroup[x].animEndTime = 0;
 
                 if (AnimationGroup[x].animStartFrame != 0)
-                    AnimationGroup[x].animStartTime = AnimationGroup[x].animStartFrame / 30;
+                    AnimationGroup[x].animStartTime = AnimationGroup[x].animStartFrame / 30f;
                 if (AnimationGroup[x].animEndFrame != 0)
-                    AnimationGroup[x].animEndTime = AnimationGroup[x].animEndFrame / 30;
+                    AnimationGroup[x].animEndTime = AnimationGroup[x].animEndFrame / 30f;
 
                 //find paths to clips
                 if (AnimationGroup[x].animationClip)

@@ -85,7 +85,7 @@ public class DisMountEvent : GameEvent
 			if (!disMountObj || !disMountObjArgument.ToString().Equals("None")) {
 				disMountObj = GameObject.Find(disMountObjName);
 			}
-			if (!parentObj || !disMountObjArgument.ToString().Equals("None")) {
+			if (!parentObj || !parentObjArgument.ToString().Equals("None")) {
 				parentObj = GameObject.Find(parentObjName);
 			}	
 			if (!dismountMarker) {						//removed !dismountMarker.transform.parent because CountSwimmerEvent sets it right before executing.

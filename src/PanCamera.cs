@@ -53,8 +53,8 @@ public class PanCamera : MonoBehaviour
 		{
 			this.cam = Camera.main;
 		}
-		LetterboxCamera component = this.camera.GetComponent<LetterboxCamera>();
-		if (!this.camera.isOrthoGraphic && component != null)
+		LetterboxCamera component = this.cam.GetComponent<LetterboxCamera>();
+		if (!this.cam.isOrthoGraphic && component != null)
 		{
 			this.cam.projectionMatrix = Matrix4x4.Perspective(this.cam.fieldOfView, component.targetAspect, this.cam.nearClipPlane, this.cam.farClipPlane);
 		}

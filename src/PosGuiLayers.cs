@@ -313,7 +313,7 @@ public class PosGuiLayers
     /// onGUICall selects Event.current, valid only inside OnGUI; otherwise Input polling, valid in
     /// Update.
     /// </summary>
-    public static bool IsLeftMouseUp(bool onGUICall)
+    public static bool IsLeftMouseUp(bool onGUICall = true)
     {
         if (onGUICall)
         {
@@ -337,7 +337,7 @@ public class PosGuiLayers
         }
     }
 
-    public static bool IsLeftMouseDown(bool onGUICall)
+    public static bool IsLeftMouseDown(bool onGUICall = true)
     {
         if (onGUICall)
         {
@@ -352,7 +352,7 @@ public class PosGuiLayers
     /// <summary>
     /// Inside OnGUI an already-used event reports not held, so a consumed click is not seen twice.
     /// </summary>
-    public static bool IsLeftMouseHeldDown(bool onGUICall)
+    public static bool IsLeftMouseHeldDown(bool onGUICall = true)
     {
         if (onGUICall)
         {

@@ -1655,12 +1655,11 @@ public class PosMoeCellphone : MonoBehaviour, ICellphone {
 				GUI.DrawTexture(buttonRect, contactsButtonsText);
 				
 				if(InterpretButton(textRect, offset)) {
-					if(saveElements.contactList.Contains(cellphoneContact.name)) {
+					// The message thread key is the third '_'-separated part of the contact name; a
+					// name with fewer than three parts throws IndexOutOfRangeException. The same
+					// rule decides which contact's call/text buttons appear under an open thread.
+					if(saveElements.contactList.Contains((cellphoneContact.name.Split('_'))[2])) {
 						leftScrollPosition = new Vector2(0f, 0f);
-						// Takes the third '_'-separated part of the contact name as the message
-						// thread key; a name with fewer than three parts throws
-						// IndexOutOfRangeException. The same rule decides which contact's
-						// call/text buttons appear under an open thread.
 						currentMessageContact = (cellphoneContact.name.Split('_'))[2];
 						currentScreen = CellphoneScreen.MESSAGES;
 					}

@@ -7,7 +7,7 @@ using Phoenix.Ui;
 using Phoenix.Utilities;
 using Phoenix.Ui.Moe;
 using Phoenix.Gameplay;
-using Phoenix.LogicManager;
+using LogicManager = Phoenix.LogicManager;
 
 public class PosMoeItemAnalysis : MonoBehaviour {
 	private class AnalysisReference {

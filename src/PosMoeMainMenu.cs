@@ -903,7 +903,7 @@ public class PosMoeMainMenu : MonoBehaviour, IMainMenu {
             float windowHeight = ((Texture)miniPanel).height * scaleFactor;
             float windowMaxY = fullScreenRect.y + (fullScreenRect.height - windowHeight) / 2f;
             Rect windowRect = new Rect(
-                fullScreenRect.x + fullScreenRect.center.x - (windowWidth / 2f) - windowWidth * 1.5f * saveLoadState,
+                fullScreenRect.center.x - (windowWidth / 2f) - windowWidth * 1.5f * saveLoadState,
                 (fullScreenRect.y + fullScreenRect.height - windowMaxY) * (1 - miniAlphaStates[0]) + windowMaxY,
                 windowWidth,
                 windowHeight

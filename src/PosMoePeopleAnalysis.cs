@@ -1369,7 +1369,7 @@ public class PosMoePeopleAnalysis : MonoBehaviour
 				dummyHeaderRect.y,
 				dummyHeaderRect.width,
 				dummyContentRect.yMax - dummyHeaderRect.y);
-			PosUiHotspots.DrawHotspotBackground(realBackground);
+			PosUiHotspots.DrawHotspotBackground(realBackground, 0);
 			
 			Rect dummyLineRect = new Rect(snippetPos.x, dummySubHeaderRect.yMax, lineWidth, lineHeight);
 			GUI.DrawTexture(dummyLineRect, snippetLineTexture);

@@ -351,6 +351,7 @@ public class PosMoeReichartPC : MonoBehaviour
                 else
                 {
                     LogicManager.InterfaceManager.TopicWindow.AddAndShowTopic(new IncorrectAction(this, "NYCNY"), true, false);
+                    LogicManager.InterfaceManager.TopicWindow.AddAndShowTopic(new IncorrectAction(this, "PLOSK"), true, false);
                 }
 
                 LogicManager.InterfaceManager.TopicWindow.AddAndShowTopic(new IncorrectAction(this, "RCHRT"), true, false);

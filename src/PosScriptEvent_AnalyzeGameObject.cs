@@ -62,7 +62,7 @@ public class PosScriptEvent_AnalyzeGameObject : PosClickableObject, PosScriptEve
         // The hover text appears for 5 seconds after a click.
         if (Time.realtimeSinceStartup - recentClickTime < 5.0f)
         {
-            PosUiHotspots.DrawHotspot(hoverText, new Vector3(eyeRect.xMax, eyeRect.y + 8*scaleFactor), TextAnchor.UpperLeft, 1);
+            PosUiHotspots.DrawHotspot(hoverText, new Vector3(eyeRect.xMax, eyeRect.y + 8*scaleFactor), TextAnchor.UpperLeft, 1, false, 0f);
         }
     }
 

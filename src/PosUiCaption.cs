@@ -285,7 +285,6 @@ public class PosUiCaption : MonoBehaviour, ICaption {
             else {
                 ltext = ltext.Trim();
             }
-            currentText = ltext;
             currentTextContent = new GUIContent(ltext);
             if (colorText) {
                 textStyle.normal.textColor = color;
@@ -297,6 +296,7 @@ public class PosUiCaption : MonoBehaviour, ICaption {
             // Layout must run before hiding is cleared and the timer restarts, since CalcLayout
             // reads currentText to pick the slide start.
             CalcLayout();
+            currentText = ltext;
             hiding = false;
             endTime = Time.time + 0.4f;
         }

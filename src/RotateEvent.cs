@@ -93,7 +93,7 @@ public class RotateEvent : GameEvent
 		// followed. The end snaps to the last direction.
 		this.relativePosition = this.target.transform.position - this.obj.transform.position;
 		this.desiredRotation = Quaternion.LookRotation(this.relativePosition);
-		while (Quaternion.Angle(base.transform.rotation, this.desiredRotation) > 5f)
+		while (Quaternion.Angle(this.obj.transform.rotation, this.desiredRotation) > 5f)
 		{
 			this.relativePosition = this.target.transform.position - this.obj.transform.position;
 			this.desiredRotation = Quaternion.LookRotation(this.relativePosition);

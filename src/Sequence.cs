@@ -940,7 +940,7 @@ public class Sequence : MonoBehaviour, ISequence
         if (PosGuiLayers.SkippingGameEvent)
         {
 			PosGuiLayers.SkippingGameEvent = false;
-            ILogicManager logic = LogicManager.InterfaceManager;
+            Phoenix.Ui.IInterfaceManager logic = LogicManager.InterfaceManager;
             // Puts the time scale back to normal if a skip had sped it up.
             logic.SetTimeScale(1.0f); //restore the time 
         }

@@ -52,7 +52,7 @@ namespace UnityEngine
             if (stackTrace == null)
                 stackTrace = type == LogType.Log ? string.Empty : Environment.StackTrace;
             if (Host.Log != null)
-                Host.Log(message, type);
+                Host.Log(message, stackTrace, type);
             var callback = logCallback;
             if (callback != null)
                 callback(message, stackTrace, type);

@@ -5,6 +5,9 @@ namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
+    [System.Flags]
+    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
+
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
@@ -17,6 +20,8 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        /// <summary>The depth textures the camera is asked to make; kept, nothing is rendered.</summary>
+        public DepthTextureMode depthTextureMode { get; set; }
         bool customProjection;
         Matrix4x4 projection;
 

@@ -14,8 +14,8 @@ namespace UnityEngine
         /// <summary>Builds the objects of a level when it loads; the host knows its scenes.</summary>
         public static Action<string> SceneBuilder;
 
-        /// <summary>Receives every log line.</summary>
-        public static Action<string, LogType> Log;
+        /// <summary>Receives every log line: the message, its stack trace and its type.</summary>
+        public static Action<string, string, LogType> Log;
 
         public static void Init(string resourcesFolder, string dataPath)
         {

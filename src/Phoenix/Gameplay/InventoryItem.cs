@@ -4,8 +4,8 @@ namespace Phoenix.Gameplay
 	public class InventoryItem : System.ICloneable
 	{
 		/// <summary>
-		/// Shared counter for owned items. The post-increment hands out the current value and then
-		/// advances.
+		/// Shared counter for owned items: the last index handed out, -1 before the first. The
+		/// pre-increment advances and then hands out the new value.
 		/// </summary>
 		public static int GlobalIndex = -1;
 
@@ -33,7 +33,7 @@ namespace Phoenix.Gameplay
 	        // Only an owned item with no index draws from the counter. Other statuses keep
 	        // whatever index was passed.
 	        if (Index == -1 && Status == InventoryItemStatus.Own)
-	            Index = GlobalIndex++;
+	            Index = ++GlobalIndex;
 	    }
 	
 		public InventoryItem(string name, string status, string index)
@@ -48,7 +48,7 @@ namespace Phoenix.Gameplay
 	           Index = int.Parse(index);
 
 	        if (Index == -1 && Status == InventoryItemStatus.Own)
-	            Index = GlobalIndex++;
+	            Index = ++GlobalIndex;
 		}
 
 		public string Name { get; set; }
@@ -65,7 +65,7 @@ namespace Phoenix.Gameplay
 			    Index = -1;
 
 			if (Status != InventoryItemStatus.Own && status == InventoryItemStatus.Own)
-			    Index = GlobalIndex++;
+			    Index = ++GlobalIndex;
 			    
 			Status = status;
 	    }

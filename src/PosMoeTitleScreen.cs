@@ -1,0 +1,28 @@
+using Phoenix.Config;
+using Phoenix.LogicManager;
+using UnityEngine;
+
+/// <summary>
+/// The title scene's component: builds the game's interface, makes this scene the splash level
+/// and shows the title menu that starts startLevelName; Escape brings the menu back.
+/// </summary>
+[AddComponentMenu("Moe/Title Screen")]
+public class PosMoeTitleScreen : MonoBehaviour
+{
+	public string startLevelName;
+
+	void Start()
+	{
+		GameSetup.Create();
+		LogicManager.InterfaceManager.MainMenu.SetSplashLevel(Application.loadedLevelName);
+		LogicManager.InterfaceManager.MainMenu.Show(true, startLevelName);
+	}
+
+	void Update()
+	{
+		if (PosGuiLayers.CheckMainMenuTriggerOnUpdate(true))
+		{
+			LogicManager.InterfaceManager.MainMenu.Show(true, startLevelName);
+		}
+	}
+}
