@@ -14,7 +14,7 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
     public const string TitleScene = "Title";
     const string LevelDiagramUuid = "ba49dba00c473a1ce2128c3470339153";
@@ -62,7 +62,7 @@ static class Program
     }
 
     /// <summary>The title scene holds the start component; other levels a camera and the script host.</summary>
-    static void BuildScene(string level, string startLevel)
+    public static void BuildScene(string level, string startLevel)
     {
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";

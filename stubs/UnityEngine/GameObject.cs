@@ -12,6 +12,8 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true;
         internal bool dontDestroyOnLoad;
+        /// <summary>A prefab loaded as an asset: outside the scene, inactive, awake only in its copies.</summary>
+        internal bool isAsset;
         public string tag = "Untagged";
         public int layer;
 
@@ -19,10 +21,16 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name)
+        public GameObject(string name) : this(name, false)
+        {
+        }
+
+        internal GameObject(string name, bool asset)
         {
             m_name = name;
-            Runtime.Register(this);
+            isAsset = asset;
+            if (!asset)
+                Runtime.Register(this);
             AddComponent(typeof(Transform));
         }
 
@@ -41,7 +49,7 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || !activeSelfFlag)
+                if (destroyed || isAsset || !activeSelfFlag)
                     return false;
                 var parent = transform.parent;
                 return parent == null || parent.gameObject.activeInHierarchy;
@@ -97,6 +105,7 @@ namespace UnityEngine
             if (componentType == typeof(Transform) && components.Count > 0)
                 return transform;
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Runtime.InitSerializedFields(c);
             c.go = this;
             components.Add(c);
             Runtime.ComponentAdded(c);

@@ -17,6 +17,7 @@ namespace UnityEngine
         static readonly string[] TextExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv", ".html", ".htm" };
         static readonly string[] PngExtensions = { ".png" };
         static readonly string[] JpegExtensions = { ".jpg", ".jpeg" };
+        static readonly string[] PrefabExtensions = { ".prefab" };
 
         /// <summary>
         /// An untyped Load of a missing file is null, except under these first folders: the untyped
@@ -54,12 +55,6 @@ namespace UnityEngine
                 }
                 // The file is of another kind than the one asked for.
                 return null;
-            }
-            if (type == typeof(Object) || type == typeof(GameObject))
-            {
-                var prefab = LoadPrefab(path);
-                if (prefab != null)
-                    return prefab;
             }
             if (type == typeof(Object))
             {
@@ -138,12 +133,41 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Prefabs are not files here, so none is found: this is the one place a prefab source
-        /// would answer Load (untyped or typeof(GameObject)) for a path.
+        /// A prefab is a ".prefab" text file (the stand-in's own form; the engine's are binary):
+        /// each line names a script or component class of the prefab's one object, optionally
+        /// followed by field=value pairs setting its fields; '#' starts a comment. The prefab is an
+        /// asset outside the scene, awake only in its copies (Instantiate).
         /// </summary>
-        static GameObject LoadPrefab(string path)
+        static GameObject LoadPrefab(string name, string[] lines)
         {
-            return null;
+            var prefab = new GameObject(name, true);
+            foreach (var raw in lines)
+            {
+                var line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                    continue;
+                var parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                var type = Runtime.FindType(parts[0]);
+                if (type == null || !typeof(Component).IsAssignableFrom(type))
+                {
+                    Debug.LogError("Prefab " + name + ": no component class named " + parts[0]);
+                    continue;
+                }
+                var component = prefab.GetComponent(type) ?? prefab.AddComponent(type);
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    int eq = parts[i].IndexOf('=');
+                    var field = eq > 0 ? type.GetField(parts[i].Substring(0, eq)) : null;
+                    if (field == null)
+                    {
+                        Debug.LogError("Prefab " + name + ": no field " + parts[i] + " on " + parts[0]);
+                        continue;
+                    }
+                    var text = parts[i].Substring(eq + 1);
+                    field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, text) : Convert.ChangeType(text, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                }
+            }
+            return prefab;
         }
 
         static string Normalize(string path)
@@ -175,7 +199,7 @@ namespace UnityEngine
         static string[] Kind(string file)
         {
             var ext = Path.GetExtension(file);
-            foreach (var kind in new[] { TextExtensions, PngExtensions, JpegExtensions })
+            foreach (var kind in new[] { TextExtensions, PngExtensions, JpegExtensions, PrefabExtensions })
                 foreach (var e in kind)
                     if (string.Equals(e, ext, StringComparison.OrdinalIgnoreCase))
                         return kind;
@@ -193,6 +217,10 @@ namespace UnityEngine
             if (kind == TextExtensions)
             {
                 asset = new TextAsset(name, File.ReadAllBytes(file));
+            }
+            else if (kind == PrefabExtensions)
+            {
+                asset = LoadPrefab(name, File.ReadAllLines(file));
             }
             else
             {
@@ -279,7 +307,7 @@ namespace UnityEngine
                 return files;
             var candidates = new List<string>(Directory.EnumerateFiles(dir));
             candidates.Sort(StringComparer.Ordinal);
-            foreach (var kind in new[] { TextExtensions, PngExtensions, JpegExtensions })
+            foreach (var kind in new[] { TextExtensions, PngExtensions, JpegExtensions, PrefabExtensions })
                 foreach (var ext in kind)
                     foreach (var file in candidates)
                         if (string.Equals(Path.GetFileName(file), name + ext, StringComparison.OrdinalIgnoreCase))

@@ -179,7 +179,7 @@ namespace UnityEngine
         internal static void ComponentAdded(Component c)
         {
             var b = c as MonoBehaviour;
-            if (b != null)
+            if (b != null && !c.gameObject.isAsset)
                 behaviours.Add(b);
             if (c.gameObject.activeInHierarchy)
                 Awaken(c);
@@ -637,6 +637,7 @@ namespace UnityEngine
             typeof(GameObject).GetField("components", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(clone, new List<Component>());
             SetId(clone);
             clone.dontDestroyOnLoad = false;
+            clone.isAsset = false;
             map[source] = clone;
             gameObjects.Add(clone);
             foreach (var c in source.components)
@@ -679,6 +680,43 @@ namespace UnityEngine
                     if (f.IsInitOnly || (!engine && !Serialized(f)))
                         continue;
                     f.SetValue(clone, CopyValue(f.GetValue(source), map, 0));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A script's serialized fields are never null in the engine: a string is empty, an array
+        /// or list has no items and a serializable class has its default instance.
+        /// </summary>
+        internal static void InitSerializedFields(object target)
+        {
+            if (target.GetType().Assembly == typeof(Object).Assembly)
+                return;
+            InitFields(target, 0);
+        }
+
+        static void InitFields(object target, int depth)
+        {
+            for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || !Serialized(f) || f.GetValue(target) != null)
+                        continue;
+                    var ft = f.FieldType;
+                    if (ft == typeof(string))
+                        f.SetValue(target, string.Empty);
+                    else if (ft.IsArray && ft.GetArrayRank() == 1)
+                        f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                        f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (depth < 7 && ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        var value = Activator.CreateInstance(ft);
+                        InitFields(value, depth + 1);
+                        f.SetValue(target, value);
+                    }
                 }
             }
         }

@@ -1,0 +1,36 @@
+using Phoenix.LogicManager;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StartTests : GameTest
+    {
+        [Fact]
+        public void TheTitleSceneBuildsTheInterfaceAndNewGameLoadsTheStartLevel()
+        {
+            StartAt(Program.TitleScene);
+            Host.RunFrames(2);
+
+            var ui = LogicManager.InterfaceManager as Phoenix.Ui.Moe.InterfaceManager;
+            Assert.NotNull(ui);
+            Assert.IsType<PosMoeMainMenu>(ui.MainMenu);
+            Assert.IsType<PosMoeMenuBar>(ui.MenuBar);
+            Assert.IsType<PosMoeCursorManager>(ui.CursorManager);
+            Assert.IsType<PosMoeCaption>(ui.Caption);
+            Assert.IsType<PosMoeInventoryWindow>(ui.InventoryWindow);
+            Assert.IsType<PosUiTopicWindow>(ui.TopicWindow);
+            Assert.IsType<PosUiScreenFader>(ui.ScreenFader);
+            Assert.IsType<PosMoeSaveElements>(ui.CustomSaveElements);
+            Assert.IsType<PosMoeActionWheel>(ui.ActionWheel);
+            Assert.IsType<PosMoeCellphone>(ui.Cellphone);
+            Assert.Same(ui, Phoenix.Config.GameSetup.Instance.CreateInterfaceManager());
+
+            ClickLabel("New Game");
+            Host.RunFrames(100);
+
+            Assert.Equal("Start", Application.loadedLevelName);
+            Assert.Equal("Start", PosScript.GetGlobalString("CurrentScene", null));
+        }
+    }
+}
