@@ -55,10 +55,13 @@ public static class Program
 
     static string RepositoryRoot()
     {
-        var dir = AppContext.BaseDirectory;
-        while (dir != null && !File.Exists(Path.Combine(dir, "Game.sln")))
-            dir = Path.GetDirectoryName(dir);
-        return dir ?? Directory.GetCurrentDirectory();
+        foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+        {
+            for (var dir = start; dir != null; dir = Path.GetDirectoryName(dir))
+                if (File.Exists(Path.Combine(dir, "Game.sln")))
+                    return dir;
+        }
+        return Directory.GetCurrentDirectory();
     }
 
     /// <summary>The title scene holds the start component; other levels a camera and the script host.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -28,13 +29,12 @@ namespace Game.Tests
 
         public static string RepositoryRoot
         {
-            get
-            {
-                var dir = AppContext.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, "Game.sln")))
-                    dir = Path.GetDirectoryName(dir);
-                return dir;
-            }
+            get { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "..")); }
+        }
+
+        static string SourceFile([CallerFilePath] string path = null)
+        {
+            return path;
         }
 
         /// <summary>
