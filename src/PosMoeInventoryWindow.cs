@@ -431,8 +431,9 @@ public class PosMoeInventoryWindow : MonoBehaviour, IInventoryWindow
             }
         }
 
-        // We want to control the cursor if we are interacting with the GUI.
-        if (curEvent.type != EventType.Repaint)
+        // We want to control the cursor if we are interacting with the GUI. A click that a mode
+        // pane above has used is not a click outside.
+        if (curEvent.type != EventType.Repaint && curEvent.type != EventType.Used)
         {
             if (leftIsDown || mouseUpEvent)
             {

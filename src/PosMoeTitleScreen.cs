@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The title scene's component: builds the game's interface, makes this scene the splash level
-/// and shows the title menu that starts startLevelName; Escape brings the menu back.
+/// and shows the title menu that starts startLevelName (fading in when the screen is black);
+/// Escape brings the menu back.
 /// </summary>
 [AddComponentMenu("Moe/Title Screen")]
 public class PosMoeTitleScreen : MonoBehaviour
@@ -16,6 +17,11 @@ public class PosMoeTitleScreen : MonoBehaviour
 		GameSetup.Create();
 		LogicManager.InterfaceManager.MainMenu.SetSplashLevel(Application.loadedLevelName);
 		LogicManager.InterfaceManager.MainMenu.Show(true, startLevelName);
+		// Returning to the title comes through a fade to black; the menu fades back in.
+		if (LogicManager.InterfaceManager.ScreenFader.IsFadedOut())
+		{
+			LogicManager.InterfaceManager.ScreenFader.FadeIn();
+		}
 	}
 
 	void Update()

@@ -79,6 +79,11 @@ public class PosUiInventoryWindow : MonoBehaviour, IDisposable, IInventoryWindow
 		{
 			this.LoadInterface();
 		}
+		// A pending refresh shows the window, which rebuilds on its next visible OnGUI frame.
+		if (this.refresh)
+		{
+			this.fader.Show();
+		}
 		if (this.fader.SetupAlpha())
 		{
 			// The rebuild is deferred from Refresh to the next visible OnGUI frame.
@@ -92,8 +97,8 @@ public class PosUiInventoryWindow : MonoBehaviour, IDisposable, IInventoryWindow
 			if (this.realRowCount < 0)
 			{
 				this.realRowCount = this.rowCount;
-				// With no items the division is 0, so the configured rowCount is kept.
-				if (this.objects.Count / this.columnCount > this.realRowCount)
+				// While the items fit in the configured rows, rowCount is kept.
+				if (this.objects.Count > this.realRowCount * this.columnCount)
 				{
 					this.realRowCount = (this.objects.Count - 1) / this.columnCount + 1;
 					if (this.realRowCount <= 0)

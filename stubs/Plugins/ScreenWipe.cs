@@ -1,7 +1,9 @@
 // Stands for ScreenWipe, a community camera script of full-screen transitions, reached through
-// its one instance ScreenWipe.use. Nothing is drawn here: each transition takes its time, frame
-// by frame in game time, and switches the cameras as the drawn one does. The curve shapes the
-// blend on screen and so has nothing to shape here.
+// its one instance ScreenWipe.use. Each transition takes its time, frame by frame in game time,
+// and switches the cameras as the drawn one does. The picture it holds over the live one is drawn
+// as a full-screen texture named after what it shows (the camera's name, or "Screen" for the held
+// frame), behind the GUI as a camera's picture is, fading from opaque to clear; the curve, when it
+// has keys, shapes that fade (0 to 1 over the transition).
 using System.Collections;
 using UnityEngine;
 
@@ -9,9 +11,24 @@ public class ScreenWipe : MonoBehaviour
 {
 	public static ScreenWipe use;
 
+	private Texture2D heldPicture;
+	private float alpha;
+
 	void Awake()
 	{
 		use = this;
+	}
+
+	void OnGUI()
+	{
+		// Behind every other GUI layer.
+		GUI.depth = 1000;
+		if (heldPicture != null && Event.current.type == EventType.Repaint)
+		{
+			GUI.color = new Color(1f, 1f, 1f, alpha);
+			GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), heldPicture);
+			GUI.color = Color.white;
+		}
 	}
 
 	/// <summary>
@@ -21,7 +38,7 @@ public class ScreenWipe : MonoBehaviour
 	public IEnumerator CrossFadePro(Camera cam1, Camera cam2, float time, AnimationCurve curve)
 	{
 		cam2.enabled = true;
-		yield return StartCoroutine(Wait(time));
+		yield return StartCoroutine(Fade(cam1.name, time, curve));
 		cam1.enabled = false;
 	}
 
@@ -32,7 +49,7 @@ public class ScreenWipe : MonoBehaviour
 	public IEnumerator TeleportFade(float time, AnimationCurve curve)
 	{
 		yield return new WaitForEndOfFrame();
-		yield return StartCoroutine(Wait(time));
+		yield return StartCoroutine(Fade("Screen", time, curve));
 	}
 
 	/// <summary>
@@ -42,14 +59,18 @@ public class ScreenWipe : MonoBehaviour
 	public IEnumerator TeleportFadePro(Camera cam, float time, AnimationCurve curve)
 	{
 		yield return new WaitForEndOfFrame();
-		yield return StartCoroutine(Wait(time));
+		yield return StartCoroutine(Fade(cam.name, time, curve));
 	}
 
-	IEnumerator Wait(float time)
+	IEnumerator Fade(string picture, float time, AnimationCurve curve)
 	{
+		heldPicture = new Texture2D(1, 1);
+		heldPicture.name = picture;
 		for (float t = 0f; t < time; t += Time.deltaTime)
 		{
+			alpha = 1f - (curve != null && curve.length > 0 ? curve.Evaluate(t / time) : t / time);
 			yield return null;
 		}
+		heldPicture = null;
 	}
 }

@@ -1,7 +1,7 @@
 // Plain stand-in of the Unity engine's legacy Animation and AnimationState: one state per clip
 // name whose time advances with its speed each frame (wrap modes applied), whose weight fades
-// toward a target (Play, CrossFade, Blend), with layer, enabled and blend mode kept. Nothing is
-// sampled onto the transforms: there is no skeleton.
+// toward a target (Play, CrossFade, Blend), with layer, enabled and blend mode kept. The states'
+// clips pose the transforms their curves name each frame (and on Sample); there is no skeleton.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -327,9 +327,49 @@ namespace UnityEngine
                 s.time = 0f;
         }
 
-        /// <summary>Samples the states at their times: no skeleton to pose here.</summary>
+        /// <summary>
+        /// Poses the objects the clips' curves animate from the enabled states of non-zero weight,
+        /// at their times, lowest layer first, each blended over the pose by its weight (additive
+        /// states too). Clips without curves (the placeholders) pose nothing.
+        /// </summary>
         public void Sample()
         {
+            var active = States.FindAll(s => s.enabled && s.weight > 0f && s.m_clip != null && s.m_clip.curves.Count > 0);
+            active.Sort((a, b) => a.layer.CompareTo(b.layer));
+            foreach (var s in active)
+            {
+                float t = s.time;
+                if (s.wrapMode == WrapMode.Loop && s.length > 0f)
+                    t = Mathf.Repeat(t, s.length);
+                // Per posed transform: local position x y z, rotation x y z w, scale x y z.
+                var posed = new Dictionary<Transform, float[]>();
+                foreach (var c in s.m_clip.curves)
+                {
+                    var target = c.Item1.Length == 0 ? transform : transform.Find(c.Item1);
+                    int dot = c.Item3.IndexOf('.');
+                    int part = dot < 0 ? -1 : System.Array.IndexOf(new[] { "localPosition", "localRotation", "localScale" }, c.Item3.Substring(0, dot));
+                    int axis = dot < 0 ? -1 : "xyzw".IndexOf(c.Item3.Substring(dot + 1));
+                    if (target == null || c.Item2 != typeof(Transform) || part < 0 || axis < 0 || (axis == 3 && part != 1))
+                        continue;
+                    float[] pose;
+                    if (!posed.TryGetValue(target, out pose))
+                    {
+                        Vector3 p = target.localPosition, k = target.localScale;
+                        var r = target.localRotation;
+                        posed[target] = pose = new[] { p.x, p.y, p.z, r.x, r.y, r.z, r.w, k.x, k.y, k.z };
+                    }
+                    pose[part == 0 ? axis : part == 1 ? 3 + axis : 7 + axis] = c.Item4.Evaluate(t);
+                }
+                foreach (var pair in posed)
+                {
+                    var v = pair.Value;
+                    float n = Mathf.Sqrt(v[3] * v[3] + v[4] * v[4] + v[5] * v[5] + v[6] * v[6]);
+                    var rotation = n > 0f ? new Quaternion(v[3] / n, v[4] / n, v[5] / n, v[6] / n) : Quaternion.identity;
+                    pair.Key.localPosition = Vector3.Lerp(pair.Key.localPosition, new Vector3(v[0], v[1], v[2]), s.weight);
+                    pair.Key.localRotation = Quaternion.Slerp(pair.Key.localRotation, rotation, s.weight);
+                    pair.Key.localScale = Vector3.Lerp(pair.Key.localScale, new Vector3(v[7], v[8], v[9]), s.weight);
+                }
+            }
         }
 
         public IEnumerator GetEnumerator()
@@ -375,6 +415,7 @@ namespace UnityEngine
                     foreach (var s in a.States.ToArray())
                         if (s.enabled)
                             s.Advance(deltaTime);
+                    a.Sample();
                 }
             }
             running = now;

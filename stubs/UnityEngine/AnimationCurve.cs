@@ -28,9 +28,12 @@ namespace UnityEngine
         }
     }
 
+    // Serialized as in the engine: a script's curve field starts as an empty curve, and a copy
+    // (Instantiate) gets keys of its own.
+    [Serializable]
     public sealed class AnimationCurve
     {
-        private readonly List<Keyframe> m_Keys = new List<Keyframe>();
+        private List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve()
         {

@@ -96,6 +96,25 @@ namespace UnityEngine
         }
 
         public float length { get { return m_length; } }
+
+        /// <summary>The curves set on the clip: path of the animated child, component type, property.</summary>
+        internal readonly System.Collections.Generic.List<System.Tuple<string, System.Type, string, AnimationCurve>> curves = new System.Collections.Generic.List<System.Tuple<string, System.Type, string, AnimationCurve>>();
+
+        /// <summary>
+        /// Sets (or with a null curve removes) the curve of a property ("localPosition.x",
+        /// "localRotation.w", "localScale.y" of a Transform) of the object at relativePath under
+        /// the animated one; the clip then lasts until its last key.
+        /// </summary>
+        public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+        {
+            curves.RemoveAll(c => c.Item1 == relativePath && c.Item2 == type && c.Item3 == propertyName);
+            if (curve != null)
+                curves.Add(System.Tuple.Create(relativePath, type, propertyName, curve));
+            m_length = 0f;
+            foreach (var c in curves)
+                if (c.Item4.length > 0)
+                    m_length = Mathf.Max(m_length, c.Item4[c.Item4.length - 1].time);
+        }
     }
 }
 

@@ -37,10 +37,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The camera being rendered; nothing renders here, so it is the main camera.</summary>
+        internal static Camera rendering;
+
+        /// <summary>The camera rendering now (in OnWillRenderObject); outside rendering the main camera.</summary>
         public static Camera current
         {
-            get { return main; }
+            get { return rendering != null ? rendering : main; }
         }
 
         /// <summary>The Unity 3 name of orthographic.</summary>

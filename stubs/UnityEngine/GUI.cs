@@ -85,10 +85,11 @@ namespace UnityEngine
         /// <summary>The draw calls of the last painted frame, back to front.</summary>
         internal static List<DrawCall> LastFrame { get { return lastFrame; } }
 
+        /// <summary>The frame records into a new list, which is the last frame once the frame has run.</summary>
         internal static void BeginFrame()
         {
-            lastFrame = recording;
             recording = new List<DrawCall>();
+            lastFrame = recording;
         }
 
         internal static void BeginCall(int behaviourDepth, int owner)

@@ -17,11 +17,25 @@ namespace UnityEngine
         /// <summary>Receives every log line: the message, its stack trace and its type.</summary>
         public static Action<string, string, LogType> Log;
 
+        /// <summary>
+        /// Also reads the project's own layer names, as the player reads its project settings:
+        /// "ProjectSettings/Layers.txt" beside the Resources folder, one "index name" a line.
+        /// </summary>
         public static void Init(string resourcesFolder, string dataPath)
         {
             Resources.Folder = resourcesFolder;
             Application.dataPath = dataPath;
             Application.persistentDataPath = dataPath;
+            var layers = System.IO.Path.Combine(resourcesFolder, "..", "ProjectSettings", "Layers.txt");
+            if (System.IO.File.Exists(layers))
+            {
+                foreach (var line in System.IO.File.ReadAllLines(layers))
+                {
+                    var parts = line.Trim().Split(new[] { ' ' }, 2);
+                    if (parts.Length == 2)
+                        LayerMask.SetLayerName(int.Parse(parts[0]), parts[1].Trim());
+                }
+            }
         }
 
         public static void SetScreen(int width, int height)
@@ -33,6 +47,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears all engine state (between tests).</summary>
         public static void Reset()
         {
+            Log = null;
+            SceneBuilder = null;
             Runtime.Reset();
             Input.Reset();
             GUI.Reset();
@@ -43,6 +59,10 @@ namespace UnityEngine
             Application.hasQuit = false;
             Application.lastOpenedURL = null;
             Application.RegisterLogCallback(null);
+            // A new run reads its prefs from their file again and starts with the default quality.
+            PlayerPrefs.Forget();
+            QualitySettings.antiAliasing = 0;
+            QualitySettings.vSyncCount = 1;
         }
 
         public static void RunFrame()

@@ -49,6 +49,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Drops the values read, so that the next access reads the file again (a new run).</summary>
+        internal static void Forget()
+        {
+            values = null;
+        }
+
         public static void Save()
         {
             var sb = new StringBuilder();

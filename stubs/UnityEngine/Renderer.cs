@@ -69,15 +69,19 @@ namespace UnityEngine
                 if (!enabled || !gameObject.activeInHierarchy)
                     return false;
                 foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
-                {
-                    if (!c.enabled || (c.cullingMask & (1 << gameObject.layer)) == 0)
-                        continue;
-                    var v = c.WorldToViewportPoint(bounds.center);
-                    if (v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f && v.z >= c.nearClipPlane && v.z <= c.farClipPlane)
+                    if (c.enabled && SeenBy(c))
                         return true;
-                }
                 return false;
             }
+        }
+
+        /// <summary>Enabled, active, on a layer the camera draws, and the bounds centre inside its view.</summary>
+        internal bool SeenBy(Camera c)
+        {
+            if (!enabled || !gameObject.activeInHierarchy || (c.cullingMask & (1 << gameObject.layer)) == 0)
+                return false;
+            var v = c.WorldToViewportPoint(bounds.center);
+            return v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f && v.z >= c.nearClipPlane && v.z <= c.farClipPlane;
         }
 
         Material Instance(int index)

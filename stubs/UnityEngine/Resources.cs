@@ -135,8 +135,10 @@ namespace UnityEngine
         /// <summary>
         /// A prefab is a ".prefab" text file (the stand-in's own form; the engine's are binary):
         /// each line names a script or component class of the prefab's one object, optionally
-        /// followed by field=value pairs setting its fields; '#' starts a comment. The prefab is an
-        /// asset outside the scene, awake only in its copies (Instantiate).
+        /// followed by field=value pairs setting its fields or properties (an asset's value is its
+        /// resource path: "Animation clip=Walk" adds the clip Walk; an AnimationCurve is its keys,
+        /// "time:value:inTangent:outTangent" joined by ','); '#' starts a comment. The
+        /// prefab is an asset outside the scene, awake only in its copies (Instantiate).
         /// </summary>
         static GameObject LoadPrefab(string name, string[] lines)
         {
@@ -158,16 +160,36 @@ namespace UnityEngine
                 {
                     int eq = parts[i].IndexOf('=');
                     var field = eq > 0 ? type.GetField(parts[i].Substring(0, eq)) : null;
-                    if (field == null)
+                    var property = eq > 0 && field == null ? type.GetProperty(parts[i].Substring(0, eq)) : null;
+                    if (field == null && (property == null || !property.CanWrite))
                     {
                         Debug.LogError("Prefab " + name + ": no field " + parts[i] + " on " + parts[0]);
                         continue;
                     }
                     var text = parts[i].Substring(eq + 1);
-                    field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, text) : Convert.ChangeType(text, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    var memberType = field != null ? field.FieldType : property.PropertyType;
+                    // An asset (a clip, a texture, ...) is named by its resource path.
+                    var value = typeof(Object).IsAssignableFrom(memberType) ? Load(text, memberType)
+                        : memberType.IsEnum ? Enum.Parse(memberType, text) : memberType == typeof(AnimationCurve) ? Curve(text) : Convert.ChangeType(text, memberType, System.Globalization.CultureInfo.InvariantCulture);
+                    if (field != null)
+                        field.SetValue(component, value);
+                    else
+                        property.SetValue(component, value);
                 }
             }
             return prefab;
+        }
+
+        /// <summary>An AnimationCurve written as its keys, "time:value:inTangent:outTangent" joined by ','.</summary>
+        static AnimationCurve Curve(string text)
+        {
+            var keys = new List<Keyframe>();
+            foreach (var key in text.Split(','))
+            {
+                var n = Array.ConvertAll(key.Split(':'), v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture));
+                keys.Add(new Keyframe(n[0], n[1], n[2], n[3]));
+            }
+            return new AnimationCurve(keys.ToArray());
         }
 
         static string Normalize(string path)

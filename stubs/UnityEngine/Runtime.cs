@@ -1,7 +1,7 @@
 // Plain stand-in of the Unity engine's player loop: the scene's objects, the message calls of the
-// life cycle (Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy,
-// OnLevelWasLoaded), coroutines, Invoke, delayed destruction and level loads. The host drives it
-// through Host.RunFrame.
+// life cycle (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnWillRenderObject, OnGUI,
+// OnDisable, OnDestroy, OnLevelWasLoaded), coroutines, Invoke, delayed destruction and level
+// loads. The host drives it through Host.RunFrame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -272,6 +272,7 @@ namespace UnityEngine
         {
             Input.BeginFrame();
             StartPending();
+            RunFixedUpdates();
             CallAll("Update");
             StepCoroutines(false);
             RunInvokes();
@@ -281,6 +282,7 @@ namespace UnityEngine
             StartPending();
             CallAll("LateUpdate");
             ProcessDestroys();
+            RenderCameras();
             StartPending();
             GUI.BeginFrame();
             foreach (var evt in Input.FrameEvents())
@@ -292,6 +294,37 @@ namespace UnityEngine
                 LoadLevelNow();
             ProcessDestroys();
             Input.EndFrame();
+        }
+
+        /// <summary>FixedUpdate runs once for each fixed step (Time.fixedDeltaTime of game time) the frame has passed, before Update.</summary>
+        static void RunFixedUpdates()
+        {
+            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                Time.fixedTime += Time.fixedDeltaTime;
+                CallAll("FixedUpdate");
+            }
+        }
+
+        /// <summary>
+        /// The enabled cameras render after LateUpdate, lowest depth first: each sends
+        /// OnWillRenderObject to the objects whose renderers it sees, with Camera.current set to it.
+        /// </summary>
+        static void RenderCameras()
+        {
+            var cameras = new List<Camera>();
+            foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
+                if (c.enabled)
+                    cameras.Add(c);
+            cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+            foreach (var camera in cameras)
+            {
+                Camera.rendering = camera;
+                foreach (Renderer r in Object.FindObjectsOfType(typeof(Renderer)))
+                    if (!r.destroyed && r.SeenBy(camera))
+                        SendMessage(r.gameObject, "OnWillRenderObject", null, false);
+            }
+            Camera.rendering = null;
         }
 
         static void DispatchGUI(Event evt)

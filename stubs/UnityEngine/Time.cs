@@ -8,6 +8,9 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale = 1f;
+        public static float fixedDeltaTime = 0.02f;
+        /// <summary>The game time the last FixedUpdate step reached.</summary>
+        public static float fixedTime { get; internal set; }
 
         internal static void Advance(float step)
         {
@@ -24,6 +27,7 @@ namespace UnityEngine
             realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
+            fixedTime = 0f;
         }
     }
 }

@@ -46,6 +46,10 @@ namespace Game.Tests
             Phoenix.Config.GameSetup.Instance = null;
             Phoenix.Sequence.SequenceHandler.Instance = null;
             typeof(Phoenix.LogicManager.LogicManager).GetField("ui", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // The save elements are a plain object, kept for the whole run like the two above.
+            typeof(PosMoeSaveElements).GetField("posMoeSaveElements", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // The hover hit test is cached by real time, which starts again at 0 in each run.
+            typeof(PosGuiLayers).GetField("lastHitTestTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
         }
 
         /// <summary>Loads a level through the player's scene builder: the title scene or an empty level with its script host.</summary>

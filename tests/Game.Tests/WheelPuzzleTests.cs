@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -5,6 +6,42 @@ namespace Game.Tests
 {
     public class WheelPuzzleTests : GameTest
     {
+        [Fact]
+        public void WheelPuzzleMovesCorrectImagesToFoundUntilSixAreFound()
+        {
+            var wheel = new GameObject("WheelPuzzle_ResultTracker").AddComponent<PosMoeWheelPuzzle>();
+            var correct = new[] { "Pa1", "Pa2", "Pa3", "Pb1", "Pb2", "Pb3" };
+            wheel.ImagesCorrect = new List<string>(correct);
+            wheel.ImagesAvailable = new List<string>(wheel.saveOutput.Split(' '));
+            int available;
+            new PosScriptMeta_MoebiusMethodLauncherOutputInt().In("QatarWheelPuzzleGetImagesAvailableListSize", "", "", "", "", out available);
+            Assert.Equal(19, available);
+            string image, clip;
+            new PosScriptMeta_MoebiusMethodLauncherOutputString().In("QatarWheelPuzzleGetImage", "14", "", "", "", out image);
+            Assert.Equal("Pa1", image);
+
+            var check = new PosScriptMeta_MoebiusMethodLauncherOutputBoolean();
+            bool isCorrect, complete;
+            check.In("QatarWheelPuzzleCheckImageCorrect", "7", "", "", "", out isCorrect);
+            Assert.False(isCorrect);
+            foreach (var name in correct)
+            {
+                check.In("QatarWheelPuzzleCheckComplete", "", "", "", "", out complete);
+                Assert.False(complete);
+                check.In("QatarWheelPuzzleCheckImageCorrect", name, "", "", "", out isCorrect);
+                Assert.True(isCorrect);
+            }
+            check.In("QatarWheelPuzzleCheckComplete", "", "", "", "", out complete);
+            Assert.True(complete);
+            Assert.Equal(13, wheel.ImagesAvailable.Count);
+
+            var found = new PosScriptMeta_MoebiusMethodLauncherOutputString();
+            found.In("QatarWheelPuzzleCheckImageFound", "Pb2", "FadeIn", "", "", out clip);
+            Assert.Equal("WheelSelectedImage_FadeIn", clip);
+            found.In("QatarWheelPuzzleCheckImageFound", "7", "FadeIn", "", "", out clip);
+            Assert.Equal("WheelSelectedImage_Off", clip);
+        }
+
         [Fact]
         public void RotationLockCopiesOnlyTheLockedAxesInLateUpdate()
         {

@@ -46,8 +46,37 @@ namespace Phoenix.Script.Generated
 			Declare<bool>("Paris_Bibliotheque_StArmandBookRequested", true, false);
 			Declare<bool>("VideoScene_PlayEndGame", true, false);
 			Declare<bool>("VideoScene_ReturnToMenu", true, false);
-			Declare<float>("Telescope_Declination", true, 0f);
-			Declare<float>("Telescope_RightAscension", true, 0f);
+			Declare<bool>("VideoScene_PlayCh1Intro", true, false);
+			Declare<bool>("VideoScene_PlayCh1Ending", true, false);
+			Declare<bool>("VideoScene_PlayCh2Intro", true, false);
+			Declare<bool>("VideoScene_PlayCh2Ending", true, false);
+			Declare<bool>("VideoScene_PlayCh3MeetMarkham", true, false);
+			Declare<bool>("VideoScene_PlayCh3PanicAttack", true, false);
+			Declare<bool>("VideoScene_PlayCh3Ending", true, false);
+			Declare<bool>("VideoScene_PlayCh4Ending", true, false);
+			Declare<bool>("VideoScene_PlayCh5Mid", true, false);
+			Declare<bool>("VideoScene_PlayCh5Ending", true, false);
+			Declare<bool>("VideoScene_PlayCh7MalachiSearchesPart1", true, false);
+			Declare<bool>("VideoScene_PlayCh7MalachiSearchesPart2", true, false);
+			Declare<bool>("VideoScene_PlayCh7NearDrowning", true, false);
+			Declare<bool>("VideoScene_PlayCh7Epilogue", true, false);
+			Declare<float>("Telescope_Declination", true, 50f);
+			Declare<float>("Telescope_RightAscension", true, 325f);
+
+			// Analysis screens, code breaking and puzzles of the shipped data.
+			Declare<bool>("Analysis_Amulet_IsSolved", true, false);
+			Declare<bool>("Analysis_Stranger_IsSolvable", true, false);
+			Declare<bool>("Analysis_Stranger_IsSolved", true, false);
+			Declare<bool>("Analysis_Twin_IsSolved", true, false);
+			Declare<bool>("Analysis_Inset_Mosaic_IsSolved", true, false);
+			Declare<bool>("Crypto_Letter_PhaseTwoReady", true, false);
+
+			// The hover text index of a hotspot (PosScript.GetHoverText reads <key>_Index).
+			Declare<int>("Hotspot_Door_Index", true, 0);
+
+			// The phone's shipped data: an app's availability and a browser topic unlocked later.
+			Declare<bool>("Phone_ContactsAvailable", true, true);
+			Declare<bool>("Phone_Browser_OldLighthouse", true, false);
 
 			// Inventory items, each under its own name.
 			Declare<InventoryItem>("DataKey", true, new InventoryItem("DataKey"));

@@ -1,0 +1,164 @@
+using System.Linq;
+using Phoenix.Gameplay;
+using Phoenix.Ui;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The inventory windows and the action wheel in a new game at 1280x720, holding the letter
+    /// and then the photo.
+    /// </summary>
+    public class InventoryTests : NewGameTest
+    {
+        public InventoryTests()
+        {
+            PosScript.AddItem("Letter");
+            PosScript.AddItem("Photo");
+        }
+
+        static InventoryItem Item(string name)
+        {
+            return PosScript.GlobalContext.Get<InventoryItem>(name);
+        }
+
+        /// <summary>Clicks the inventory tab at the top right and waits for the slide.</summary>
+        static void ClickTab()
+        {
+            Host.Click(1246, 74);
+            Host.RunFrames(10);
+        }
+
+        [Fact]
+        public void TheTabListsTheOwnedItemsNewestFirstAndAClickHoldsOne()
+        {
+            ClickTab();
+            Assert.True(Drawn("InventoryPhoto").y < Drawn("InventoryLetter").y);
+
+            ClickDrawn("InventoryLetter");
+            Host.RunFrames(10);
+            Assert.Equal("Letter", PosScript.CurrentItem);
+            Assert.DoesNotContain(Host.Screenshot, c => c.Texture == "InventoryPhoto");
+            Assert.Equal(new Rect(1213.33f, 41.33f, 66.67f, 66.67f).ToString(), Drawn("InventoryLetter").ToString());
+        }
+
+        [Fact]
+        public void LookAndHandModesRunTheClickedItemsActions()
+        {
+            Ui.InventoryWindow.SetItemActions(Item("Letter"), Noting("look"), Noting("hand"));
+            ClickTab();
+            ClickDrawn("inv_pane_examine_off");
+            ClickDrawn("InventoryPhoto");
+            ClickDrawn("InventoryLetter");
+            ClickDrawn("inv_pane_inspect_off");
+            ClickDrawn("InventoryLetter");
+            Assert.Equal(new[] { "look", "hand" }, Called);
+            Assert.Null(PosScript.CurrentItem);
+        }
+
+        [Fact]
+        public void CombineModeTurnsTheHeldAndTheClickedItemIntoTheRulesResult()
+        {
+            Ui.InventoryWindow.SetCombineAction(Item("Photo"), Item("Letter"), Item("DataKey"), Noting("combined"));
+            PosScript.CurrentItem = "Letter";
+            ClickTab();
+            ClickDrawn("inv_pane_combine_off");
+            ClickDrawn("InventoryPhoto");
+            Host.RunFrame();
+            Assert.Equal(new[] { "combined" }, Called);
+            Assert.Equal("DataKey", PosScript.CurrentItem);
+            Assert.Equal(new[] { "DataKey" }, PosScript.OwnedInventoryItems);
+            Assert.Equal(InventoryItemStatus.EverOwned, Item("Letter").Status);
+            Assert.Contains(Host.Screenshot, c => c.Texture == "InventoryDataKey");
+        }
+
+        [Fact]
+        public void EachInventoryTutorialShowsOnlyOnce()
+        {
+            ClickTab();
+            Assert.Contains("Tutorial: Click an item to hold it.", Labels());
+            ClickDrawn("inv_pane_examine_off");
+            Assert.Contains("Tutorial: Click an item to look at it.", Labels());
+            ClickDrawn("inv_pane_examine_on");
+            ClickTab();
+            ClickTab();
+            ClickDrawn("inv_pane_examine_off");
+            Host.RunFrames(30);
+            Assert.DoesNotContain(Labels(), l => l.StartsWith("Tutorial:"));
+        }
+
+        [Fact]
+        public void TheDrawerWindowListsSelectsAndCombinesThroughIInventoryWindow()
+        {
+            ((MonoBehaviour)Ui.InventoryWindow).enabled = false;
+            IInventoryWindow drawer = PosMoeInventoryWindowBackup.Create();
+            drawer.SetCombineAction(Item("Photo"), Item("Letter"), Item("DataKey"), Noting("combined"));
+            Host.RunFrame();
+            ClickDrawn("inv_pane_bottom");
+            Host.RunFrames(20);
+            Assert.True(Drawn("InventoryPhoto").y < Drawn("InventoryLetter").y);
+            ClickDrawn("InventoryLetter");
+            ClickDrawn("inv_pane_select_off");
+            Assert.Equal("Letter", PosScript.CurrentItem);
+
+            Host.RunFrames(20);
+            ClickDrawn("inv_pane_bottom");
+            Host.RunFrames(20);
+            ClickDrawn("InventoryPhoto");
+            ClickDrawn("inv_pane_combine_off");
+            Assert.Equal(new[] { "combined" }, Called);
+            Assert.Equal("DataKey", PosScript.CurrentItem);
+        }
+
+        [Fact]
+        public void TheGridWindowShowsEveryOwnedItemAndItsCloseButtonHidesIt()
+        {
+            var grid = PosUiInventoryWindow.Create();
+            Host.RunFrame();
+            grid.columnCount = 2;
+            grid.rowCount = 1;
+            PosScript.AddItem("DataKey");
+            ((IInventoryWindow)grid).Refresh();
+            Host.RunFrames(10);
+            var items = Host.Screenshot.Where(c => c.Kind == "Button" && c.Texture != null && c.Texture.StartsWith("Inventory"));
+            Assert.Equal(new[] { "InventoryLetter", "InventoryPhoto", "InventoryDataKey" }, items.Select(c => c.Texture));
+
+            Host.Click(917, 182);
+            Host.RunFrames(10);
+            Assert.DoesNotContain(Host.Screenshot, c => c.Kind == "Button");
+        }
+
+        [Fact]
+        public void TheWheelOpensAtTheClickWithTheProposedActionAndAReleaseOnItTriggersIt()
+        {
+            Host.Click(640, 360);
+            new PosScriptAw_Build().In(false);
+            var analyze = new PosScriptAw_ProposeAnalyze();
+            analyze.Triggered += (sender, args) => Called.Add("analyze");
+            analyze.In();
+            Host.RunFrame();
+            Assert.Equal(new Rect(546.67f, 266.67f, 186.67f, 186.67f).ToString(), Drawn("ActionWheelCenter").ToString());
+
+            ClickDrawn("ActionWheelAnalyzeOff");
+            Assert.Equal(new[] { "analyze" }, Called);
+            Assert.False(Ui.ActionWheel.Visible);
+        }
+
+        [Fact]
+        public void TheWheelsInventoryEntryUsesTheHeldItemOrCallsCantUseItem()
+        {
+            Subroutines("Inventory_CantUseItem");
+            for (int i = 0; i < 2; i++)
+            {
+                Host.Click(640, 360);
+                new PosScriptAw_Build().In(false);
+                Ui.ActionWheel.AddUseItem(Item("Letter"), Noting("use letter"));
+                Host.RunFrame();
+                ClickDrawn("ActionWheelInventoryOff");
+                PosScript.CurrentItem = "Letter";
+            }
+            Assert.Equal(new[] { "Inventory_CantUseItem", "use letter" }, Called);
+        }
+    }
+}
