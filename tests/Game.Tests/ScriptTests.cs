@@ -635,6 +635,15 @@ namespace Game.Tests
             Assert.DoesNotContain("ButtonLit", Textures());
         }
 
+        [Fact]
+        public void TheGlobalDiagramsSubroutinesReturnAtOnceSoThePhoneIsNotLeftWaiting()
+        {
+            NewGame();
+            bool returned = false;
+            LogicManager.InterfaceManager.CallSubroutine("Phone_Call_Amelia", new Subroutine(() => returned = true));
+            Assert.True(returned);
+        }
+
         /// <summary>A subroutine as a diagram registers it.</summary>
         class Subroutine : IAction
         {

@@ -15,6 +15,7 @@ namespace Phoenix.Script
 		private List<ContextVariable> variables = new List<ContextVariable>();
 		private Dictionary<string, ContextVariable> variablesByName = new Dictionary<string, ContextVariable>();
 		private List<NodeBinding> bindings = new List<NodeBinding>();
+		private List<string> subroutines = new List<string>();
 		private Context globalVariables;
 
 		/// <summary>
@@ -43,6 +44,15 @@ namespace Phoenix.Script
 			binding.nodeType = typeof(T);
 			binding.connect = delegate(Component node) { connect((T)node); };
 			bindings.Add(binding);
+		}
+
+		/// <summary>
+		/// Declares a subroutine of the diagram with no nodes in it: Init registers it with the
+		/// interface manager, and a call returns at once.
+		/// </summary>
+		protected void Subroutine(string name)
+		{
+			subroutines.Add(name);
 		}
 
 		/// <summary>
@@ -130,6 +140,10 @@ namespace Phoenix.Script
 		/// </summary>
 		public void Init(GameObject gameObject)
 		{
+			foreach (string name in subroutines)
+			{
+				Phoenix.LogicManager.LogicManager.InterfaceManager.AddSubroutine(name, new EmptySubroutine(name));
+			}
 			foreach (NodeBinding binding in bindings)
 			{
 				GameObject target = binding.gameObjectName == null ? gameObject : GameObject.Find(binding.gameObjectName);
@@ -176,6 +190,22 @@ namespace Phoenix.Script
 				return cloneable.Clone();
 			}
 			return value;
+		}
+
+		private class EmptySubroutine : Phoenix.Gameplay.IAction
+		{
+			public EmptySubroutine(string name)
+			{
+				Name = name;
+			}
+
+			public string Name { get; set; }
+			public string ScriptName { get; set; }
+
+			public void Trigger()
+			{
+				Phoenix.LogicManager.LogicManager.InterfaceManager.ReturnFromSubroutine(Name);
+			}
 		}
 
 		private class NodeBinding
