@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -8,17 +7,12 @@ using UnityEngine;
 /// startWalkEvent and turn it to a marker's facing with endWalkEvent. PlayerChangeEvent switches
 /// this off on a character that stops being the player.
 /// </summary>
-public class ClickCharacterNavMeshController : CharacterWatcher {
+public class ClickCharacterNavMeshController : NavMeshWalker {
 	
 	/// <summary>
 	/// How far the character moved in the last frame; 0 while it stands.
 	/// </summary>
 	public float distanceChanged;
-	
-	/// <summary>
-	/// Degrees a second of the final turn to a destination's facing.
-	/// </summary>
-	public float finalRotationSpeed = 360f;
 	
 	private Vector3 lastPosition;
 	
@@ -48,28 +42,4 @@ public class ClickCharacterNavMeshController : CharacterWatcher {
 		}
 	}
 	
-	public void startWalkEvent (Vector3 destination) {
-		XaitMoveComponent xaitMoveComponent = GetComponent<XaitMoveComponent>();
-		if (xaitMoveComponent != null) {
-			xaitMoveComponent.SetNewTarget(destination);
-		} else {
-			Debug.LogWarning(name + " has no XaitMoveComponent to walk with.");
-		}
-	}
-	
-	/// <summary>
-	/// Turns the character to the destination's facing, at finalRotationSpeed.
-	/// </summary>
-	public void endWalkEvent (GameObject destination) {
-		StopCoroutine("FinalNavRotation");
-		StartCoroutine("FinalNavRotation", destination.transform.rotation);
-	}
-	
-	IEnumerator FinalNavRotation (Quaternion finalRotation) {
-		while (Quaternion.Angle(transform.rotation, finalRotation) > 0.1f) {
-			transform.rotation = Quaternion.RotateTowards(transform.rotation, finalRotation, finalRotationSpeed * Time.deltaTime);
-			yield return null;
-		}
-		transform.rotation = finalRotation;
-	}
 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -7,35 +6,11 @@ using UnityEngine;
 /// counterpart, which also walks on free clicks, is ClickCharacterNavMeshController;
 /// PlayerChangeEvent switches between the two.
 /// </summary>
-public class NPCNavMeshController : MonoBehaviour {
+public class NPCNavMeshController : NavMeshWalker {
 	
 	/// <summary>
-	/// Degrees a second of the final turn to a destination's facing.
+	/// A character that is not the player does not walk on free clicks.
 	/// </summary>
-	public float finalRotationSpeed = 360f;
-	
-	public void startWalkEvent (Vector3 destination) {
-		XaitMoveComponent xaitMoveComponent = GetComponent<XaitMoveComponent>();
-		if (xaitMoveComponent != null) {
-			xaitMoveComponent.SetNewTarget(destination);
-		} else {
-			Debug.LogWarning(name + " has no XaitMoveComponent to walk with.");
-		}
-	}
-	
-	/// <summary>
-	/// Turns the character to the destination's facing, at finalRotationSpeed.
-	/// </summary>
-	public void endWalkEvent (GameObject destination) {
-		StopCoroutine("FinalNavRotation");
-		StartCoroutine("FinalNavRotation", destination.transform.rotation);
-	}
-	
-	IEnumerator FinalNavRotation (Quaternion finalRotation) {
-		while (Quaternion.Angle(transform.rotation, finalRotation) > 0.1f) {
-			transform.rotation = Quaternion.RotateTowards(transform.rotation, finalRotation, finalRotationSpeed * Time.deltaTime);
-			yield return null;
-		}
-		transform.rotation = finalRotation;
+	public override void WalkCharacter () {
 	}
 }
