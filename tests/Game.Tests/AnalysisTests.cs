@@ -1,63 +1,14 @@
 using System.Collections.Generic;
-using Phoenix.Gameplay;
 using Phoenix.LogicManager;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>
-    /// Base of the screen and puzzle tests: a game started from the title menu, script subroutines
-    /// registered as the level diagrams register them, and clicks on drawn textures and labels.
-    /// </summary>
-    public abstract class ScreenTest : GameTest
+    public class AnalysisTests : GameTest
     {
-        /// <summary>The subroutines run so far, in order.</summary>
-        protected readonly List<string> Called = new List<string>();
-
-        protected static PosMoeSaveElementsObject SaveElements
-        {
-            get { return (LogicManager.InterfaceManager.CustomSaveElements as PosMoeSaveElements).SaveElements; }
-        }
-
-        protected static void StartGame()
-        {
-            StartAt(Program.TitleScene);
-            Host.RunFrames(2);
-            ClickLabel("New Game");
-            Host.RunFrames(100);
-        }
-
-        /// <summary>Registers subroutines that note their call and return at once.</summary>
-        protected void Scripts(params string[] names)
-        {
-            foreach (var name in names)
-                LogicManager.InterfaceManager.AddSubroutine(name, new Script { Name = name, Calls = Called });
-        }
-
-        class Script : IAction
-        {
-            public List<string> Calls;
-            public string Name { get; set; }
-            public string ScriptName { get; set; }
-            public void Trigger()
-            {
-                Calls.Add(Name);
-                LogicManager.InterfaceManager.ReturnFromSubroutine(Name);
-            }
-        }
-
-        /// <summary>The last frame's drawing of that texture, or of its On/Off state.</summary>
-        protected static DrawCall Drawn(string texture)
-        {
-            foreach (var call in Host.Screenshot)
-                if (call.Texture == texture || call.Texture == texture + "On" || call.Texture == texture + "Off" || call.Texture == texture + "_On" || call.Texture == texture + "_Off")
-                    return call;
-            return null;
-        }
-
         /// <summary>Every drawing of the textures in the last frame, in drawing order.</summary>
-        protected static List<DrawCall> AllDrawn(params string[] textures)
+        static List<DrawCall> AllDrawn(params string[] textures)
         {
             var calls = new List<DrawCall>();
             foreach (var call in Host.Screenshot)
@@ -66,28 +17,13 @@ namespace Game.Tests
             return calls;
         }
 
-        protected static void Click(DrawCall call)
-        {
-            Host.Click(call.Rect.center.x, call.Rect.center.y);
-        }
-
-        protected static void ClickTexture(string texture)
-        {
-            var call = Drawn(texture);
-            Assert.True(call != null, "No texture " + texture + " on the screen.");
-            Click(call);
-        }
-
         /// <summary>Clicks the top-left corner of a texture (the small buttons laid over an icon).</summary>
-        protected static void ClickCorner(string texture)
+        static void ClickCorner(string texture)
         {
             var call = Drawn(texture);
             Host.Click(call.Rect.x + 1, call.Rect.y + 1);
         }
-    }
 
-    public class AnalysisTests : ScreenTest
-    {
         static List<AnalysisDataPoint> StrangerPoints()
         {
             return new List<AnalysisDataPoint>
@@ -100,8 +36,8 @@ namespace Game.Tests
         [Fact]
         public void ItemAnalysisCyclesReferencesChecksFinishAndExitsToTheDossier()
         {
-            StartGame();
-            Scripts("Analysis_Amulet_Solved");
+            StartNewGameFromTitle();
+            RegisterSubroutines("Analysis_Amulet_Solved");
             PosMoeItemAnalysis.Create().Show("Amulet");
             Host.RunFrame();
 
@@ -131,8 +67,8 @@ namespace Game.Tests
         [Fact]
         public void PeopleAnalysisHidesAndShowsCandidatesThenChecksTheSelectedMatch()
         {
-            StartGame();
-            Scripts("Analysis_Stranger_Solved");
+            StartNewGameFromTitle();
+            RegisterSubroutines("Analysis_Stranger_Solved");
             var analysis = PosMoePeopleAnalysis.Create();
             analysis.Show("Stranger", StrangerPoints(), 0.5f);
             Host.RunFrame();
@@ -165,8 +101,8 @@ namespace Game.Tests
         [Fact]
         public void PeopleAnalysisSpecialCaseChecksEveryYesAndNo()
         {
-            StartGame();
-            Scripts("Analysis_Twin_Solved");
+            StartNewGameFromTitle();
+            RegisterSubroutines("Analysis_Twin_Solved");
             PosMoePeopleAnalysis.Create().Show("Twin", StrangerPoints(), 1f);
             Host.RunFrame();
 
@@ -188,8 +124,8 @@ namespace Game.Tests
         [Fact]
         public void InsetAnalysisFindsSpotsOnHitsAndWarnsOnMisses()
         {
-            StartGame();
-            Scripts("Inset_Fresco_Dove");
+            StartNewGameFromTitle();
+            RegisterSubroutines("Inset_Fresco_Dove");
             PosMoeInsetAnalysis.Create().Show("Fresco");
             Host.RunFrame();
             var picture = Drawn("Analysis-Fresco").Rect;
@@ -211,8 +147,8 @@ namespace Game.Tests
         [Fact]
         public void InsetAnalysis2ChecksTheChoicesOnFinish()
         {
-            StartGame();
-            Scripts("Inset_Mosaic_Solved");
+            StartNewGameFromTitle();
+            RegisterSubroutines("Inset_Mosaic_Solved");
             PosMoeInsetAnalysis2.Create().Show("Mosaic");
             Host.RunFrame();
 

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Phoenix.Gameplay;
+using Phoenix.LogicManager;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +19,9 @@ namespace Game.Tests
     public abstract class GameTest : IDisposable
     {
         protected readonly string DataPath;
+
+        /// <summary>What ran so far, in order: the subroutines of RegisterSubroutines and whatever else a test notes.</summary>
+        protected readonly List<string> Called = new List<string>();
 
         protected GameTest()
         {
@@ -81,6 +86,77 @@ namespace Game.Tests
                 }
             }
             throw new Xunit.Sdk.XunitException("No label \"" + text + "\" on the screen: " + string.Join(", ", Labels()));
+        }
+
+        /// <summary>Loads the title scene and lets it draw its menu.</summary>
+        protected static void OpenTitleMenu()
+        {
+            StartAt(Program.TitleScene);
+            Host.RunFrames(2);
+        }
+
+        /// <summary>Clicks New Game on the title menu and waits until the start level has loaded.</summary>
+        protected static void ClickNewGame()
+        {
+            ClickLabel("New Game");
+            Host.RunFrames(100);
+        }
+
+        /// <summary>Starts a new game from the title menu, in the start level.</summary>
+        protected static void StartNewGameFromTitle()
+        {
+            OpenTitleMenu();
+            ClickNewGame();
+        }
+
+        /// <summary>The custom save elements of the running game (score, alerts, puzzle states and the like).</summary>
+        protected static PosMoeSaveElementsObject SaveElements
+        {
+            get { return ((PosMoeSaveElements)LogicManager.InterfaceManager.CustomSaveElements).SaveElements; }
+        }
+
+        /// <summary>Registers the named subroutines the way a diagram registers them; each notes its call in Called and returns at once.</summary>
+        protected void RegisterSubroutines(params string[] names)
+        {
+            foreach (var name in names)
+                LogicManager.InterfaceManager.AddSubroutine(name, new DelegateAction(() => { Called.Add(name); LogicManager.InterfaceManager.ReturnFromSubroutine(name); }) { Name = name });
+        }
+
+        /// <summary>
+        /// The last frame's last drawing of that texture, or of its On/Off state (the texture
+        /// name followed by On, Off, _On or _Off); null if there is none.
+        /// </summary>
+        protected static DrawCall Drawn(string texture)
+        {
+            DrawCall found = null;
+            foreach (var call in Host.Screenshot)
+                if (call.Texture == texture || call.Texture == texture + "On" || call.Texture == texture + "Off" || call.Texture == texture + "_On" || call.Texture == texture + "_Off")
+                    found = call;
+            return found;
+        }
+
+        /// <summary>Clicks the middle of a drawing.</summary>
+        protected static void Click(DrawCall call)
+        {
+            Host.Click(call.Rect.center.x, call.Rect.center.y);
+        }
+
+        /// <summary>Clicks the middle of the last frame's last drawing of that texture (or of its On/Off state).</summary>
+        protected static void ClickTexture(string texture)
+        {
+            var call = Drawn(texture);
+            Assert.True(call != null, "No texture " + texture + " on the screen.");
+            Click(call);
+        }
+
+        /// <summary>An action as the game hands them around (a subroutine, a return, a topic, a wheel entry) that runs the given code when triggered.</summary>
+        protected class DelegateAction : IAction
+        {
+            readonly System.Action run;
+            public DelegateAction(System.Action run) { this.run = run; }
+            public string Name { get; set; }
+            public string ScriptName { get { return Name; } }
+            public void Trigger() { run(); }
         }
 
         public virtual void Dispose()

@@ -34,13 +34,13 @@ namespace Game.Tests
         public void TheTabListsTheOwnedItemsNewestFirstAndAClickHoldsOne()
         {
             ClickTab();
-            Assert.True(Drawn("InventoryPhoto").y < Drawn("InventoryLetter").y);
+            Assert.True(Drawn("InventoryPhoto").Rect.y < Drawn("InventoryLetter").Rect.y);
 
-            ClickDrawn("InventoryLetter");
+            ClickTexture("InventoryLetter");
             Host.RunFrames(10);
             Assert.Equal("Letter", PosScript.CurrentItem);
             Assert.DoesNotContain(Host.Screenshot, c => c.Texture == "InventoryPhoto");
-            Assert.Equal(new Rect(1213.33f, 41.33f, 66.67f, 66.67f).ToString(), Drawn("InventoryLetter").ToString());
+            Assert.Equal(new Rect(1213.33f, 41.33f, 66.67f, 66.67f).ToString(), Drawn("InventoryLetter").Rect.ToString());
         }
 
         [Fact]
@@ -48,11 +48,11 @@ namespace Game.Tests
         {
             Ui.InventoryWindow.SetItemActions(Item("Letter"), Noting("look"), Noting("hand"));
             ClickTab();
-            ClickDrawn("inv_pane_examine_off");
-            ClickDrawn("InventoryPhoto");
-            ClickDrawn("InventoryLetter");
-            ClickDrawn("inv_pane_inspect_off");
-            ClickDrawn("InventoryLetter");
+            ClickTexture("inv_pane_examine_off");
+            ClickTexture("InventoryPhoto");
+            ClickTexture("InventoryLetter");
+            ClickTexture("inv_pane_inspect_off");
+            ClickTexture("InventoryLetter");
             Assert.Equal(new[] { "look", "hand" }, Called);
             Assert.Null(PosScript.CurrentItem);
         }
@@ -63,8 +63,8 @@ namespace Game.Tests
             Ui.InventoryWindow.SetCombineAction(Item("Photo"), Item("Letter"), Item("DataKey"), Noting("combined"));
             PosScript.CurrentItem = "Letter";
             ClickTab();
-            ClickDrawn("inv_pane_combine_off");
-            ClickDrawn("InventoryPhoto");
+            ClickTexture("inv_pane_combine_off");
+            ClickTexture("InventoryPhoto");
             Host.RunFrame();
             Assert.Equal(new[] { "combined" }, Called);
             Assert.Equal("DataKey", PosScript.CurrentItem);
@@ -78,12 +78,12 @@ namespace Game.Tests
         {
             ClickTab();
             Assert.Contains("Tutorial: Click an item to hold it.", Labels());
-            ClickDrawn("inv_pane_examine_off");
+            ClickTexture("inv_pane_examine_off");
             Assert.Contains("Tutorial: Click an item to look at it.", Labels());
-            ClickDrawn("inv_pane_examine_on");
+            ClickTexture("inv_pane_examine_on");
             ClickTab();
             ClickTab();
-            ClickDrawn("inv_pane_examine_off");
+            ClickTexture("inv_pane_examine_off");
             Host.RunFrames(30);
             Assert.DoesNotContain(Labels(), l => l.StartsWith("Tutorial:"));
         }
@@ -95,18 +95,18 @@ namespace Game.Tests
             IInventoryWindow drawer = PosMoeInventoryWindowBackup.Create();
             drawer.SetCombineAction(Item("Photo"), Item("Letter"), Item("DataKey"), Noting("combined"));
             Host.RunFrame();
-            ClickDrawn("inv_pane_bottom");
+            ClickTexture("inv_pane_bottom");
             Host.RunFrames(20);
-            Assert.True(Drawn("InventoryPhoto").y < Drawn("InventoryLetter").y);
-            ClickDrawn("InventoryLetter");
-            ClickDrawn("inv_pane_select_off");
+            Assert.True(Drawn("InventoryPhoto").Rect.y < Drawn("InventoryLetter").Rect.y);
+            ClickTexture("InventoryLetter");
+            ClickTexture("inv_pane_select_off");
             Assert.Equal("Letter", PosScript.CurrentItem);
 
             Host.RunFrames(20);
-            ClickDrawn("inv_pane_bottom");
+            ClickTexture("inv_pane_bottom");
             Host.RunFrames(20);
-            ClickDrawn("InventoryPhoto");
-            ClickDrawn("inv_pane_combine_off");
+            ClickTexture("InventoryPhoto");
+            ClickTexture("inv_pane_combine_off");
             Assert.Equal(new[] { "combined" }, Called);
             Assert.Equal("DataKey", PosScript.CurrentItem);
         }
@@ -138,9 +138,9 @@ namespace Game.Tests
             analyze.Triggered += (sender, args) => Called.Add("analyze");
             analyze.In();
             Host.RunFrame();
-            Assert.Equal(new Rect(546.67f, 266.67f, 186.67f, 186.67f).ToString(), Drawn("ActionWheelCenter").ToString());
+            Assert.Equal(new Rect(546.67f, 266.67f, 186.67f, 186.67f).ToString(), Drawn("ActionWheelCenter").Rect.ToString());
 
-            ClickDrawn("ActionWheelAnalyzeOff");
+            ClickTexture("ActionWheelAnalyzeOff");
             Assert.Equal(new[] { "analyze" }, Called);
             Assert.False(Ui.ActionWheel.Visible);
         }
@@ -148,14 +148,14 @@ namespace Game.Tests
         [Fact]
         public void TheWheelsInventoryEntryUsesTheHeldItemOrCallsCantUseItem()
         {
-            Subroutines("Inventory_CantUseItem");
+            RegisterSubroutines("Inventory_CantUseItem");
             for (int i = 0; i < 2; i++)
             {
                 Host.Click(640, 360);
                 new PosScriptAw_Build().In(false);
                 Ui.ActionWheel.AddUseItem(Item("Letter"), Noting("use letter"));
                 Host.RunFrame();
-                ClickDrawn("ActionWheelInventoryOff");
+                ClickTexture("ActionWheelInventoryOff");
                 PosScript.CurrentItem = "Letter";
             }
             Assert.Equal(new[] { "Inventory_CantUseItem", "use letter" }, Called);

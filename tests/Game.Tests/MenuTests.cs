@@ -46,7 +46,7 @@ namespace Game.Tests
         }
 
         /// <summary>Clicks the middle of the nth texture whose name starts with the prefix (ButtonOff/ButtonOn).</summary>
-        static void ClickTexture(string prefix, int index = 0)
+        static void ClickTextureStartingWith(string prefix, int index = 0)
         {
             var rect = Host.Screenshot.Where(c => c.Texture != null && c.Texture.StartsWith(prefix)).ElementAt(index).Rect;
             Host.Click(rect.center.x, rect.center.y);
@@ -64,44 +64,25 @@ namespace Game.Tests
             Host.RunFrame();
         }
 
-        static void Title()
-        {
-            StartAt(Program.TitleScene);
-            Host.RunFrames(2);
-        }
-
-        /// <summary>A new game from the title, in the start level.</summary>
-        static void InLevel()
-        {
-            Title();
-            ClickLabel("New Game");
-            Host.RunFrames(100);
-        }
-
         /// <summary>In the start level once the menu bar has shown the new game's phone alert and closed again.</summary>
         static PosMoeMenuBar SettledBar()
         {
-            InLevel();
+            StartNewGameFromTitle();
             Host.RunFrames(10 * 30);
             SaveElements.cellphoneAlert = false;
             return (PosMoeMenuBar)LogicManager.InterfaceManager.MenuBar;
-        }
-
-        static PosMoeSaveElementsObject SaveElements
-        {
-            get { return ((PosMoeSaveElements)LogicManager.InterfaceManager.CustomSaveElements).SaveElements; }
         }
 
         [Fact]
         public void CutscenesListTheUnlockedOnesAndPlayLoadsTheVideoLevelWithTheChosenFlag()
         {
             PlayerPrefs.SetInt(InterfaceManager.cutscenesKey, 2);
-            Title();
+            OpenTitleMenu();
             Press("Cutscenes");
             Assert.True(Shows("Chapter 1: Opening") && Shows("Chapter 1: Ending"));
             Assert.False(Shows("Chapter 2: Opening"));
 
-            ClickTexture("ScreenshotOutline", 1);
+            ClickTextureStartingWith("ScreenshotOutline", 1);
             Press("Play");
             Host.RunFrames(100);
 
@@ -110,14 +91,14 @@ namespace Game.Tests
             Assert.False(PosScript.GetGlobalBool("VideoScene_PlayCh1Intro"));
             Assert.True(PosScript.GetGlobalBool("VideoScene_ReturnToMenu"));
             // Back at the title, the menu opens on the list again.
-            Title();
+            OpenTitleMenu();
             Assert.True(Shows("Chapter 1: Ending"));
         }
 
         [Fact]
         public void TheEComicTurnsItsPagesAndCreditsLoadTheirLevel()
         {
-            Title();
+            OpenTitleMenu();
             Press("E-Comic");
             Assert.True(Shows("ecomic01"));
             Assert.False(Shows("Previous Page"));
@@ -134,7 +115,7 @@ namespace Game.Tests
         [Fact]
         public void QuitAsksFirst()
         {
-            Title();
+            OpenTitleMenu();
             Press("Quit");
             Assert.True(Shows("Quit the game?"));
             Press("No");
@@ -148,19 +129,19 @@ namespace Game.Tests
         [Fact]
         public void EscapeOpensThePauseWindowWithSubtitlesSwitchAndHowToPlay()
         {
-            InLevel();
+            StartNewGameFromTitle();
             Host.PressKey(KeyCode.Escape);
             Host.RunFrames(45);
             Assert.True(Shows("Paused") && Shows("Subtitles On"));
 
-            ClickTexture("Mini_SwitchFrame");
+            ClickTextureStartingWith("Mini_SwitchFrame");
             Assert.False(PosPrefsManager.GetGameplaySubtitles());
             Assert.True(Shows("Subtitles Off"));
 
             Press("How to Play");
             Host.RunFrames(15);
             Assert.True(Shows("Exploring") && Shows("Click the ground to walk there."));
-            ClickTexture("Button");
+            ClickTextureStartingWith("Button");
             Press("Return to Game");
             Assert.False(Shows("Return to Game"));
         }
@@ -168,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void ThePauseMenuOpensSaveAndLoadByKeyAndAsksBeforeNewGamePlusAndReturnToTitle()
         {
-            InLevel();
+            StartNewGameFromTitle();
             Host.PressKey(KeyCode.F5);
             Assert.True(Shows("New Slot") && Shows("Save"));
             Press("Cancel");
@@ -193,7 +174,7 @@ namespace Game.Tests
         [Fact]
         public void ATypedNameWritesTheSaveAndTheLoadScreenListsAndLoadsIt()
         {
-            InLevel();
+            StartNewGameFromTitle();
             SaveElements.chapter = 2;
             SaveElements.score = 40;
             Host.PressKey(KeyCode.F5);
@@ -218,7 +199,7 @@ namespace Game.Tests
             Host.PressKey(KeyCode.F7);
             Assert.True(Shows("#001 - " + name));
             Assert.True(Shows("Chapter: 2  Score: 40  Play Time: 0 Hours, 0 Minutes"));
-            ClickTexture("ScreenshotOutline");
+            ClickTextureStartingWith("ScreenshotOutline");
             Press("Load");
             Host.RunFrames(60);
             Assert.Equal(40, SaveElements.score);
@@ -228,10 +209,10 @@ namespace Game.Tests
         [Fact]
         public void TheSaveScreenOverwritesAndDeletesAfterItsPrompts()
         {
-            InLevel();
+            StartNewGameFromTitle();
             Assert.Equal("001_Old", SaveGame.Save("001_Old"));
             Host.PressKey(KeyCode.F5);
-            ClickTexture("ScreenshotOutline", 1);
+            ClickTextureStartingWith("ScreenshotOutline", 1);
             Press("Save");
             Assert.True(Shows("Overwrite this saved game?"));
             Press("Yes");
@@ -242,12 +223,12 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(DataPath, "001_Old.sav")));
 
             Host.PressKey(KeyCode.F7);
-            ClickTexture("ScreenshotOutline");
+            ClickTextureStartingWith("ScreenshotOutline");
             Press("Delete");
             Assert.True(Shows("Delete this saved game?"));
             Press("No");
             Assert.True(File.Exists(Path.Combine(DataPath, "001_Old.sav")));
-            ClickTexture("ScreenshotOutline");
+            ClickTextureStartingWith("ScreenshotOutline");
             Press("Delete");
             Press("Yes");
             Host.RunFrame();
@@ -258,7 +239,7 @@ namespace Game.Tests
         [Fact]
         public void SettingsAreStoredAndApplied()
         {
-            Title();
+            OpenTitleMenu();
             Press("Settings");
             Press("Off", 0);
             Press("Off", 2);
@@ -281,7 +262,7 @@ namespace Game.Tests
             Press("Gameplay");
             Press("Français");
             Assert.Equal("fre", PlayerPrefs.GetString("Gameplay_Language"));
-            ClickTexture("ExitButton");
+            ClickTextureStartingWith("ExitButton");
             Assert.True(Shows("Nouvelle partie"));
         }
 
@@ -357,7 +338,7 @@ namespace Game.Tests
         [Fact]
         public void ACaptionSlidesInIsReplacedAndHidesAndVoiceLinesFollowTheSubtitlesSetting()
         {
-            InLevel();
+            StartNewGameFromTitle();
             var caption = LogicManager.InterfaceManager.Caption;
             caption.Display("Line_1", "Hello there", Color.blue, false);
             Host.RunFrame();
@@ -389,7 +370,7 @@ namespace Game.Tests
         [Fact]
         public void AClickOnASkippableLineSkipsIt()
         {
-            InLevel();
+            StartNewGameFromTitle();
             var sequence = new GameObject("Talk").AddComponent<Sequence>();
             new GameObject("Alice").AddComponent<AudioSource>();
             var line = new GameObject("Line");
@@ -416,7 +397,7 @@ namespace Game.Tests
         [Fact]
         public void ThePointerFollowsTheMouseAndChangesForHoverAndWait()
         {
-            InLevel();
+            StartNewGameFromTitle();
             Host.MoveMouse(300, 200);
             Host.RunFrame();
             Assert.Equal(new Vector2(300, 200), Find("Pointer").Rect.position);
@@ -442,7 +423,7 @@ namespace Game.Tests
         [Fact]
         public void F10ShowsThePlayingSequencesInDebug()
         {
-            InLevel();
+            StartNewGameFromTitle();
             var sequence = Sequence.AddSequence("Intro", 1, TimeSpan.FromSeconds(60));
             sequence.AddEvent(0, "DialogEvent", "Line", TimeSpan.FromSeconds(50), TimeSpan.FromSeconds(1));
             sequence.isBackgroundSequence = true;
@@ -467,7 +448,7 @@ namespace Game.Tests
         [Fact]
         public void TheScreenFaderFadesOutAndInWithItsColourAndTime()
         {
-            Title();
+            OpenTitleMenu();
             var fader = LogicManager.InterfaceManager.ScreenFader;
             var texture = (Texture2D)typeof(PosUiScreenFader).GetField("fadeTexture", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fader);
             fader.FadeOut(Color.red, 1f);
@@ -491,7 +472,7 @@ namespace Game.Tests
         [Fact]
         public void TheFitterScalesForOtherResolutionsAndCtrlBackQuoteHidesTheInterface()
         {
-            Title();
+            OpenTitleMenu();
             try
             {
                 Host.SetScreen(2560, 1080);
@@ -515,7 +496,7 @@ namespace Game.Tests
         [Fact]
         public void ThePauseWindowStaysCentredWhenTheGuiIsFittedIntoAWiderScreen()
         {
-            InLevel();
+            StartNewGameFromTitle();
             try
             {
                 Host.SetScreen(2560, 1080);
@@ -535,27 +516,27 @@ namespace Game.Tests
         [Fact]
         public void GameOverShowsTheDeathLineAndOffersRetryRestoreAndMenu()
         {
-            InLevel();
+            StartNewGameFromTitle();
             var gameOver = PosMoeGameOver.Create();
             var retry = new Retry();
             gameOver.Show("Death_Fall", retry);
             Host.RunFrame();
             Assert.True(Shows("Game Over") && Shows("Death_Fall"));
-            ClickTexture("GameOverButton", 2);
+            ClickTextureStartingWith("GameOverButton", 2);
             Assert.Equal(1, retry.Count);
             Assert.False(Shows("Game Over"));
 
             LogicManager.InterfaceManager.ScreenFader.FadeOut(0f);
             gameOver.Show("Death_Fall", retry);
             Host.RunFrame();
-            ClickTexture("GameOverButton", 1);
+            ClickTextureStartingWith("GameOverButton", 1);
             Host.RunFrame();
             Assert.True(Shows("Choose a saved game to load."));
             Assert.False(LogicManager.InterfaceManager.ScreenFader.IsFadedOut());
 
             gameOver.Show("Death_Fall", retry);
             Host.RunFrame();
-            ClickTexture("GameOverButton", 0);
+            ClickTextureStartingWith("GameOverButton", 0);
             Assert.True(Shows("E-Comic") && Shows("New Game"));
             Assert.Equal(1, retry.Count);
         }

@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using Phoenix.Gameplay;
 using Phoenix.LogicManager;
 using Phoenix.Ui.Moe;
 using UnityEngine;
@@ -9,62 +7,27 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Base of the phone and inventory tests: a new game started from the title menu, with
-    /// subroutines registered the way a diagram registers them.
+    /// Base of the phone and inventory tests: a new game started from the title menu.
     /// </summary>
     public abstract class NewGameTest : GameTest
     {
-        protected readonly List<string> Called = new List<string>();
-
         protected NewGameTest()
         {
             PosScript.ClearHintBook();
-            StartAt(Program.TitleScene);
-            Host.RunFrames(2);
-            ClickLabel("New Game");
-            Host.RunFrames(100);
+            StartNewGameFromTitle();
         }
 
         protected static IMoeInterfaceManager Ui { get { return LogicManager.InterfaceManager as IMoeInterfaceManager; } }
-        protected static PosMoeSaveElementsObject Save { get { return (Ui.CustomSaveElements as PosMoeSaveElements).SaveElements; } }
-
-        /// <summary>Registers the named subroutines; each notes its call and returns at once.</summary>
-        protected void Subroutines(params string[] names)
-        {
-            foreach (var name in names)
-                Ui.AddSubroutine(name, new Step(() => { Called.Add(name); Ui.ReturnFromSubroutine(name); }));
-        }
 
         /// <summary>An action that notes its name in Called when triggered.</summary>
-        protected Step Noting(string name)
+        protected DelegateAction Noting(string name)
         {
-            return new Step(() => Called.Add(name)) { Name = name };
-        }
-
-        /// <summary>The rect of the last drawn texture of that name.</summary>
-        protected static Rect Drawn(string texture)
-        {
-            return Host.Screenshot.Last(c => c.Texture == texture).Rect;
-        }
-
-        protected static void ClickDrawn(string texture)
-        {
-            var rect = Drawn(texture);
-            Host.Click(rect.center.x, rect.center.y);
+            return new DelegateAction(() => Called.Add(name)) { Name = name };
         }
 
         protected static float LabelY(string text)
         {
             return Host.Screenshot.First(c => c.Text == text).Rect.y;
-        }
-
-        protected class Step : IAction
-        {
-            readonly System.Action run;
-            public Step(System.Action run) { this.run = run; }
-            public string Name { get; set; }
-            public string ScriptName { get { return Name; } }
-            public void Trigger() { run(); }
         }
     }
 
@@ -106,11 +69,11 @@ namespace Game.Tests
         [Fact]
         public void PKeyOpensThePhoneAndExitOrAClickOutsideClosesIt()
         {
-            Subroutines("Phone_Exit");
+            RegisterSubroutines("Phone_Exit");
             Host.PressKey(KeyCode.P);
             Host.RunFrame();
             Assert.True(Phone.IsOpen());
-            Assert.Equal(new Rect(100, 60, 1080, 600), Drawn("Phone_Interface-Skin"));
+            Assert.Equal(new Rect(100, 60, 1080, 600), Drawn("Phone_Interface-Skin").Rect);
 
             ClickLabel("Exit");
             Assert.False(Phone.IsOpen());
@@ -124,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void MainScreenAppsFollowTheirAvailabilityAndShowAlertBadges()
         {
-            Subroutines("Phone_ContactsUnavailable");
+            RegisterSubroutines("Phone_ContactsUnavailable");
             PosScript.SetGlobalBool("Phone_ContactsAvailable", false);
             OpenApp(Contacts);
             var badges = Host.Screenshot.Where(c => c.Texture == "Phone_Interface-All_CellphoneAlert").Select(c => c.Rect.x);
@@ -135,14 +98,14 @@ namespace Game.Tests
             PosScript.SetGlobalBool("Phone_ContactsAvailable", true);
             OpenApp(Contacts);
             Assert.Contains("Amelia", Labels());
-            Assert.False(Save.contactAlert);
-            Assert.True(Save.browserAlert);
+            Assert.False(SaveElements.contactAlert);
+            Assert.True(SaveElements.browserAlert);
         }
 
         [Fact]
         public void TheKeypadFindsTheContactByItsNumberAndCallsIt()
         {
-            Subroutines("Phone_Call_Amelia");
+            RegisterSubroutines("Phone_Call_Amelia");
             OpenApp(Keypad);
             Dial("555010");
             Assert.Contains("555010", Labels());
@@ -159,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void ContactsAreLookedAtCalledAndTextedAndTheTextButtonOpensTheThread()
         {
-            Subroutines("Phone_Look_Amelia", "Phone_Call_Amelia", "Phone_Text_Amelia");
+            RegisterSubroutines("Phone_Look_Amelia", "Phone_Call_Amelia", "Phone_Text_Amelia");
             OpenApp(Contacts);
             ClickPhone(215, 305);
             ClickPhone(963, 305);
@@ -178,7 +141,7 @@ namespace Game.Tests
         {
             Phone.NewMessage("Amelia", false, "Where are you?", false);
             Phone.NewMessage("Amelia", true, "At the harbour.", false);
-            Assert.True(Save.messageAlert);
+            Assert.True(SaveElements.messageAlert);
 
             OpenApp(Messages);
             Assert.Contains("At the harbour.", Labels());
@@ -197,14 +160,14 @@ namespace Game.Tests
         [Fact]
         public void DossierFoldersComeFromTheHintBookAndItsLastDataPointPromptsTheAnalysis()
         {
-            Subroutines("Analysis_Stranger_Prompt2");
+            RegisterSubroutines("Analysis_Stranger_Prompt2");
             AddStrangerDossier(true);
             Host.RunFrame();
             Assert.Equal(new[] { "Analysis_Stranger_Prompt2" }, Called);
-            Assert.True(Save.dossierAlert);
+            Assert.True(SaveElements.dossierAlert);
             OpenApp(Dossier);
             Assert.Contains("THE STRANGER", Labels());
-            ClickDrawn("Phone_Interface-Dossier_Folder");
+            ClickTexture("Phone_Interface-Dossier_Folder");
             Assert.Contains("A man seen at the harbour.", Labels());
             Assert.Contains("Appearance", Labels());
             Assert.Contains("• Paint on his hands.", Labels());
@@ -224,7 +187,7 @@ namespace Game.Tests
             Assert.DoesNotContain("Old Lighthouse", Labels());
             ClickLabel("Harbour Museum");
             Assert.Contains("The museum by the harbour opens at nine.", Labels());
-            Assert.Contains("Harbour Museum", Save.viewedBrowserTopics);
+            Assert.Contains("Harbour Museum", SaveElements.viewedBrowserTopics);
         }
 
         [Fact]
@@ -235,7 +198,7 @@ namespace Game.Tests
             Assert.Contains("Hints may give the story away. Show them?", Labels());
             Assert.DoesNotContain("Harbour", Labels());
             ClickLabel("OK");
-            Assert.True(Save.hintsEnabled);
+            Assert.True(SaveElements.hintsEnabled);
             ClickLabel("Harbour");
             Assert.Contains("The museum", Labels());
             Assert.Contains("When does the museum open?", Labels());
@@ -244,15 +207,15 @@ namespace Game.Tests
         [Fact]
         public void TheWatcherRaisesAnAlertOnceWhenATopicUnlocks()
         {
-            Save.browserAlert = false;
+            SaveElements.browserAlert = false;
             PosScript.SetGlobalBool("Phone_Browser_OldLighthouse", true);
             Host.RunFrame();
-            Assert.True(Save.browserAlert);
-            Assert.Contains("Old Lighthouse", Save.allBrowserTopics);
+            Assert.True(SaveElements.browserAlert);
+            Assert.Contains("Old Lighthouse", SaveElements.allBrowserTopics);
 
-            Save.browserAlert = false;
+            SaveElements.browserAlert = false;
             Host.RunFrames(2);
-            Assert.False(Save.browserAlert);
+            Assert.False(SaveElements.browserAlert);
         }
 
         [Fact]

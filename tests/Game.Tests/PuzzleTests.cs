@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class PuzzleTests : ScreenTest
+    public class PuzzleTests : GameTest
     {
         /// <summary>Clicks a letter of the code-breaking alphabet (the largest label with that text).</summary>
         static void ClickLetter(char letter)
@@ -45,8 +45,8 @@ namespace Game.Tests
         [Fact]
         public void CodeBreakingTakesCipherKeywordAndLettersThroughBothPhases()
         {
-            StartGame();
-            Scripts("Crypto_Letter_Bad", "Crypto_Letter_Phase1", "Crypto_Letter_Phase2Start", "Crypto_Letter_Phase2", "Crypto_Letter_OnExit");
+            StartNewGameFromTitle();
+            RegisterSubroutines("Crypto_Letter_Bad", "Crypto_Letter_Phase1", "Crypto_Letter_Phase2Start", "Crypto_Letter_Phase2", "Crypto_Letter_OnExit");
             var cryptology = PosMoeCryptology.Create();
             cryptology.Show("Letter");
             Host.RunFrame();
@@ -92,8 +92,8 @@ namespace Game.Tests
         [Fact]
         public void BiblioComputerAsksThePasswordThenListsBooksAndArticles()
         {
-            StartGame();
-            Scripts("BiblioPC_NeedToRequestInfo", "BiblioPC_NeedPassword", "BiblioPC_CorrectPassword", "BiblioPC_RequestMontFroi",
+            StartNewGameFromTitle();
+            RegisterSubroutines("BiblioPC_NeedToRequestInfo", "BiblioPC_NeedPassword", "BiblioPC_CorrectPassword", "BiblioPC_RequestMontFroi",
                 "BiblioPC_CarolineArticle1", "BiblioPC_CarolineArticle2", "BiblioPC_Dismiss");
             PosMoeBiblioPC.Create().Show();
             Host.RunFrame();
@@ -138,8 +138,8 @@ namespace Game.Tests
         [Fact]
         public void MarkhamComputerOpensTheMailOnTheKeypadPin()
         {
-            StartGame();
-            Scripts("MarkhamPC_Keypad", "MarkhamPC_CorrectPin", "MarkhamPC_Inbox", "MarkhamPC_Outbox", "MarkhamPC_Exit");
+            StartNewGameFromTitle();
+            RegisterSubroutines("MarkhamPC_Keypad", "MarkhamPC_CorrectPin", "MarkhamPC_Inbox", "MarkhamPC_Outbox", "MarkhamPC_Exit");
             PosMoeMarkhamPC.Create().Show();
             Host.RunFrame();
 
@@ -165,8 +165,8 @@ namespace Game.Tests
         [Fact]
         public void ReichartComputerOffersPasswordsThenTheUsbKeyAndTheMole()
         {
-            StartGame();
-            Scripts("ReichartPC_Opened", "ReichartPC_NeedPassword", "ReichartPC_GotPassword", "ReichartPC_ViewedEmployees", "ReichartPC_ViewedMole");
+            StartNewGameFromTitle();
+            RegisterSubroutines("ReichartPC_Opened", "ReichartPC_NeedPassword", "ReichartPC_GotPassword", "ReichartPC_ViewedEmployees", "ReichartPC_ViewedMole");
             PosMoeReichartPC.Create().Show();
             Host.RunFrame();
 
@@ -206,7 +206,7 @@ namespace Game.Tests
         [Fact]
         public void TelescopeArrowsMoveTheStoredAnglesAndVerifyTheLocation()
         {
-            StartGame();
+            StartNewGameFromTitle();
             var telescope = new GameObject("Telescope");
             var view = new GameObject("View");
             view.AddComponent<Camera>();
@@ -244,7 +244,7 @@ namespace Game.Tests
         [Fact]
         public void PuzzleBoxLoadsSwapsSavesAndChecksItsPieces()
         {
-            StartGame();
+            StartNewGameFromTitle();
             var box = new GameObject("Puzzlebox").AddComponent<PosMoePuzzleBox>();
             box.Section = new[] { new PosMoePuzzleBoxArray { Slots = new List<string> { "", "", "" }, SlotsCorrect = new List<string> { "1", "2", "3 4" } } };
             Place("PuzzleboxPiece1", 3);
@@ -264,8 +264,8 @@ namespace Game.Tests
         [Fact]
         public void DragPuzzleIsSolvedOnlyWithinTheAllowedError()
         {
-            StartGame();
-            Scripts("Drawer_Solved");
+            StartNewGameFromTitle();
+            RegisterSubroutines("Drawer_Solved");
             var puzzle = new GameObject("Drawer").AddComponent<PosMoeMoveObjectPuzzle>();
             puzzle.lowerRightPoint = new Vector3(10f, 0f, 0f);
             puzzle.upperLeftPoint = new Vector3(0f, 10f, 0f);
@@ -298,7 +298,7 @@ namespace Game.Tests
         [Fact]
         public void SkullAndBoneArrayLoadsSwapsSavesAndChecks()
         {
-            StartGame();
+            StartNewGameFromTitle();
             var puzzle = new GameObject("SkullBonePuzzle").AddComponent<ArrayTest>();
             puzzle.skullSlots = new List<string>(new string[14]);
             puzzle.boneSlots = new List<string>(new string[3]);
@@ -324,7 +324,7 @@ namespace Game.Tests
         [Fact]
         public void BookArrayLoadsUpdatesSavesAndChecks()
         {
-            StartGame();
+            StartNewGameFromTitle();
             var shelf = new GameObject("Bookshelf").AddComponent<BooksnakeArray>();
             shelf.bookSlots = new List<string>(new string[7]);
             shelf.bookSlotsCorrect = new List<string>(shelf.correctCombinationBooks1.Split(' '));

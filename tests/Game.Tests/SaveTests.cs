@@ -51,11 +51,6 @@ namespace Game.Tests
             Host.RunFrames(90);
         }
 
-        static PosMoeSaveElementsObject SaveElements
-        {
-            get { return ((PosMoeSaveElements)LogicManager.InterfaceManager.CustomSaveElements).SaveElements; }
-        }
-
         [Fact]
         public void ASavedGameIsListedAndLoadsBackWithItsSceneStateThenIsDeleted()
         {
@@ -196,8 +191,7 @@ namespace Game.Tests
             // The next run.
             Host.Reset();
             Host.Init(Path.Combine(RepositoryRoot, "Resources"), DataPath);
-            StartAt(Program.TitleScene);
-            Host.RunFrames(2);
+            OpenTitleMenu();
 
             Assert.Equal(4, QualitySettings.antiAliasing);
             Assert.Contains("Nouvelle partie", Labels());

@@ -35,11 +35,6 @@ namespace Game.Tests
             return animation;
         }
 
-        static DrawCall Drawn(string texture)
-        {
-            return Host.Screenshot.FirstOrDefault(c => c.Texture == texture);
-        }
-
         [Fact]
         public void CharacterPropertiesTurnsTheEyesToItsCubeBlinksAndPlaysItsMotionGroup()
         {
@@ -489,8 +484,7 @@ namespace Game.Tests
                 }
                 File.WriteAllText(Path.Combine(copy, "BugReport", "BugReportServer.xml"), "<BugReportServer Url=\"" + server.Urls.First() + "/\" />");
                 Host.Init(copy, DataPath);
-                StartAt(Program.TitleScene);
-                Host.RunFrames(2);
+                OpenTitleMenu();
                 for (int report = 1; report <= 2; report++)
                 {
                     Debug.Log("Report " + report + " follows.");
@@ -529,8 +523,7 @@ namespace Game.Tests
             setenv("POS_CLOUD_SAVE_DIR", cloud, 1);
             try
             {
-                StartAt(Program.TitleScene);
-                Host.RunFrames(2);
+                OpenTitleMenu();
                 StartAt("Start");
                 Host.RunFrames(2);
                 SaveGame.SetSaveGameType(new PosSaveGameCloud());

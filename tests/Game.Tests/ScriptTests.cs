@@ -59,8 +59,7 @@ namespace Game.Tests
         /// </summary>
         static void NewGame(Action build = null)
         {
-            StartAt(Program.TitleScene);
-            Host.RunFrames(2);
+            OpenTitleMenu();
             Host.SceneBuilder = name =>
             {
                 if (name != "Start")
@@ -82,8 +81,7 @@ namespace Game.Tests
                 posScript.VisualScriptUuid = "ScriptTestsLab";
                 script.SetActive(true);
             };
-            ClickLabel("New Game");
-            Host.RunFrames(100);
+            ClickNewGame();
         }
 
         static GameObject Box(string name, Vector3 position)
@@ -491,8 +489,7 @@ namespace Game.Tests
             Assert.Contains("ActionWheelCenter", Textures());
             Assert.Contains("ActionWheelInventoryOff", Textures());
 
-            var icon = Host.Screenshot.Last(c => c.Texture == "ActionWheelAnalyzeOff").Rect;
-            Host.Click(icon.center.x, icon.center.y);
+            ClickTexture("ActionWheelAnalyzeOff");
             Assert.Equal(1, triggered);
             Assert.DoesNotContain("ActionWheelCenter", Textures());
         }
@@ -563,7 +560,7 @@ namespace Game.Tests
         {
             NewGame(() => Box("Door", new Vector3(0f, -1.5f, 5f)).AddComponent<HoverGameObject>().SubroutineName = "Lab_OpenDoor");
             var calls = new List<string>();
-            LogicManager.InterfaceManager.AddSubroutine("Lab_OpenDoor", new Subroutine(() => calls.Add("open")));
+            LogicManager.InterfaceManager.AddSubroutine("Lab_OpenDoor", new DelegateAction(() => calls.Add("open")));
             ClickOn("Door");
             Assert.Equal(new[] { "open" }, calls);
         }
@@ -613,7 +610,7 @@ namespace Game.Tests
                 Box("David", Vector3.zero).tag = "Player";
             });
             int calls = 0;
-            LogicManager.InterfaceManager.AddSubroutine("Lab_Zone", new Subroutine(() => calls++));
+            LogicManager.InterfaceManager.AddSubroutine("Lab_Zone", new DelegateAction(() => calls++));
             Physics.Meet(GameObject.Find("Cat").collider, GameObject.Find("Zone").collider);
             Assert.Equal(0, calls);
             Physics.Meet(GameObject.Find("David").collider, GameObject.Find("Zone").collider);
@@ -640,18 +637,8 @@ namespace Game.Tests
         {
             NewGame();
             bool returned = false;
-            LogicManager.InterfaceManager.CallSubroutine("Phone_Call_Amelia", new Subroutine(() => returned = true));
+            LogicManager.InterfaceManager.CallSubroutine("Phone_Call_Amelia", new DelegateAction(() => returned = true));
             Assert.True(returned);
-        }
-
-        /// <summary>A subroutine as a diagram registers it.</summary>
-        class Subroutine : IAction
-        {
-            readonly Action run;
-            public Subroutine(Action run) { this.run = run; }
-            public string Name { get { return "Subroutine"; } }
-            public string ScriptName { get { return Name; } }
-            public void Trigger() { run(); }
         }
     }
 }

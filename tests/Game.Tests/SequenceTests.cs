@@ -44,10 +44,7 @@ namespace Game.Tests
         /// <summary>Starts a new game from the title menu and makes a sequence in its level.</summary>
         static Sequence NewGame(string sequence)
         {
-            StartAt(Program.TitleScene);
-            Host.RunFrames(2);
-            ClickLabel("New Game");
-            Host.RunFrames(100);
+            StartNewGameFromTitle();
             return Sequence.AddSequence(sequence, 1, TimeSpan.Zero);
         }
 

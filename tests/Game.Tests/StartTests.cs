@@ -9,8 +9,7 @@ namespace Game.Tests
         [Fact]
         public void TheTitleSceneBuildsTheInterfaceAndNewGameLoadsTheStartLevel()
         {
-            StartAt(Program.TitleScene);
-            Host.RunFrames(2);
+            OpenTitleMenu();
 
             var ui = LogicManager.InterfaceManager as Phoenix.Ui.Moe.InterfaceManager;
             Assert.NotNull(ui);
@@ -26,8 +25,7 @@ namespace Game.Tests
             Assert.IsType<PosMoeCellphone>(ui.Cellphone);
             Assert.Same(ui, Phoenix.Config.GameSetup.Instance.CreateInterfaceManager());
 
-            ClickLabel("New Game");
-            Host.RunFrames(100);
+            ClickNewGame();
 
             Assert.Equal("Start", Application.loadedLevelName);
             Assert.Equal("Start", PosScript.GetGlobalString("CurrentScene", null));
