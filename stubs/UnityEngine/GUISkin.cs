@@ -31,44 +31,44 @@ namespace UnityEngine
         public GUIStyle[] customStyles = new GUIStyle[0];
         public GUISettings settings = new GUISettings();
 
-        static GUIStyle Style(string name, int pad, Color text)
+        static GUIStyle Style(string name, int pad)
         {
-            return new GUIStyle { name = name, padding = new RectOffset(pad, pad, pad, pad), normal = new GUIStyleState { textColor = text } };
+            return new GUIStyle { name = name, padding = new RectOffset(pad, pad, pad, pad), normal = new GUIStyleState { textColor = Color.white } };
         }
 
         internal static GUISkin CreateDefault()
         {
             var s = new GUISkin { name = "GameSkin" };
-            s.box = Style("box", 4, Color.white);
-            s.button = Style("button", 4, Color.white);
+            s.box = Style("box", 4);
+            s.button = Style("button", 4);
             s.button.alignment = TextAnchor.MiddleCenter;
-            s.toggle = Style("toggle", 2, Color.white);
-            s.label = Style("label", 2, Color.white);
+            s.toggle = Style("toggle", 2);
+            s.label = Style("label", 2);
             s.label.wordWrap = true;
-            s.textField = Style("textfield", 3, Color.white);
-            s.textArea = Style("textarea", 3, Color.white);
+            s.textField = Style("textfield", 3);
+            s.textArea = Style("textarea", 3);
             s.textArea.wordWrap = true;
-            s.window = Style("window", 8, Color.white);
-            s.horizontalSlider = Style("horizontalslider", 0, Color.white);
+            s.window = Style("window", 8);
+            s.horizontalSlider = Style("horizontalslider", 0);
             s.horizontalSlider.fixedHeight = 12f;
-            s.horizontalSliderThumb = Style("horizontalsliderthumb", 0, Color.white);
+            s.horizontalSliderThumb = Style("horizontalsliderthumb", 0);
             s.horizontalSliderThumb.fixedWidth = 10f;
             s.horizontalSliderThumb.fixedHeight = 12f;
-            s.verticalSlider = Style("verticalslider", 0, Color.white);
-            s.verticalSliderThumb = Style("verticalsliderthumb", 0, Color.white);
-            s.horizontalScrollbar = Style("horizontalscrollbar", 0, Color.white);
+            s.verticalSlider = Style("verticalslider", 0);
+            s.verticalSliderThumb = Style("verticalsliderthumb", 0);
+            s.horizontalScrollbar = Style("horizontalscrollbar", 0);
             s.horizontalScrollbar.fixedHeight = 15f;
-            s.horizontalScrollbarThumb = Style("horizontalscrollbarthumb", 0, Color.white);
+            s.horizontalScrollbarThumb = Style("horizontalscrollbarthumb", 0);
             s.horizontalScrollbarThumb.fixedHeight = 13f;
-            s.horizontalScrollbarLeftButton = Style("horizontalscrollbarleftbutton", 0, Color.white);
-            s.horizontalScrollbarRightButton = Style("horizontalscrollbarrightbutton", 0, Color.white);
-            s.verticalScrollbar = Style("verticalscrollbar", 0, Color.white);
+            s.horizontalScrollbarLeftButton = Style("horizontalscrollbarleftbutton", 0);
+            s.horizontalScrollbarRightButton = Style("horizontalscrollbarrightbutton", 0);
+            s.verticalScrollbar = Style("verticalscrollbar", 0);
             s.verticalScrollbar.fixedWidth = 15f;
-            s.verticalScrollbarThumb = Style("verticalscrollbarthumb", 0, Color.white);
+            s.verticalScrollbarThumb = Style("verticalscrollbarthumb", 0);
             s.verticalScrollbarThumb.fixedWidth = 13f;
-            s.verticalScrollbarUpButton = Style("verticalscrollbarupbutton", 0, Color.white);
-            s.verticalScrollbarDownButton = Style("verticalscrollbardownbutton", 0, Color.white);
-            s.scrollView = Style("scrollview", 0, Color.white);
+            s.verticalScrollbarUpButton = Style("verticalscrollbarupbutton", 0);
+            s.verticalScrollbarDownButton = Style("verticalscrollbardownbutton", 0);
+            s.scrollView = Style("scrollview", 0);
             return s;
         }
 

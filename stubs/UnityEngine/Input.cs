@@ -148,10 +148,6 @@ namespace UnityEngine
             return m;
         }
 
-        internal static void EndFrame()
-        {
-        }
-
         /// <summary>The OnGUI events of this frame: a Layout before each input event, then Layout and Repaint.</summary>
         internal static IEnumerable<Event> FrameEvents()
         {

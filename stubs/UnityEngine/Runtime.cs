@@ -293,7 +293,6 @@ namespace UnityEngine
             if (pendingLevel != null)
                 LoadLevelNow();
             ProcessDestroys();
-            Input.EndFrame();
         }
 
         /// <summary>FixedUpdate runs once for each fixed step (Time.fixedDeltaTime of game time) the frame has passed, before Update.</summary>
@@ -532,7 +531,7 @@ namespace UnityEngine
         {
             foreach (var pair in destroys.ToArray())
             {
-                if (pair.Value > Time.time && pair.Value > 0f && pair.Value - Time.time > 1e-6f)
+                if (pair.Value - Time.time > 1e-6f)
                     continue;
                 destroys.Remove(pair);
                 if (!pair.Key.destroyed)
