@@ -1,6 +1,7 @@
 // The host's part of the engine (what the Unity player does for the game): it sets the Resources
 // folder and data path, builds the scenes (which are not written: the title scene holds the start
-// component, any other level is an empty scene with a camera and the scene script host), runs the
+// component, any other level is an empty scene with a camera and the scene script host, faded in
+// when it was loaded behind a fade to black, as a level's opening does), runs the
 // frames and passes on typed input, one command a line:
 //   frames N | move X Y | down | up | click X Y | key NAME | type TEXT | screen | quit
 // Positions are in GUI space (pixels from the top left). KEY is a key name (Escape, F5, p, ...),
@@ -86,6 +87,11 @@ public static class Program
             posScript.VisualScriptName = level;
             posScript.VisualScriptUuid = LevelDiagramUuid;
             script.SetActive(true);
+            // The opening of a level fades it in (FadeSceneEvent in the game's scenes) when it
+            // was loaded behind a fade to black (New Game, Load), which may end a frame after the load.
+            var fader = Phoenix.LogicManager.LogicManager.InterfaceManager.ScreenFader;
+            if (!fader.IsFadedIn())
+                fader.FadeIn();
         }
     }
 

@@ -92,12 +92,13 @@ namespace Game.Tests
         public void TheDrawerWindowListsSelectsAndCombinesThroughIInventoryWindow()
         {
             ((MonoBehaviour)Ui.InventoryWindow).enabled = false;
+            PosScript.AddItem("DataKey");
             IInventoryWindow drawer = PosMoeInventoryWindowBackup.Create();
             drawer.SetCombineAction(Item("Photo"), Item("Letter"), Item("DataKey"), Noting("combined"));
             Host.RunFrame();
             ClickTexture("inv_pane_bottom");
             Host.RunFrames(20);
-            Assert.True(Drawn("InventoryPhoto").Rect.y < Drawn("InventoryLetter").Rect.y);
+            Assert.True(Drawn("InventoryDataKey").Rect.y < Drawn("InventoryPhoto").Rect.y && Drawn("InventoryPhoto").Rect.y < Drawn("InventoryLetter").Rect.y);
             ClickTexture("InventoryLetter");
             ClickTexture("inv_pane_select_off");
             Assert.Equal("Letter", PosScript.CurrentItem);

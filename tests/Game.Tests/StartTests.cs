@@ -24,11 +24,15 @@ namespace Game.Tests
             Assert.IsType<PosMoeActionWheel>(ui.ActionWheel);
             Assert.IsType<PosMoeCellphone>(ui.Cellphone);
             Assert.Same(ui, Phoenix.Config.GameSetup.Instance.CreateInterfaceManager());
+            Assert.DoesNotContain(Host.Screenshot, c => c.Texture != null && c.Texture.StartsWith("MainHUD_"));
 
             ClickNewGame();
+            Host.RunFrames(30);
 
             Assert.Equal("Start", Application.loadedLevelName);
             Assert.Equal("Start", PosScript.GetGlobalString("CurrentScene", null));
+            Assert.DoesNotContain(Host.Screenshot, c => c.Depth == -4);
+            Assert.Contains(Host.Screenshot, c => c.Texture == "MainHUD_BG_Top");
         }
     }
 }
