@@ -584,9 +584,10 @@ public class AnimEvent : GameEvent
 				if (clipArgument15)
 					animationClipName = PosScript.GlobalContext.Get<string>("EventArg15");
 
-				// Needs a valid currentObj; if the object could not be found, this dereferences
-				// null. A name that is not found leaves animationClip null, and nothing plays.
-				animationClip = currentObj.animation.GetClip(animationClipName);
+				// Needs a valid currentObj; if the object could not be found, the clip is left
+				// as it was. A name that is not found leaves animationClip null, and nothing plays.
+				if (currentObj != null)
+					animationClip = currentObj.animation.GetClip(animationClipName);
 			}
 
 			// assigns object to anim.
