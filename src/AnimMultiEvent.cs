@@ -226,7 +226,8 @@ public class AnimMultiEvent : GameEvent
                 if (!AnimationGroup[x].clipArgument.ToString().Equals("None"))
                 {
                     AnimationGroup[x].animationClipName = PosScript.GlobalContext.Get<string>(AnimationGroup[x].clipArgument.ToString());
-                    AnimationGroup[x].animationClip = AnimationGroup[x].obj.animation.GetClip(AnimationGroup[x].animationClipName);
+                    if (AnimationGroup[x].obj)
+                        AnimationGroup[x].animationClip = AnimationGroup[x].obj.animation.GetClip(AnimationGroup[x].animationClipName);
                 }
                 //set the animation speed
                 if (AnimationGroup[x].obj && AnimationGroup[x].animationClip != null)
@@ -363,7 +364,7 @@ public class AnimMultiEvent : GameEvent
                 //check to see if it's hold
                 if (AnimationGroup[x].holdAnimation == true)
                 {
-                    return;
+                    continue;
                 }
                 //if we are just stopping play and object that was animated
                 if (AnimationGroup[x].obj)
