@@ -73,7 +73,10 @@ public class AutoWalkEvent : GameEvent {
 			{
 				obj = PosGuiLayers.FindPlayer();
 			}
-			distanceToDestination = Vector3.Distance(obj.transform.position, destination.transform.position);
+			if(!destination){
+				destination = GameObject.Find(destinationName);
+			}
+			distanceToDestination = destination ? Vector3.Distance(obj.transform.position, destination.transform.position) : 0f;
 			//if object isn't already at the destination
 			//set his pathfinding destination
 			if(distanceToDestination > 0.1f){
@@ -178,7 +181,7 @@ public class AutoWalkEvent : GameEvent {
 					obj.GetComponent<CharacterProperties>().currentLocomotionGroup = "MotionGroup1";
 				}
 			}
-			if(done){
+			if(done && destination){
 				//If he's not close enough to the destination for some reason, let's teleport him
 				distanceToDestination = Vector3.Distance(obj.transform.position,destination.transform.position);
 				if(distanceToDestination > 0.1f && obj && destination){
