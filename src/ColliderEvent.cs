@@ -20,8 +20,8 @@ public class ColliderEvent : GameEvent {
 	
 	public void Start () {
 		if(!muteEvent){
-			// Runs a name lookup at startup, which replaces any object assigned in the inspector.
-			if (colliderObjectName != null){
+			// Runs a name lookup at startup when no object is assigned in the inspector.
+			if (!colliderObject && !string.IsNullOrEmpty(colliderObjectName)){
 				colliderObject = GameObject.Find(colliderObjectName);
 			}
 		}
