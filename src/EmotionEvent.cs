@@ -56,6 +56,7 @@ public class EmotionEvent : GameEvent {
 		float mouthAnimWeight = 0;
 		
 		currentTime = 0;
+		skipping = false;
 		// Duration in seconds from the millisecond and second parts; e.g. 2 s 500 ms gives 2.5.
 		// Minutes and above are ignored.
 		totalTime = duration.Milliseconds;
