@@ -53,8 +53,8 @@ public class EyesEvent : GameEvent
 	/// </summary>
 	public void instantiateClip(string clipName)
 	{
-        // The resource is loaded only when no scene object with that name exists.
-        if (GameObject.Find("Generic@FacialEyes") == null)
+        // The resource is loaded when no scene object with that name exists, or when this event has not loaded it yet.
+        if (GameObject.Find("Generic@FacialEyes") == null || facialPrefab == null)
         {
             facialPrefab = Resources.Load("Animations/Generic@FacialEyes") as GameObject;
             facialPrefab.name = "Generic@FacialEyes";
