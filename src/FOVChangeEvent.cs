@@ -60,7 +60,7 @@ public class FOVChangeEvent : GameEvent
         // So first convert the time to a form that can be used.
         // This requires taking the milliseconds (thousandths of a second) and converting to one number (in seconds)
         // and then dealing the seconds (units and tens of seconds) separately
-        totalTime = totalTime / 1000.0f + duration.Seconds;  // This will give the duration of the event in seconds. (e.g "0.100" = 0.1 secs, or "59.415" = 59.415 seconds)
+        totalTime = totalTime / 1000.0f + (int)duration.TotalSeconds;  // This will give the duration of the event in seconds. (e.g "0.100" = 0.1 secs, or "59.415" = 59.415 seconds)
 
 
         if (!muteEvent)
