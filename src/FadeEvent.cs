@@ -27,7 +27,7 @@ public class FadeEvent : GameEvent
 	{	// Called when any properties are changed in the editor, but not while running
 		// Stores the materials, textures and alphas whenever the editor changes the target, so
 		// that Play can restore them.
-		if (obj!=null && obj.name!=objName) { objName = obj.name; mat1 = obj.renderer.materials[0]; mat2 = obj.renderer.materials[1]; tex1 = obj.renderer.material.mainTexture; tex2 = obj.renderer.material.mainTexture; alpha1 = obj.renderer.materials[0].color.a; alpha2 = obj.renderer.materials[1].color.a;}
+		if (obj!=null && obj.name!=objName) { objName = obj.name; mat1 = obj.renderer.materials[0]; mat2 = obj.renderer.materials[1]; tex1 = obj.renderer.materials[0].mainTexture; tex2 = obj.renderer.materials[1].mainTexture; alpha1 = obj.renderer.materials[0].color.a; alpha2 = obj.renderer.materials[1].color.a;}
 	}
 	
 	public void Start()
@@ -297,7 +297,7 @@ public class FadeEvent : GameEvent
 				{ obj.renderer.materials[0].color = tempColor; obj.renderer.materials[1].color = tempColor2; }
 			// After the first branch the alphas are 0 and 1, so this branch cannot also run.
 			if (obj.renderer.materials[0].color.a > obj.renderer.materials[1].color.a)
-				{ obj.renderer.materials[0].color = tempColor2; obj.renderer.materials[1].color = tempColor; }
+				{ tempColor.a = 1.0f; tempColor2.a = 0.0f; obj.renderer.materials[0].color = tempColor; obj.renderer.materials[1].color = tempColor2; }
 			
 			// Stores the alphas so that the next Play starts from this state.
 			alpha1 = obj.renderer.materials[0].color.a; alpha2 = obj.renderer.materials[1].color.a;
