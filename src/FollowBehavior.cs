@@ -86,12 +86,13 @@ public class FollowBehavior : MonoBehaviour {
 			Debug.Log("Stopped moving");
             // Clearing the flag first means the slow-down branch above will not scale the speed
             // down a second time.
+            bool wasSpeedIncreased = speedIncreased;
             speedIncreased = false;
 			stoppedMoving = true;
             xaitMoveComponent.SetNewTarget(transform.position);
 			
-            // The boost is undone here only while MaxSpeed is above 20.
-            if (xaitMoveComponent.MaxSpeed > 20)
+            // The boost is undone here only while it is active.
+            if (wasSpeedIncreased)
             {
                 xaitMoveComponent.MaxSpeed = xaitMoveComponent.MaxSpeed * 0.05f;
                 xaitMoveComponent.MaxAcceleration = xaitMoveComponent.MaxAcceleration * 0.05f;
