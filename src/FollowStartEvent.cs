@@ -39,9 +39,12 @@ public class FollowStartEvent : GameEvent
 				obj = GameObject.Find(objName);
 			
 						
-			// Only obj is looked up again at this point. followTarget must already be set, or
-			// reading its transform throws.
-			if (obj && obj.GetComponent<FollowBehavior>() != null)
+			if (!followTarget && followTargetName != null && GameObject.Find(followTargetName) != null)
+				followTarget = GameObject.Find(followTargetName);
+			
+			// Both obj and followTarget are looked up again at this point. The target is only
+			// assigned once followTarget has been found.
+			if (obj && followTarget && obj.GetComponent<FollowBehavior>() != null)
 			{
                 obj.GetComponent<FollowBehavior>().targetObject = followTarget.transform;
             }
