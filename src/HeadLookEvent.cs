@@ -91,7 +91,7 @@ private float totalTime = 0.0f;
 				}
 				
 				
-				if (clipName != null)
+				if (clipName != null && obj)
 				{		
 					if (obj && obj.animation.GetClip(clipName) == null)
 					{
@@ -100,7 +100,7 @@ private float totalTime = 0.0f;
 					}
 				
 
-					// Throws if obj is still null, since this check has no obj guard.
+					// obj is non-null here, guarded by the check above.
 					if (obj.animation.GetClip(clipName) != null)
 					{
 						obj.animation[clipName].layer = 60;
