@@ -157,8 +157,8 @@ public class HeadTurnEvent : GameEvent {
 		
 		if (!muteEvent)
 		{
-			// A cached object with the same name as obj is dropped so it is found again.
-			if (currentObj && obj && currentObj.name.Equals(obj.name))
+			// A cached object other than obj is dropped so obj is used instead.
+			if (currentObj && obj && currentObj != obj)
 			{
 				currentObj = null;
 			}
@@ -175,10 +175,10 @@ public class HeadTurnEvent : GameEvent {
 			
 			// An optional per-character prefix picks a variant asset, for example
 			// Generic@Script_<prefix>_TalkHead_HeadTurnTilt.
+			currentHeadTurnPrefix = "";
 			if (currentObj && currentObj.GetComponent<CharacterProperties>() && currentObj.GetComponent<CharacterProperties>().headTurnPrefix != "")
 			{
-				// The prefix is never reset, so a later character without one keeps the previous
-				// value.
+				// The prefix is reset on each Play, so a later character without one uses no prefix.
 				currentHeadTurnPrefix = "_"+currentObj.GetComponent<CharacterProperties>().headTurnPrefix;
 			}
 				
