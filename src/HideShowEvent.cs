@@ -91,15 +91,15 @@ public class HideShowEvent : GameEvent {
 				obj = GameObject.Find(objName);
 			}
 			
-			// Requires obj and a Renderer; if both hide and show are set, the object ends up
-			// shown.
-			if (obj.GetComponent<Renderer>().enabled && hideObject)
+			// Without obj or a Renderer nothing changes; if both hide and show are set, the
+			// object ends up shown.
+			if (obj && obj.GetComponent<Renderer>() && obj.GetComponent<Renderer>().enabled && hideObject)
 			{
 			
 				obj.GetComponent<Renderer>().enabled = false;
 			}
 			
-			if (!obj.GetComponent<Renderer>().enabled && showObject)
+			if (obj && obj.GetComponent<Renderer>() && !obj.GetComponent<Renderer>().enabled && showObject)
 			{
 			
 				obj.GetComponent<Renderer>().enabled = true;
