@@ -83,7 +83,8 @@ public class MountEvent : GameEvent
             }
             if (!parentObjArgument.ToString().Equals("None"))
             {
-                parentObj = GameObject.Find(PosScript.GlobalContext.Get<string>(parentObjArgument.ToString())).transform;
+                GameObject parentArgObj = GameObject.Find(PosScript.GlobalContext.Get<string>(parentObjArgument.ToString()));
+                parentObj = parentArgObj != null ? parentArgObj.transform : null;
             }
 
             if (!mountPointArgument.ToString().Equals("None"))
