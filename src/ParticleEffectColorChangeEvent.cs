@@ -95,7 +95,10 @@ public class ParticleEffectColorChangeEvent : GameEvent
            
             // startColor applies to particles emitted from now on. Particles already alive keep
             // their colour.
-            obj.GetComponent<ParticleSystem>().startColor = newColor;
+            if (obj)
+            {
+                obj.GetComponent<ParticleSystem>().startColor = newColor;
+            }
         }
 			
         base.Play();
