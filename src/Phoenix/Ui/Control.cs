@@ -41,6 +41,10 @@ namespace Phoenix.Ui
                 {
                     this.ChangeBounds(value);
                 }
+                else
+                {
+                    this.bounds = value;
+                }
             }
         }
 
