@@ -299,16 +299,19 @@ namespace Phoenix.Ui
         public virtual void Draw(Vector3 inputMousePos, bool isHover, bool isActive, string hoverText)
         {
             // Active takes priority over hover, and each state falls back to the normal texture
-            // when its own texture is missing. Every state is read here even when it is not drawn,
-            // which also advances its timer.
+            // when its own texture is missing. Each state is read at most once, since every read
+            // also advances its timer.
             var tex = this.Normal;
-            if (isActive && this.Active != null)
+            var sizeTex = tex;
+            var activeTex = isActive ? this.Active : null;
+            var hoverTex = isHover && activeTex == null ? this.Hover : null;
+            if (activeTex != null)
             {
-                tex = this.Active;
+                tex = activeTex;
             }
-            else if (isHover && this.Hover != null)
+            else if (hoverTex != null)
             {
-                tex = this.Hover;
+                tex = hoverTex;
             }
 
             if (tex == null)
@@ -318,7 +321,7 @@ namespace Phoenix.Ui
             float scale = PosUiFitter.GetScaleFactor();
             // Converts from screen coordinates (origin bottom-left) to GUI coordinates (origin
             // top-left).
-            var rect = DrawRectForPosition(new Vector2(inputMousePos.x, Screen.height - inputMousePos.y));
+            var rect = DrawRectForPosition(new Vector2(inputMousePos.x, Screen.height - inputMousePos.y), sizeTex != null ? sizeTex : tex);
 
             GUI.DrawTexture(rect, tex);
 
@@ -349,16 +352,22 @@ namespace Phoenix.Ui
 
         public virtual Rect DrawRectForPosition(Vector2 mp)
         {
+            return DrawRectForPosition(mp, this.Normal);
+        }
+
+        Rect DrawRectForPosition(Vector2 mp, Texture2D sizeTex)
+        {
             var scale = PosUiFitter.GetScaleFactor();
             // The hotspot is in unscaled texture pixels, so it is scaled before being subtracted;
-            // the size also comes from the normal texture in every state.
+            // the size also comes from the normal texture in every state, or from the drawn
+            // texture when the normal one is missing.
             var trueHotSpot = new Vector2(this.HotSpot.x * scale, this.HotSpot.y * scale);
 
             return new Rect(
                 mp.x - trueHotSpot.x,
                 mp.y - (trueHotSpot.y),
-                this.Normal.width * scale,
-                this.Normal.height * scale);
+                sizeTex.width * scale,
+                sizeTex.height * scale);
         }
 
         public void Dispose()
