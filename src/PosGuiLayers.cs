@@ -515,8 +515,9 @@ public class PosGuiLayers
         Texture2D screenCapture = new Texture2D(Screen.width, Screen.height);
         screenCapture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         screenCapture.Apply();
-        screenCapture = ScaleTexture(screenCapture, (int)(Screen.width * size), (int)(Screen.height * size));
-        return screenCapture;
+        Texture2D scaledCapture = ScaleTexture(screenCapture, (int)(Screen.width * size), (int)(Screen.height * size));
+        Object.Destroy(screenCapture);
+        return scaledCapture;
     }
 
     public static void TakeThumbnailedScreenshot(string screenshotPath, float size)
@@ -622,13 +623,17 @@ public class PosGuiLayers
     public static Texture2D LoadThumbnailedScreenshot(Stream stream)
     {
         // Stream.Read may return fewer bytes than asked, so reading loops until Length bytes
-        // arrive; a stream that ends early returns 0 and loops forever.
+        // arrive; a stream that ends early returns 0 and stops the loop with the bytes read so far.
         int startIndex = 0;
         int remaining = (int)stream.Length;
         byte[] pngBytes = new byte[stream.Length];
         while (remaining != 0)
         {
             int currentRead = stream.Read(pngBytes, startIndex, remaining);
+            if (currentRead == 0)
+            {
+                break;
+            }
             startIndex += currentRead;
             remaining -= currentRead;
         }
@@ -823,8 +828,8 @@ public class PosGuiLayers
             return val;
         }
 
-        float minDiff = Mathf.Abs(val - min);
-        float maxDiff = Mathf.Abs(valPrime - maxPrime);
+        float minDiff = Mathf.Abs(Mathf.DeltaAngle(val, min));
+        float maxDiff = Mathf.Abs(Mathf.DeltaAngle(val, max));
 
         if (minDiff < maxDiff)
         {
