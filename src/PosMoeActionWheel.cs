@@ -46,6 +46,7 @@ public class PosMoeActionWheel : MonoBehaviour, IDisposable, IActionWheel
     List<Rect> actionPositions;
     List<GUIStyle> actionStyles;
     List<double> actionAngles;
+    List<IAction> actionTargets;
     bool newActionAdded;
     bool isPerson;
 
@@ -210,6 +211,7 @@ public class PosMoeActionWheel : MonoBehaviour, IDisposable, IActionWheel
                 actionPositions = new List<Rect>();
                 actionStyles = new List<GUIStyle>();
                 actionAngles = new List<double>();
+                actionTargets = new List<IAction>();
                 
                 for (int i = 0; i < actions.Count; i++)
                 {
@@ -286,6 +288,7 @@ public class PosMoeActionWheel : MonoBehaviour, IDisposable, IActionWheel
                     actionPositions.Add(bmpPos);
                     actionStyles.Add(style);
                     actionAngles.Add(angle);
+                    actionTargets.Add(action);
                 }
 
                 newActionAdded = false;
@@ -334,7 +337,7 @@ public class PosMoeActionWheel : MonoBehaviour, IDisposable, IActionWheel
                         {
                             // The action is only remembered here and triggered after the loop, so
                             // all icons are still drawn during this pass.
-                            clickedAction = actions[i];
+                            clickedAction = actionTargets[i];
                             e.Use();
                         }
                         
