@@ -410,7 +410,7 @@ public class PosMoeCellphone : MonoBehaviour, ICellphone {
 					cellphoneContact.textSubroutineName = PosXml.ReadParameter(childElement, "TextSubroutineName");
 					string iconName = PosXml.ReadParameter(childElement, "Icon");
 					if(iconName == null) {
-						cellphoneContact.icon = contactsIconPlaceholder;
+						cellphoneContact.icon = LoadTexture("Contacts_ContactIcon_Placeholder");
 					} else {
 						cellphoneContact.icon = LoadTexture("Contacts_ContactIcon_" + iconName);
 					}
