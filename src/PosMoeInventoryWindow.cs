@@ -586,10 +586,11 @@ public class PosMoeInventoryWindow : MonoBehaviour, IInventoryWindow
                     // Right clicks are for "Look", the default action.
                     if(rightClickUp && rightClickHandledByCursorManager)
                     {
-                        // A right click runs the look action even when the item has no look entry,
-                        // for example in normal mode. In that case the indexer throws
-                        // KeyNotFoundException.
-                        this.lookActionMap[name].Trigger();
+                        // A right click runs the look action in any mode, for example in normal
+                        // mode, when the item has a look entry; otherwise it does nothing.
+                        IAction lookAction;
+                        if (this.lookActionMap.TryGetValue(name, out lookAction))
+                            lookAction.Trigger();
                     }
                     else
                     {
@@ -847,9 +848,12 @@ public class PosMoeInventoryWindow : MonoBehaviour, IInventoryWindow
             }
         }
 
-        // An existing rule keeps its key even when combineAction is null. It still counts as a
-        // match when combining, and triggering it then throws a NullReferenceException.
-        if(combineDuo != null)
+        // A null combineAction removes an existing rule, so it no longer matches when combining.
+        if(combineDuo != null && combineAction == null)
+        {
+            this.combineActionMap.Remove(combineDuo);
+        }
+        else if(combineDuo != null)
         {
             this.combineActionMap[combineDuo] = combineAction;
         }

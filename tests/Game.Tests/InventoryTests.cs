@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Phoenix.Gameplay;
 using Phoenix.Ui;
@@ -47,13 +48,20 @@ namespace Game.Tests
         public void LookAndHandModesRunTheClickedItemsActions()
         {
             Ui.InventoryWindow.SetItemActions(Item("Letter"), Noting("look"), Noting("hand"));
+            var thrown = new List<string>();
+            Host.Log = (message, trace, type) => { if (type == LogType.Exception) thrown.Add(message); };
             ClickTab();
+            // A right click looks at an item in any mode; the photo has nothing to look at.
+            foreach (var item in new[] { "InventoryPhoto", "InventoryLetter" })
+                Host.Click(Drawn(item).Rect.x + 1, Drawn(item).Rect.y + 1, 1);
+            Assert.Empty(thrown);
+            Assert.Equal(new[] { "look" }, Called);
             ClickTexture("inv_pane_examine_off");
             ClickTexture("InventoryPhoto");
             ClickTexture("InventoryLetter");
             ClickTexture("inv_pane_inspect_off");
             ClickTexture("InventoryLetter");
-            Assert.Equal(new[] { "look", "hand" }, Called);
+            Assert.Equal(new[] { "look", "look", "hand" }, Called);
             Assert.Null(PosScript.CurrentItem);
         }
 
