@@ -350,21 +350,23 @@ public class PosMoeInventoryWindowBackup : MonoBehaviour, IInventoryWindow {
 				}
 			}
 
-			float itemWidth = top_width * 0.95f;
-			float itemHeight = this.currentItemTexture.height * (itemWidth / this.currentItemTexture.width);
-			Rect itemRect = new Rect(
-				top_rect.x + ((top_rect.width - itemWidth) / 2f),
-				top_rect.y + 20 * uiFactor,
-				itemWidth,
-				itemHeight
-			);
-			GUI.DrawTexture(itemRect, this.currentItemTexture);
+			if (this.currentItemTexture != null) {
+				float itemWidth = top_width * 0.95f;
+				float itemHeight = this.currentItemTexture.height * (itemWidth / this.currentItemTexture.width);
+				Rect itemRect = new Rect(
+					top_rect.x + ((top_rect.width - itemWidth) / 2f),
+					top_rect.y + 20 * uiFactor,
+					itemWidth,
+					itemHeight
+				);
+				GUI.DrawTexture(itemRect, this.currentItemTexture);
 
-			if(itemRect.Contains(mousePos)) {
-				string baseID = "Hotspots_Inventory_" + currentScriptItem;
-				int index = PosScript.GetGlobalInt(baseID + "_Index", 0);
-				string translation = PosTranslator.GetValue(baseID + "_" + index, null);
-				moeIM.CursorManager.EnableHoverGUIFlag(gameObject, translation);
+				if(itemRect.Contains(mousePos)) {
+					string baseID = "Hotspots_Inventory_" + currentScriptItem;
+					int index = PosScript.GetGlobalInt(baseID + "_Index", 0);
+					string translation = PosTranslator.GetValue(baseID + "_" + index, null);
+					moeIM.CursorManager.EnableHoverGUIFlag(gameObject, translation);
+				}
 			}
 		}
 		this.lastScriptCurrentItem = currentScriptItem;
@@ -675,8 +677,8 @@ public class PosMoeInventoryWindowBackup : MonoBehaviour, IInventoryWindow {
 	}
 
 	/// <summary>
-	/// A pair already registered in either order gets its action replaced, even with null. A new
-	/// pair is only added when the action is non-null.
+	/// A pair already registered in either order gets its action replaced, or is removed when the
+	/// action is null. A new pair is only added when the action is non-null.
 	/// </summary>
 	public void SetCombineAction(InventoryItem oldItem1, InventoryItem oldItem2, InventoryItem newItem, IAction combineAction) {
 		CombineDuo combineDuo = null;
@@ -687,7 +689,12 @@ public class PosMoeInventoryWindowBackup : MonoBehaviour, IInventoryWindow {
 			}
 		}
 		if (combineDuo != null) {
-			this.combineActionMap[combineDuo] = combineAction;
+			if (combineAction != null) {
+				this.combineActionMap[combineDuo] = combineAction;
+			}
+			else {
+				this.combineActionMap.Remove(combineDuo);
+			}
 		}
 		else if (combineAction != null) {
 			combineDuo = new CombineDuo(oldItem1, oldItem2, newItem);
