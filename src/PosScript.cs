@@ -273,8 +273,8 @@ public class PosScript : MonoBehaviour
 		// Unlike the single-argument overload this does not check the context for null.
 		Context context = PosScript.GlobalContext;
 
-		// A target bag that does not exist yet is seeded from clones of every live item, so the
-		// moving item is found in it below.
+		// A target bag that does not exist yet is seeded from clones of every live item, with owned
+		// clones set to EverOwned, so the moving item is found in it below.
 		if (!inventoryBags.ContainsKey(Index))
 		{
 			inventoryBags[Index] = new List<InventoryItem>();
@@ -282,7 +282,12 @@ public class PosScript : MonoBehaviour
 			{
 				string itemName = variable.Name;
 				InventoryItem item = context.Get<InventoryItem>(itemName);
-				inventoryBags[Index].Add((InventoryItem)item.Clone());
+				InventoryItem clone = (InventoryItem)item.Clone();
+				if (clone.Status == InventoryItemStatus.Own)
+				{
+					clone.SetStatus(InventoryItemStatus.EverOwned);
+				}
+				inventoryBags[Index].Add(clone);
 			}
 		}
 
