@@ -11,7 +11,7 @@ public class PosScriptAct_ModInts : PosScriptLogic
 					[FriendlyName("B", "The second input value.")] int B,
 					[FriendlyName("C", "The destination.")] out int Output) {
 		
-		// Nothing guards B, so B == 0 throws. The sign follows A, e.g. -7 % 3 gives -1.
-		Output = A % B;
+		// When B == 0 the result is 0. The sign follows A, e.g. -7 % 3 gives -1.
+		Output = (B == 0) ? 0 : A % B;
 	}
 }
