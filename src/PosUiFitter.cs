@@ -62,10 +62,9 @@ public class PosUiFitter : MonoBehaviour {
 				minScaleFactor = xScaleFactor;
 				maxScaleFactor = yScaleFactor;
 			}
-			// Compares the resolution from before this change, since currentResolution is only
-			// updated below. After SetTargetResolution it is (0,0), so that pass always takes
-			// minScaleFactor.
-			if (currentResolution.x > targetResolution.x && currentResolution.y > targetResolution.y) {
+			// Compares the new resolution against the target, so a screen larger on both axes
+			// takes maxScaleFactor.
+			if (newResolution.x > targetResolution.x && newResolution.y > targetResolution.y) {
 				scaleFactor = maxScaleFactor;
 			} else {
 				scaleFactor = minScaleFactor;
