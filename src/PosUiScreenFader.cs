@@ -4,12 +4,12 @@ public class PosUiScreenFader : MonoBehaviour, Phoenix.Ui.IScreenFader
 {
 	private static PosUiScreenFader posUiScreenFader;
 	private bool isInitialized;
-	private bool fadingIn;
+	private bool fadingIn = true;
 	private Texture2D fadeTexture;
-	private Color color;
+	private Color color = Color.black;
 	private float alpha;
 	private float maxAlpha = 1f;
-	private float durationInSeconds;
+	private float durationInSeconds = 1f;
 
 	public static PosUiScreenFader Create()
 	{
@@ -39,11 +39,7 @@ public class PosUiScreenFader : MonoBehaviour, Phoenix.Ui.IScreenFader
 		{
 			this.fadeTexture = new Texture2D(1, 1);
 			this.fadeTexture.wrapMode = TextureWrapMode.Repeat;
-			this.color = Color.black;
-			this.alpha = 0f;
-			this.durationInSeconds = 1f;
 			this.isInitialized = true;
-			this.fadingIn = true;
 		}
 		this.alpha = Mathf.Clamp(this.alpha, 0f, this.maxAlpha);
 		// The pixel is rewritten each GUI pass so a change in colour or alpha shows at once.
