@@ -187,7 +187,7 @@ public class RotateWithCurveEvent : GameEvent
 			{
 				// Pivots around the planted foot by this frame's change in yaw instead of setting
 				// the angle outright.
-				this.obj.transform.RotateAround(this.finalTargetObject.transform.position, Vector3.up, 0.0174532924f * (this.tempRotation.y - this.previousRotation.y));
+				this.obj.transform.RotateAround(this.finalTargetObject.transform.position, Vector3.up, this.tempRotation.y - this.previousRotation.y);
 			}
 			else
 			{
