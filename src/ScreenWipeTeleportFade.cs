@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class ScreenWipeTeleportFade : MonoBehaviour {
 	
@@ -23,7 +24,15 @@ public class ScreenWipeTeleportFade : MonoBehaviour {
 		}
 		inProgress = true;
 		swap = !swap;
-		StartCoroutine(ScreenWipe.use.TeleportFade(fadeTime, curve));
+		StartCoroutine(FadeRoutine());
+	}
+	
+	private IEnumerator FadeRoutine() {
+		yield return StartCoroutine(ScreenWipe.use.TeleportFade(fadeTime, curve));
+		inProgress = false;
+	}
+	
+	void OnDisable() {
 		inProgress = false;
 	}
 }
