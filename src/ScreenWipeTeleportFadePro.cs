@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class ScreenWipeTeleportFadePro : MonoBehaviour {
 	
@@ -27,7 +28,15 @@ public class ScreenWipeTeleportFadePro : MonoBehaviour {
 		}
 		inProgress = true;
 		swap = !swap;
-		StartCoroutine(ScreenWipe.use.TeleportFadePro(camera1, fadeTime, curve));
+		StartCoroutine(FadeRoutine());
+	}
+	
+	private IEnumerator FadeRoutine() {
+		yield return StartCoroutine(ScreenWipe.use.TeleportFadePro(camera1, fadeTime, curve));
+		inProgress = false;
+	}
+	
+	void OnDisable() {
 		inProgress = false;
 	}
 }
