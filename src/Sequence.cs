@@ -240,6 +240,7 @@ public class Sequence : MonoBehaviour, ISequence
             this.events.Add(te);
             te.id.transform.parent = this.transform; //make event part of current sequence in the hierarchy
         }
+        this.events.Sort();
         this.duration += s.Duration;
         DestroyImmediate(s);
     }
@@ -954,8 +955,9 @@ public class Sequence : MonoBehaviour, ISequence
         // next Play starts clean.
         Scrub(TimeSpan.Zero);
 
-        if( !keepBusy && !isBackgroundSequence )
+        if( busyCounterIncreased )
         {
+            busyCounterIncreased = false;
             PosGuiLayers.DecrementBusySequenceCounter();
             if (!hideDebugOutput)
             {
@@ -965,8 +967,9 @@ public class Sequence : MonoBehaviour, ISequence
 
         // Must decrement the GUI off counter even if this sequence gets
         // stopped at an odd point.
-        if( isGUIOff )
+        if( guiOffCounterIncreased )
         {
+            guiOffCounterIncreased = false;
             PosGuiLayers.DecrementGUIOffCounter();
         }
 

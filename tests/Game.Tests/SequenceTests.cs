@@ -144,6 +144,14 @@ namespace Game.Tests
             Assert.False(PosGuiLayers.IsGUIOff);
             RunSeconds(2);
             Assert.Equal("Two", sign.text);
+
+            // Played again, it busies the game and hides the GUI again, and its stop undoes both.
+            seq.Play();
+            RunSeconds(0.3);
+            Assert.Equal(1, PosGuiLayers.CurrentBusySequences);
+            Assert.True(PosGuiLayers.IsGUIOff);
+            seq.Stop();
+            Assert.False(PosGuiLayers.IsGUIOff);
         }
 
         [Fact]
