@@ -177,7 +177,7 @@ public class TeleportCameraSwitchMultiEvent : GameEvent {
 				
 				// The clip is taken from the character's own Animation component, and only when
 				// that component has a clip with the cached name.
-				if(CharacterGroup[x].obj && CharacterGroup[x].obj.animation.GetClip(CharacterGroup[x].clipString)!= null && CharacterGroup[x].useAnimation){CharacterGroup[x].animationClip = CharacterGroup[x].obj.animation.GetClip(CharacterGroup[x].clipString);}
+				if(CharacterGroup[x].useAnimation && CharacterGroup[x].obj && CharacterGroup[x].obj.animation.GetClip(CharacterGroup[x].clipString)!= null){CharacterGroup[x].animationClip = CharacterGroup[x].obj.animation.GetClip(CharacterGroup[x].clipString);}
 				
 				if(!CharacterGroup[x].headLookControllerTargetObject && CharacterGroup[x].useHeadLookController){CharacterGroup[x].headLookControllerTargetObject = GameObject.Find(CharacterGroup[x].headLookControllerTargetObjectName);}
 				
