@@ -72,11 +72,12 @@ public class TransformWithCurveEvent : GameEvent
 	{
 		if(!muteEvent)
 		{
-			currentTime = 0.0f;
-			// Duration in seconds is built from the TimeSpan's Milliseconds and Seconds parts. For
-			// example, 2.5 s gives 500/1000 + 2 = 2.5.
-			totalTime = this.duration.Milliseconds;
-			totalTime = totalTime / 1000 + this.duration.Seconds;
+			if(isPaused == false)
+			{
+				currentTime = 0.0f;
+			}
+			// Duration in seconds, minutes included; 1 min 2.5 s gives 62.5.
+			totalTime = (float)this.duration.TotalSeconds;
 			if((!obj) && (objArgument.ToString().Equals("None")))
 			{
 				obj = GameObject.Find(objName);
@@ -124,7 +125,7 @@ public class TransformWithCurveEvent : GameEvent
 	{
 		if(!muteEvent)
 		{
-			if(obj)
+			if((obj) && (transformMarker))
 			{
 				// Time advances by frame deltaTime. normalizedTime is 0 at Play and 1 once
 				// totalTime has passed.
