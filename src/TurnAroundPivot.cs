@@ -36,7 +36,7 @@ public class TurnAroundPivot : MonoBehaviour {
 		{
 			finalTargetObject = targetObject;
 		}
-		if(turnActive && targetObject)
+		if(turnActive && finalTargetObject)
 		{
 			// Turns 20 * speed degrees per second about the vertical axis through the pivot.
 			// Example: speed 1.5 gives 30 degrees a second.
