@@ -369,6 +369,7 @@ public class AnimEvent : GameEvent
 		if(!muteEvent)
 		{
 			animEventPlaying = true;
+			skipping = false;
 
 			switch (objectArgument)
 			{

@@ -29,6 +29,7 @@ public class ExtraCameraEvent : GameEvent {
 		
 		if (!muteEvent) {
 			extraCameraEventPlaying = true;
+			skipping = false;
 			
 			if (!extraCamera) {
 				if (GameObject.Find(extraCameraName) != null) {

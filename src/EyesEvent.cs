@@ -74,6 +74,7 @@ public class EyesEvent : GameEvent
 
 		if (!muteEvent)
 		{	eyesEventPlaying = true;
+			skipping = false;
 			if (!obj)
 			{ 	   // If we haven't connected yet, locate our target referenced object
 				obj = GameObject.Find(objName);

@@ -78,6 +78,7 @@ public class LookAtEvent : GameEvent
         if (!muteEvent)
         {
             lookAtEventPlaying = true;
+            skipping = false;
             lookTarget = GameObject.Find(characterName + "LookAtCube");
             lookTarget.transform.position = target.position;
             // Parenting the cube to the target makes it follow the target as it moves.
