@@ -57,10 +57,10 @@ public class EmotionEvent : GameEvent {
 		
 		currentTime = 0;
 		skipping = false;
-		// Duration in seconds from the millisecond and second parts; e.g. 2 s 500 ms gives 2.5.
-		// Minutes and above are ignored.
+		// Duration in seconds from the millisecond part and the whole seconds; e.g. 2 s 500 ms
+		// gives 2.5.
 		totalTime = duration.Milliseconds;
-		totalTime = totalTime/1000 + duration.Seconds;
+		totalTime = totalTime/1000 + (int)duration.TotalSeconds;
 		
 		// With a weight curve the clip starts at weight 0 and UpdateState drives it from the
 		// curve.

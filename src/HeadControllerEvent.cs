@@ -48,10 +48,9 @@ float totalTime = 0.0f;
 		if (!muteEvent)
 		{
 				currentTime = 0.0f;
-				// Only the Seconds and Milliseconds parts are used, so minutes are dropped; 1 min
-				// 2.5 s gives 2.5.
+				// Whole seconds plus the Milliseconds part; 1 min 2.5 s gives 62.5.
 				totalTime = duration.Milliseconds;
-				totalTime = (totalTime/1000.0f) + (float)duration.Seconds;
+				totalTime = (totalTime/1000.0f) + (int)duration.TotalSeconds;
 				if (!obj)
 					obj = GameObject.Find(objName);
 				if (obj && obj.GetComponent<HeadLookControllerAdvanced>() != null)

@@ -38,7 +38,7 @@ private float totalTime = 0.0f;
 		float clipWeight = 0.0f;
 		currentTime = 0.0f;	
 		totalTime = duration.Milliseconds;
-		totalTime = (totalTime/1000.0f) + (float)duration.Seconds;
+		totalTime = (totalTime/1000.0f) + (int)duration.TotalSeconds;
 		// With a weight curve but no blend, the clip starts at weight zero and UpdateState drives
 		// it from the curve.
 		if (!useWeightCurve)

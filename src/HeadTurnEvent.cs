@@ -142,7 +142,7 @@ public class HeadTurnEvent : GameEvent {
 	{		
 		currentTime = 0.0f;	
 		totalTime = duration.Milliseconds;
-		totalTime = (totalTime/1000.0f) + (float)duration.Seconds;
+		totalTime = (totalTime/1000.0f) + (int)duration.TotalSeconds;
 		if (GeneralGroup.blendWeightCurve)
 		{
 			// Curves are first sampled where the start blend ends; 0.3 s of a 3 s event gives 0.1.

@@ -97,10 +97,10 @@ public class RotateWithCurveEvent : GameEvent
 		if (!this.muteEvent)
 		{
 			this.currentTime = 0f;
-			// Total seconds come from the duration's Seconds and Milliseconds parts: 2 s and 500
-			// ms give 2.5.
+			// Total seconds come from the duration's whole seconds and Milliseconds part: 2 s and
+			// 500 ms give 2.5.
 			this.totalTime = (float)base.duration.Milliseconds;
-			this.totalTime = this.totalTime / 1000f + (float)base.duration.Seconds;
+			this.totalTime = this.totalTime / 1000f + (int)base.duration.TotalSeconds;
 			if (!this.obj && this.objArgument.ToString().Equals("None"))
 			{
 				this.obj = GameObject.Find(this.objName);
