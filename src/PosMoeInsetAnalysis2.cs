@@ -319,51 +319,51 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		XmlDocument xmlDocument = PosXml.LoadXmlDocument("Interfaces/Analysis/Analysis-Inset2-DataPoints");
 		if (xmlDocument != null)
 		{
-			foreach (object obj in xmlDocument.DocumentElement)
+			foreach (object rootChild in xmlDocument.DocumentElement)
 			{
-				XmlNode xmlNode = (XmlNode)obj;
-				if (xmlNode is XmlElement)
+				XmlNode rootNode = (XmlNode)rootChild;
+				if (rootNode is XmlElement)
 				{
-					XmlElement xmlElement = xmlNode as XmlElement;
-					if (xmlElement.Name == "Puzzle")
+					XmlElement puzzleElement = rootNode as XmlElement;
+					if (puzzleElement.Name == "Puzzle")
 					{
-						string strA = PosXml.ReadParameter(xmlElement, "Name");
+						string puzzleElementName = PosXml.ReadParameter(puzzleElement, "Name");
 						// Only Puzzle elements whose Name equals puzzleName are read. If several
 						// match, all their hotspots are appended. If none match, the list stays
 						// empty, the found count is 0/0, and Finish appears at once.
-						if (strA.Equals(this.puzzleName))
+						if (puzzleElementName.Equals(this.puzzleName))
 						{
-							foreach (object obj2 in xmlElement.ChildNodes)
+							foreach (object puzzleChild in puzzleElement.ChildNodes)
 							{
-								XmlNode xmlNode2 = (XmlNode)obj2;
-								if (xmlNode2 is XmlElement)
+								XmlNode puzzleChildNode = (XmlNode)puzzleChild;
+								if (puzzleChildNode is XmlElement)
 								{
-									XmlElement xmlElement2 = xmlNode2 as XmlElement;
-									if (xmlElement2.Name == "Hotspot")
+									XmlElement hotspotElement = puzzleChildNode as XmlElement;
+									if (hotspotElement.Name == "Hotspot")
 									{
-										PosMoeInsetAnalysis2.AnalysisHotspot item = new PosMoeInsetAnalysis2.AnalysisHotspot();
-										item.DataPoint = PosXml.ReadParameter(xmlElement2, "DataPoint");
-										item.CorrectChoices = new List<int>();
-										item.Position = PosXml.ReadPoint(xmlElement2, "Position");
-										string text = "Interfaces/Analysis/Inset/Analysis-" + this.puzzleName + "_" + item.DataPoint;
-										item.Image = (Resources.Load(text, typeof(Texture2D)) as Texture2D);
-										if (item.Image == null)
+										PosMoeInsetAnalysis2.AnalysisHotspot hotspot = new PosMoeInsetAnalysis2.AnalysisHotspot();
+										hotspot.DataPoint = PosXml.ReadParameter(hotspotElement, "DataPoint");
+										hotspot.CorrectChoices = new List<int>();
+										hotspot.Position = PosXml.ReadPoint(hotspotElement, "Position");
+										string imagePath = "Interfaces/Analysis/Inset/Analysis-" + this.puzzleName + "_" + hotspot.DataPoint;
+										hotspot.Image = (Resources.Load(imagePath, typeof(Texture2D)) as Texture2D);
+										if (hotspot.Image == null)
 										{
-											Debug.LogError("Couldn't load: " + text);
+											Debug.LogError("Couldn't load: " + imagePath);
 										}
-										foreach (object obj3 in xmlElement2.ChildNodes)
+										foreach (object hotspotChild in hotspotElement.ChildNodes)
 										{
-											XmlNode xmlNode3 = (XmlNode)obj3;
-											if (xmlNode3 is XmlElement)
+											XmlNode hotspotChildNode = (XmlNode)hotspotChild;
+											if (hotspotChildNode is XmlElement)
 											{
-												XmlElement xmlElement3 = xmlNode3 as XmlElement;
-												if (xmlElement3.Name == "Correct")
+												XmlElement correctElement = hotspotChildNode as XmlElement;
+												if (correctElement.Name == "Correct")
 												{
 													// int.Parse throws on non-numeric text, which would
 													// abort the whole load. Choices are shown as 1 to 3,
 													// so a Correct value outside that range can never
 													// match.
-													item.CorrectChoices.Add(int.Parse(xmlElement3.InnerText));
+													hotspot.CorrectChoices.Add(int.Parse(correctElement.InnerText));
 												}
 											}
 										}
@@ -371,11 +371,11 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 										// saved choice yet, so a reopened puzzle keeps the earlier
 										// answers. Entries for data points no longer in the XML
 										// stay in the map untouched.
-										if (!this.hotspotChoiceMap.ContainsKey(item.DataPoint))
+										if (!this.hotspotChoiceMap.ContainsKey(hotspot.DataPoint))
 										{
-											this.hotspotChoiceMap.Add(item.DataPoint, 0);
+											this.hotspotChoiceMap.Add(hotspot.DataPoint, 0);
 										}
-										this.analysisHotspots.Add(item);
+										this.analysisHotspots.Add(hotspot);
 									}
 								}
 							}
@@ -405,9 +405,9 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		{
 			this.LoadResources();
 		}
-		Event current = Event.current;
+		Event currentEvent = Event.current;
 		this.usedEvent = false;
-		this.mousePos = current.mousePosition;
+		this.mousePos = currentEvent.mousePosition;
 		this.isMouseDown = PosGuiLayers.IsLeftMouseDown(true);
 		this.isMouseUp = PosGuiLayers.IsLeftMouseUp(true);
 		this.isMouseHeldDown = PosGuiLayers.IsLeftMouseHeldDown(true);
@@ -416,65 +416,65 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 			this.usedEvent = true;
 		}
 		this.scaleFactor = PosUiFitter.GetXScaleFactor();
-		float num = 10f * this.scaleFactor;
-		float num2 = 40f * this.scaleFactor;
-		Rect guirect = PosUiFitter.GetGUIRect();
-		GUI.DrawTexture(guirect, this.backgroundTexture);
-		float num3 = (float)this.layer1Texture.width * this.scaleFactor;
-		float num4 = (float)this.layer1Texture.height * this.scaleFactor;
-		Rect rect = new Rect(guirect.center.x - num3 / 2f, guirect.center.y - num4 / 2f, num3, num4);
-		GUI.DrawTexture(rect, this.layer1Texture);
-		GUI.DrawTexture(rect, this.layer2Texture);
-		float num5 = (GUI.skin.verticalScrollbarThumb.fixedWidth + 5f) * this.scaleFactor;
-		Rect rect2 = new Rect(rect.x + 1420f * this.scaleFactor, rect.y + 376f * this.scaleFactor, 370f * this.scaleFactor, 724f * this.scaleFactor);
+		float smallMargin = 10f * this.scaleFactor;
+		float largeMargin = 40f * this.scaleFactor;
+		Rect screenRect = PosUiFitter.GetGUIRect();
+		GUI.DrawTexture(screenRect, this.backgroundTexture);
+		float windowWidth = (float)this.layer1Texture.width * this.scaleFactor;
+		float windowHeight = (float)this.layer1Texture.height * this.scaleFactor;
+		Rect windowRect = new Rect(screenRect.center.x - windowWidth / 2f, screenRect.center.y - windowHeight / 2f, windowWidth, windowHeight);
+		GUI.DrawTexture(windowRect, this.layer1Texture);
+		GUI.DrawTexture(windowRect, this.layer2Texture);
+		float scrollbarSpace = (GUI.skin.verticalScrollbarThumb.fixedWidth + 5f) * this.scaleFactor;
+		Rect dataPointsViewRect = new Rect(windowRect.x + 1420f * this.scaleFactor, windowRect.y + 376f * this.scaleFactor, 370f * this.scaleFactor, 724f * this.scaleFactor);
 		this.interfaceFont = this.wideFont;
-		Rect rect3 = this.DisplayLabel(rect2.x + num2, rect2.y - num2, this.SpaceLabel("_DataPoints"), this.cyanColor, 26f, TextAnchor.LowerLeft, false, false, false, 0f, false, false);
-		this.DisplayLabel(rect2.x + num2, rect3.y - num, this.SpaceLabel("_Analysis"), this.cyanColorFaded, 24f, TextAnchor.LowerLeft, false, false, false, 0f, false, false);
+		Rect dataPointsTitleRect = this.DisplayLabel(dataPointsViewRect.x + largeMargin, dataPointsViewRect.y - largeMargin, this.SpaceLabel("_DataPoints"), this.cyanColor, 26f, TextAnchor.LowerLeft, false, false, false, 0f, false, false);
+		this.DisplayLabel(dataPointsViewRect.x + largeMargin, dataPointsTitleRect.y - smallMargin, this.SpaceLabel("_Analysis"), this.cyanColorFaded, 24f, TextAnchor.LowerLeft, false, false, false, 0f, false, false);
 		this.interfaceFont = this.narrowFont;
 		// Keeps the scroll content at least as tall as the viewport. Without this, the first frame
 		// after load (height 0) and short lists would produce a content rect smaller than the
 		// view.
-		if (this.dataPointsFullHeight < rect2.height)
+		if (this.dataPointsFullHeight < dataPointsViewRect.height)
 		{
-			this.dataPointsFullHeight = rect2.height;
+			this.dataPointsFullHeight = dataPointsViewRect.height;
 		}
 		this.SetScrollbarStyle();
-		this.scrollbarPosition = PosGuiLayers.ScrollFromInput(rect2, this.scrollbarPosition, this.dataPointsFullHeight);
-		Vector2 vector = GUI.BeginScrollView(rect2, this.scrollbarPosition, new Rect(0f, 0f, rect2.width - num5, this.dataPointsFullHeight));
+		this.scrollbarPosition = PosGuiLayers.ScrollFromInput(dataPointsViewRect, this.scrollbarPosition, this.dataPointsFullHeight);
+		Vector2 scrollViewPosition = GUI.BeginScrollView(dataPointsViewRect, this.scrollbarPosition, new Rect(0f, 0f, dataPointsViewRect.width - scrollbarSpace, this.dataPointsFullHeight));
 		// Accepts the scroll view's own drag result only during a live, unconsumed mouse event.
 		// Otherwise the position comes from ScrollFromInput, so the two sources don't overwrite
 		// each other on repaint passes.
-		if (!this.scrollbarPosition.Equals(vector) && !this.waitingOnSubroutine && !this.usedEvent && (this.isMouseUp || this.isMouseDown || this.isMouseHeldDown))
+		if (!this.scrollbarPosition.Equals(scrollViewPosition) && !this.waitingOnSubroutine && !this.usedEvent && (this.isMouseUp || this.isMouseDown || this.isMouseHeldDown))
 		{
-			this.scrollbarPosition = vector;
+			this.scrollbarPosition = scrollViewPosition;
 		}
 		this.UnsetScrollbarStyle();
-		float num6 = 10f * this.scaleFactor;
-		float num7 = num6;
-		float num8 = 10f * this.scaleFactor;
-		float num9 = num8;
-		float num10 = (float)this.dataPointDividerTexture.width * this.scaleFactor;
-		float num11 = (float)this.dataPointDividerTexture.height * this.scaleFactor;
-		float num12 = (float)this.dataPointBorderTexture.width * this.scaleFactor;
-		float num13 = (float)this.dataPointBorderTexture.height * this.scaleFactor;
+		float listStartX = 10f * this.scaleFactor;
+		float layoutX = listStartX;
+		float verticalSpacing = 10f * this.scaleFactor;
+		float layoutY = verticalSpacing;
+		float dividerWidth = (float)this.dataPointDividerTexture.width * this.scaleFactor;
+		float dividerHeight = (float)this.dataPointDividerTexture.height * this.scaleFactor;
+		float borderWidth = (float)this.dataPointBorderTexture.width * this.scaleFactor;
+		float borderHeight = (float)this.dataPointBorderTexture.height * this.scaleFactor;
 		float wordWrapWidth = 287f * this.scaleFactor;
 		if (PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
 		{
-			Rect rect4 = new Rect(num7, num9, num10, num11);
-			GUI.DrawTexture(rect4, this.dataPointDividerTexture);
-			num9 += rect4.height + num8 / 2f;
+			Rect solutionTopDividerRect = new Rect(layoutX, layoutY, dividerWidth, dividerHeight);
+			GUI.DrawTexture(solutionTopDividerRect, this.dataPointDividerTexture);
+			layoutY += solutionTopDividerRect.height + verticalSpacing / 2f;
 			this.interfaceFont = this.wideMediumFont;
-			Rect rect5 = this.DisplayLabel(num7, num9, this.puzzleName + "_Solution", this.cyanColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
-			num9 += rect5.height;
+			Rect solutionLabelRect = this.DisplayLabel(layoutX, layoutY, this.puzzleName + "_Solution", this.cyanColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
+			layoutY += solutionLabelRect.height;
 			this.interfaceFont = this.narrowFont;
-			num9 += num8 / 2f;
-			Rect rect6 = new Rect(num7, num9, num10, num11);
-			GUI.DrawTexture(rect6, this.dataPointDividerTexture);
-			num9 += rect6.height;
-			num9 += num8;
+			layoutY += verticalSpacing / 2f;
+			Rect solutionBottomDividerRect = new Rect(layoutX, layoutY, dividerWidth, dividerHeight);
+			GUI.DrawTexture(solutionBottomDividerRect, this.dataPointDividerTexture);
+			layoutY += solutionBottomDividerRect.height;
+			layoutY += verticalSpacing;
 		}
-		bool flag = true;
-		int num14 = 0;
+		bool allCorrect = true;
+		int answeredCount = 0;
 		foreach (PosMoeInsetAnalysis2.AnalysisHotspot analysisHotspot in this.analysisHotspots)
 		{
 			// A stored choice of 0 means the hotspot is still unanswered. Any unanswered or
@@ -482,80 +482,80 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 			// counted and listed.
 			if (this.hotspotChoiceMap[analysisHotspot.DataPoint] == 0)
 			{
-				flag = false;
+				allCorrect = false;
 			}
 			else
 			{
 				if (!analysisHotspot.CorrectChoices.Contains(this.hotspotChoiceMap[analysisHotspot.DataPoint]))
 				{
-					flag = false;
+					allCorrect = false;
 				}
-				num14++;
-				Rect rect7 = new Rect(num7, num9, num10, num11);
-				GUI.DrawTexture(rect7, this.dataPointDividerTexture);
-				num9 += rect7.height + num8 / 2f;
-				Rect rect8 = new Rect(num7, num9, num12, num13);
-				GUI.DrawTexture(rect8, analysisHotspot.Image);
-				PosUiHotspots.DrawHotspotBackground(this.ShrinkRect(rect8), 3);
-				num9 += rect8.height + num8;
+				answeredCount++;
+				Rect entryTopDividerRect = new Rect(layoutX, layoutY, dividerWidth, dividerHeight);
+				GUI.DrawTexture(entryTopDividerRect, this.dataPointDividerTexture);
+				layoutY += entryTopDividerRect.height + verticalSpacing / 2f;
+				Rect entryImageRect = new Rect(layoutX, layoutY, borderWidth, borderHeight);
+				GUI.DrawTexture(entryImageRect, analysisHotspot.Image);
+				PosUiHotspots.DrawHotspotBackground(this.ShrinkRect(entryImageRect), 3);
+				layoutY += entryImageRect.height + verticalSpacing;
 				this.interfaceFont = this.wideMediumFont;
-				Rect rect9 = this.DisplayLabel(num7, num9, this.puzzleName + "_" + analysisHotspot.DataPoint, this.cyanColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
-				num9 += rect9.height;
-				rect9 = this.DisplayLabel(num7, num9, this.puzzleName + "_" + analysisHotspot.DataPoint + "_Choice" + this.hotspotChoiceMap[analysisHotspot.DataPoint], this.cyanColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
-				num9 += rect9.height;
+				Rect entryLabelRect = this.DisplayLabel(layoutX, layoutY, this.puzzleName + "_" + analysisHotspot.DataPoint, this.cyanColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
+				layoutY += entryLabelRect.height;
+				entryLabelRect = this.DisplayLabel(layoutX, layoutY, this.puzzleName + "_" + analysisHotspot.DataPoint + "_Choice" + this.hotspotChoiceMap[analysisHotspot.DataPoint], this.cyanColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
+				layoutY += entryLabelRect.height;
 				this.interfaceFont = this.narrowFont;
-				num9 += num8 / 2f;
-				Rect rect10 = new Rect(num7, num9, num10, num11);
-				GUI.DrawTexture(rect10, this.dataPointDividerTexture);
-				num9 += rect10.height;
-				num9 += num8;
+				layoutY += verticalSpacing / 2f;
+				Rect entryBottomDividerRect = new Rect(layoutX, layoutY, dividerWidth, dividerHeight);
+				GUI.DrawTexture(entryBottomDividerRect, this.dataPointDividerTexture);
+				layoutY += entryBottomDividerRect.height;
+				layoutY += verticalSpacing;
 			}
 		}
 		// The content height measured in this frame sizes the scroll view in the next frame, so a
 		// newly answered hotspot reaches its full scroll range one frame late.
-		this.dataPointsFullHeight = num9;
+		this.dataPointsFullHeight = layoutY;
 		GUI.EndScrollView();
-		float num15 = (float)this.puzzleImage.width * this.scaleFactor;
-		float num16 = (float)this.puzzleImage.height * this.scaleFactor;
-		Rect rect11 = new Rect(rect.x + 120f * this.scaleFactor, rect.y + 230f * this.scaleFactor, num15, num16);
-		GUI.DrawTexture(rect11, this.puzzleImage);
-		bool flag2 = false;
+		float puzzleImageWidth = (float)this.puzzleImage.width * this.scaleFactor;
+		float puzzleImageHeight = (float)this.puzzleImage.height * this.scaleFactor;
+		Rect puzzleImageRect = new Rect(windowRect.x + 120f * this.scaleFactor, windowRect.y + 230f * this.scaleFactor, puzzleImageWidth, puzzleImageHeight);
+		GUI.DrawTexture(puzzleImageRect, this.puzzleImage);
+		bool mouseOverChoicePanel = false;
 		// While the cursor is over the open choice panel, the hotspot markers below it stop
 		// reacting and a click there does not count as a click on the picture that would close the
 		// panel.
 		if (this.currentHotspotHasRect && this.currentHotspotRect.Contains(this.mousePos))
 		{
-			flag2 = true;
+			mouseOverChoicePanel = true;
 		}
-		float num17 = (float)this.analyzeOff.width * this.scaleFactor;
-		float num18 = (float)this.analyzeOff.height * this.scaleFactor;
-		Vector2 vector2 = new Vector2(5f, 23f) * this.scaleFactor;
+		float markerWidth = (float)this.analyzeOff.width * this.scaleFactor;
+		float markerHeight = (float)this.analyzeOff.height * this.scaleFactor;
+		Vector2 markerOffset = new Vector2(5f, 23f) * this.scaleFactor;
 		if (!PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
 		{
-			foreach (PosMoeInsetAnalysis2.AnalysisHotspot analysisHotspot2 in this.analysisHotspots)
+			foreach (PosMoeInsetAnalysis2.AnalysisHotspot markerHotspot in this.analysisHotspots)
 			{
 				// Hotspot positions are in the unscaled pixels of the puzzle image. The offset of
 				// (5,23) moves the eye icon so that it sits relative to the point.
-				Vector3 v = (Vector3)(analysisHotspot2.Position * this.scaleFactor);
-				Rect rect12 = new Rect(rect11.x + v.x - vector2.x, rect11.y + v.y - vector2.y, num17, num18);
-				if (!flag2 && !this.tryAgain)
+				Vector3 scaledPosition = (Vector3)(markerHotspot.Position * this.scaleFactor);
+				Rect markerRect = new Rect(puzzleImageRect.x + scaledPosition.x - markerOffset.x, puzzleImageRect.y + scaledPosition.y - markerOffset.y, markerWidth, markerHeight);
+				if (!mouseOverChoicePanel && !this.tryAgain)
 				{
-					if (rect12.Contains(this.mousePos))
+					if (markerRect.Contains(this.mousePos))
 					{
-						GUI.DrawTexture(rect12, this.analyzeOn);
+						GUI.DrawTexture(markerRect, this.analyzeOn);
 					}
-					else if (this.hotspotChoiceMap[analysisHotspot2.DataPoint] == 0)
+					else if (this.hotspotChoiceMap[markerHotspot.DataPoint] == 0)
 					{
-						GUI.DrawTexture(rect12, this.analyzeOff);
+						GUI.DrawTexture(markerRect, this.analyzeOff);
 					}
 					else
 					{
-						GUI.DrawTexture(rect12, this.analyzePicked);
+						GUI.DrawTexture(markerRect, this.analyzePicked);
 					}
-					if (this.InterpretButton(rect12))
+					if (this.InterpretButton(markerRect))
 					{
-						this.currentHotspot = analysisHotspot2.DataPoint;
-						this.currentHotspotImage = analysisHotspot2.Image;
+						this.currentHotspot = markerHotspot.DataPoint;
+						this.currentHotspotImage = markerHotspot.Image;
 						// On the first frame after a hotspot is picked there is no panel rect yet.
 						// The panel is then placed at a fixed spot and drawn with Color.clear
 						// text, so it is laid out invisibly once. Later frames use that measured
@@ -563,67 +563,67 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 						this.currentHotspotHasRect = false;
 					}
 				}
-				else if (this.hotspotChoiceMap[analysisHotspot2.DataPoint] == 0)
+				else if (this.hotspotChoiceMap[markerHotspot.DataPoint] == 0)
 				{
-					GUI.DrawTexture(rect12, this.analyzeOff);
+					GUI.DrawTexture(markerRect, this.analyzeOff);
 				}
 				else
 				{
-					GUI.DrawTexture(rect12, this.analyzePicked);
+					GUI.DrawTexture(markerRect, this.analyzePicked);
 				}
 			}
 		}
 		if (this.currentHotspot != null)
 		{
-			float num19 = (float)this.radioOnTexture.width * this.scaleFactor;
-			float num20 = (float)this.radioOnTexture.height * this.scaleFactor;
-			float num21 = 5f * this.scaleFactor;
-			float num22 = 3f * this.scaleFactor;
-			float num23 = num19 + num21 + wordWrapWidth;
-			num7 = rect.x + 1380f * this.scaleFactor - num23;
-			Color white = Color.clear;
+			float radioWidth = (float)this.radioOnTexture.width * this.scaleFactor;
+			float radioHeight = (float)this.radioOnTexture.height * this.scaleFactor;
+			float panelGap = 5f * this.scaleFactor;
+			float choiceLabelOffsetY = 3f * this.scaleFactor;
+			float choicePanelWidth = radioWidth + panelGap + wordWrapWidth;
+			layoutX = windowRect.x + 1380f * this.scaleFactor - choicePanelWidth;
+			Color panelTextColor = Color.clear;
 			if (this.currentHotspotHasRect)
 			{
-				float num24 = (float)this.currentHotspotImage.width * this.scaleFactor;
-				float num25 = (float)this.currentHotspotImage.height * this.scaleFactor;
+				float previewWidth = (float)this.currentHotspotImage.width * this.scaleFactor;
+				float previewHeight = (float)this.currentHotspotImage.height * this.scaleFactor;
 				// The hotspot's preview image sits right-aligned just above the panel, with a gap
-				// of 4*num21, which is 20 units at scale 1.
-				Rect position = new Rect(this.currentHotspotRect.xMax - num24, this.currentHotspotRect.y - num25 - num21 * 4f, num24, num25);
-				GUI.DrawTexture(position, this.currentHotspotImage);
-				PosUiHotspots.DrawHotspotBackground(this.ShrinkRect(position), 3);
+				// of 4*panelGap, which is 20 units at scale 1.
+				Rect previewRect = new Rect(this.currentHotspotRect.xMax - previewWidth, this.currentHotspotRect.y - previewHeight - panelGap * 4f, previewWidth, previewHeight);
+				GUI.DrawTexture(previewRect, this.currentHotspotImage);
+				PosUiHotspots.DrawHotspotBackground(this.ShrinkRect(previewRect), 3);
 				PosUiHotspots.DrawHotspotBackground(this.currentHotspotRect, 0);
-				white = this.cyanColor;
+				panelTextColor = this.cyanColor;
 				// Anchors the bottom of the panel at 1080 layout units, using the height measured
-				// in the previous frame, e.g. a 200-pixel panel at scale 1 starts at rect.y+880.
-				num9 = rect.y + 1080f * this.scaleFactor - this.currentHotspotRect.height;
+				// in the previous frame, e.g. a 200-pixel panel at scale 1 starts at windowRect.y+880.
+				layoutY = windowRect.y + 1080f * this.scaleFactor - this.currentHotspotRect.height;
 			}
 			else
 			{
-				num9 = rect.y + 680f * this.scaleFactor;
+				layoutY = windowRect.y + 680f * this.scaleFactor;
 			}
 			// The height of 10 is temporary. It is replaced by the real measured height below,
 			// once all three choices have been laid out.
-			this.currentHotspotRect = new Rect(num7, num9, num23, 10f);
+			this.currentHotspotRect = new Rect(layoutX, layoutY, choicePanelWidth, 10f);
 			this.interfaceFont = this.wideMediumFont;
-			Rect rect13 = this.DisplayLabel(num7, num9, this.puzzleName + "_" + this.currentHotspot, white, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
-			num9 += rect13.height + num21;
+			Rect panelLabelRect = this.DisplayLabel(layoutX, layoutY, this.puzzleName + "_" + this.currentHotspot, panelTextColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
+			layoutY += panelLabelRect.height + panelGap;
 			for (int i = 1; i <= 3; i++)
 			{
-				Texture2D image = this.radioOffTexture;
+				Texture2D radioTexture = this.radioOffTexture;
 				if (i == this.hotspotChoiceMap[this.currentHotspot])
 				{
-					image = this.radioOnTexture;
+					radioTexture = this.radioOnTexture;
 				}
-				Rect rect14 = new Rect(num7, num9, num19, num20);
+				Rect radioRect = new Rect(layoutX, layoutY, radioWidth, radioHeight);
 				if (this.currentHotspotHasRect)
 				{
 					// Radio buttons are hidden during the invisible measuring pass but still take
 					// space, so the measured height matches the visible layout.
-					GUI.DrawTexture(rect14, image);
+					GUI.DrawTexture(radioRect, radioTexture);
 				}
-				rect13 = this.DisplayLabel(rect14.xMax + num21, rect14.y + num22, this.puzzleName + "_" + this.currentHotspot + "_Choice" + i, white, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
-				num9 = Mathf.Max(rect13.yMax, rect14.yMax) + num21;
-				if (!this.tryAgain && this.InterpretButton(rect14))
+				panelLabelRect = this.DisplayLabel(radioRect.xMax + panelGap, radioRect.y + choiceLabelOffsetY, this.puzzleName + "_" + this.currentHotspot + "_Choice" + i, panelTextColor, 20f, TextAnchor.UpperLeft, false, false, true, wordWrapWidth, false, false);
+				layoutY = Mathf.Max(panelLabelRect.yMax, radioRect.yMax) + panelGap;
+				if (!this.tryAgain && this.InterpretButton(radioRect))
 				{
 					// Choices are 1-based. Writing i here updates the save map straight away, and
 					// it also replaces the 0 placeholder, which marks the hotspot as answered.
@@ -631,51 +631,51 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 				}
 			}
 			this.interfaceFont = this.narrowFont;
-			this.currentHotspotRect.height = num9 - this.currentHotspotRect.y;
+			this.currentHotspotRect.height = layoutY - this.currentHotspotRect.y;
 			this.currentHotspotHasRect = true;
 		}
 		// A click release on the picture outside the panel closes the panel. This runs after the
 		// hotspot buttons, so a click on a marker has already set usedEvent and keeps its panel
 		// open.
-		if (!this.tryAgain && !flag2 && rect11.Contains(this.mousePos) && !this.waitingOnSubroutine && !this.usedEvent && this.isMouseUp)
+		if (!this.tryAgain && !mouseOverChoicePanel && puzzleImageRect.Contains(this.mousePos) && !this.waitingOnSubroutine && !this.usedEvent && this.isMouseUp)
 		{
 			this.usedEvent = true;
 			this.currentHotspot = null;
 			this.currentHotspotHasRect = false;
 		}
-		float x = rect.x + 1424f * this.scaleFactor;
-		float y = rect.y + 1133f * this.scaleFactor;
-		string text = PosTranslator.GetValue(PosMoeInsetAnalysis2.translatorPrefix + "_Found") + ": " + num14 + "/" + this.analysisHotspots.Count;
+		float statusLabelX = windowRect.x + 1424f * this.scaleFactor;
+		float statusLabelY = windowRect.y + 1133f * this.scaleFactor;
+		string statusText = PosTranslator.GetValue(PosMoeInsetAnalysis2.translatorPrefix + "_Found") + ": " + answeredCount + "/" + this.analysisHotspots.Count;
 		if (PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
 		{
-			text = "_InsetAnalysisComplete";
+			statusText = "_InsetAnalysisComplete";
 		}
-		Color cyan = this.cyanColor;
+		Color statusColor = this.cyanColor;
 		this.interfaceFont = this.narrowFont;
 		// Finish is offered only when every hotspot has a choice and the puzzle is not solved yet.
-		// Whether the answers are correct is checked only on click, through flag.
-		if (num14 == this.analysisHotspots.Count && !PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
+		// Whether the answers are correct is checked only on click, through allCorrect.
+		if (answeredCount == this.analysisHotspots.Count && !PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
 		{
 			this.ShowTutorial("_InsetTutorial2");
-			float num26 = (float)this.finishOn.width * this.scaleFactor;
-			float num27 = (float)this.finishOn.height * this.scaleFactor;
-			Rect rect15 = new Rect(rect2.x, rect2.yMax + 20f * this.scaleFactor, num26, num27);
-			if (rect15.Contains(this.mousePos))
+			float finishWidth = (float)this.finishOn.width * this.scaleFactor;
+			float finishHeight = (float)this.finishOn.height * this.scaleFactor;
+			Rect finishRect = new Rect(dataPointsViewRect.x, dataPointsViewRect.yMax + 20f * this.scaleFactor, finishWidth, finishHeight);
+			if (finishRect.Contains(this.mousePos))
 			{
-				GUI.DrawTexture(rect15, this.finishOn);
+				GUI.DrawTexture(finishRect, this.finishOn);
 			}
 			else
 			{
-				GUI.DrawTexture(rect15, this.finishOff);
+				GUI.DrawTexture(finishRect, this.finishOff);
 			}
-			this.DisplayLabel(rect15.center.x, rect15.y + num27 * 0.65f, "_Finish", this.cyanColor, 32f, TextAnchor.MiddleCenter, true, true, false, 0f, false, false);
-			if (!this.tryAgain && this.InterpretButton(rect15))
+			this.DisplayLabel(finishRect.center.x, finishRect.y + finishHeight * 0.65f, "_Finish", this.cyanColor, 32f, TextAnchor.MiddleCenter, true, true, false, 0f, false, false);
+			if (!this.tryAgain && this.InterpretButton(finishRect))
 			{
 				this.currentHotspot = null;
 				this.currentHotspotHasRect = false;
 				// Success is saved as a script global. Because the follow-up subroutine blocks all
 				// input until ReturnAction.Trigger runs, clicks during the script are ignored.
-				if (flag)
+				if (allCorrect)
 				{
 					PosScript.SetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved", true);
 					this.scrollbarPosition = Vector2.zero;
@@ -695,50 +695,50 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		}
 		else
 		{
-			this.DisplayLabel(x, y, text, cyan, 44f, TextAnchor.UpperLeft, false, false, false, 0f, false, false);
+			this.DisplayLabel(statusLabelX, statusLabelY, statusText, statusColor, 44f, TextAnchor.UpperLeft, false, false, false, 0f, false, false);
 		}
-		GUI.DrawTexture(rect, this.layer4Texture);
+		GUI.DrawTexture(windowRect, this.layer4Texture);
 		this.interfaceFont = this.wideFont;
-		this.DisplayLabel(rect.x + 1000f * this.scaleFactor, rect.y + 1140f * this.scaleFactor, this.SpaceLabel(this.puzzleName), this.cyanColor, 26f, TextAnchor.MiddleCenter, true, true, false, 0f, false, false);
+		this.DisplayLabel(windowRect.x + 1000f * this.scaleFactor, windowRect.y + 1140f * this.scaleFactor, this.SpaceLabel(this.puzzleName), this.cyanColor, 26f, TextAnchor.MiddleCenter, true, true, false, 0f, false, false);
 		this.interfaceFont = this.narrowFont;
-		float num28 = (float)this.exitOn.width * this.scaleFactor;
-		float num29 = (float)this.exitOn.height * this.scaleFactor;
-		Rect rect16 = new Rect(rect.x + 1710f * this.scaleFactor, rect.y + 1130f * this.scaleFactor, num28, num29);
-		if (rect16.Contains(this.mousePos))
+		float exitWidth = (float)this.exitOn.width * this.scaleFactor;
+		float exitHeight = (float)this.exitOn.height * this.scaleFactor;
+		Rect exitRect = new Rect(windowRect.x + 1710f * this.scaleFactor, windowRect.y + 1130f * this.scaleFactor, exitWidth, exitHeight);
+		if (exitRect.Contains(this.mousePos))
 		{
-			GUI.DrawTexture(rect16, this.exitOn);
+			GUI.DrawTexture(exitRect, this.exitOn);
 		}
 		else
 		{
-			GUI.DrawTexture(rect16, this.exitOff);
+			GUI.DrawTexture(exitRect, this.exitOff);
 		}
-		this.DisplayLabel(rect16.xMax - 20f * this.scaleFactor, rect16.yMax - 5f * this.scaleFactor, "_Exit", this.cyanColor, 32f, TextAnchor.LowerRight, false, false, false, 0f, false, false);
-		if (!this.tryAgain && this.InterpretButton(rect16))
+		this.DisplayLabel(exitRect.xMax - 20f * this.scaleFactor, exitRect.yMax - 5f * this.scaleFactor, "_Exit", this.cyanColor, 32f, TextAnchor.LowerRight, false, false, false, 0f, false, false);
+		if (!this.tryAgain && this.InterpretButton(exitRect))
 		{
 			this.Dismiss();
 		}
 		if (this.tryAgain)
 		{
-			float num30 = 300f * this.scaleFactor;
-			float num31 = 300f * this.scaleFactor;
-			Rect rect17 = new Rect(rect11.x + (num15 - num30) / 2f, rect11.y + (num16 - num31) / 2f, num30, num31);
-			PosUiHotspots.DrawHotspotBackground(rect17, 0);
+			float tryAgainWidth = 300f * this.scaleFactor;
+			float tryAgainHeight = 300f * this.scaleFactor;
+			Rect tryAgainRect = new Rect(puzzleImageRect.x + (puzzleImageWidth - tryAgainWidth) / 2f, puzzleImageRect.y + (puzzleImageHeight - tryAgainHeight) / 2f, tryAgainWidth, tryAgainHeight);
+			PosUiHotspots.DrawHotspotBackground(tryAgainRect, 0);
 			this.interfaceFont = this.wideMediumFont;
-			this.DisplayLabel(rect17.x + num, rect17.y + num, "_TryAgainMessage", this.cyanColor, 22f, TextAnchor.UpperLeft, false, false, true, num30 - num * 2f, false, false);
+			this.DisplayLabel(tryAgainRect.x + smallMargin, tryAgainRect.y + smallMargin, "_TryAgainMessage", this.cyanColor, 22f, TextAnchor.UpperLeft, false, false, true, tryAgainWidth - smallMargin * 2f, false, false);
 			this.interfaceFont = this.narrowFont;
-			float num32 = (float)this.buttonOn.width * this.scaleFactor;
-			float num33 = (float)this.buttonOn.height * this.scaleFactor;
-			Rect rect18 = new Rect(rect17.center.x - num32 / 2f, rect17.yMax - num2 - num33, num32, num33);
-			if (rect18.Contains(this.mousePos))
+			float tryAgainButtonWidth = (float)this.buttonOn.width * this.scaleFactor;
+			float tryAgainButtonHeight = (float)this.buttonOn.height * this.scaleFactor;
+			Rect tryAgainButtonRect = new Rect(tryAgainRect.center.x - tryAgainButtonWidth / 2f, tryAgainRect.yMax - largeMargin - tryAgainButtonHeight, tryAgainButtonWidth, tryAgainButtonHeight);
+			if (tryAgainButtonRect.Contains(this.mousePos))
 			{
-				GUI.DrawTexture(rect18, this.buttonOn);
+				GUI.DrawTexture(tryAgainButtonRect, this.buttonOn);
 			}
 			else
 			{
-				GUI.DrawTexture(rect18, this.buttonOff);
+				GUI.DrawTexture(tryAgainButtonRect, this.buttonOff);
 			}
-			this.DisplayCenteredLabel(rect18.center.x, rect18.y + rect18.height * 0.65f, "_TryAgain", this.cyanColor, 32f);
-			if (this.InterpretButton(rect18))
+			this.DisplayCenteredLabel(tryAgainButtonRect.center.x, tryAgainButtonRect.y + tryAgainButtonRect.height * 0.65f, "_TryAgain", this.cyanColor, 32f);
+			if (this.InterpretButton(tryAgainButtonRect))
 			{
 				this.tryAgain = false;
 			}
@@ -749,13 +749,13 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		if (this.isMouseDown || this.isMouseUp)
 		{
 			this.HideCurrentTutorial();
-			current.Use();
+			currentEvent.Use();
 		}
 	}
 
 	private static void DrawLine(Vector2 pointA, Vector2 pointB, float width)
 	{
-		Matrix4x4 matrix = GUI.matrix;
+		Matrix4x4 oldMatrix = GUI.matrix;
 		if (!PosMoeInsetAnalysis2.lineTex)
 		{
 			PosMoeInsetAnalysis2.lineTex = new Texture2D(1, 1);
@@ -764,21 +764,21 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		}
 		// Vector3.Angle is unsigned (0 to 180). The angle is negated when pointB lies above
 		// pointA, so RotateAroundPivot turns the right way in GUI space, where y points down.
-		float num = Vector3.Angle(pointB - pointA, Vector2.right);
+		float angle = Vector3.Angle(pointB - pointA, Vector2.right);
 		if (pointA.y > pointB.y)
 		{
-			num = -num;
+			angle = -angle;
 		}
-		GUIUtility.RotateAroundPivot(num, pointA);
+		GUIUtility.RotateAroundPivot(angle, pointA);
 		GUI.DrawTexture(new Rect(pointA.x, pointA.y, (pointB - pointA).magnitude, width), PosMoeInsetAnalysis2.lineTex);
 		// Restores the matrix so the rotation does not leak into later GUI drawing.
-		GUI.matrix = matrix;
+		GUI.matrix = oldMatrix;
 	}
 
 	private Rect ShrinkRect(Rect imageRect)
 	{
-		float num = 5f * this.scaleFactor;
-		return new Rect(imageRect.x + num, imageRect.y + num, imageRect.width - num * 2f, imageRect.height - num * 2f);
+		float inset = 5f * this.scaleFactor;
+		return new Rect(imageRect.x + inset, imageRect.y + inset, imageRect.width - inset * 2f, imageRect.height - inset * 2f);
 	}
 
 	/// <summary>
@@ -787,14 +787,14 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 	/// </summary>
 	private string SpaceLabel(string label)
 	{
-		string text = string.Empty;
-		string value = PosTranslator.GetValue(PosMoeInsetAnalysis2.translatorPrefix + label);
-		foreach (char c in value)
+		string spacedText = string.Empty;
+		string translatedLabel = PosTranslator.GetValue(PosMoeInsetAnalysis2.translatorPrefix + label);
+		foreach (char character in translatedLabel)
 		{
-			text = text + c + " ";
+			spacedText = spacedText + character + " ";
 		}
-		text = text.Substring(0, text.Length - 1);
-		return text;
+		spacedText = spacedText.Substring(0, spacedText.Length - 1);
+		return spacedText;
 	}
 
 	private Rect DisplayCenteredLabel(float x, float y, string text, Color color, float fontSize)
@@ -816,59 +816,59 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 	private Rect DisplayLabel(float x, float y, string text, Color color, float fontSize, TextAnchor textAnchor, bool xCentered, bool yCentered, bool wordWrap = false, float wordWrapWidth = 0f, bool showBackground = false, bool isBold = false)
 	{
 		string nonDevText = PosTranslator.GetValue(PosMoeInsetAnalysis2.translatorPrefix + text, text);
-		GUIContent gUIContent = new GUIContent(nonDevText);
-		GUIStyle gUIStyle = new GUIStyle();
-		gUIStyle.alignment = textAnchor;
-		gUIStyle.normal.textColor = color;
+		GUIContent labelContent = new GUIContent(nonDevText);
+		GUIStyle labelStyle = new GUIStyle();
+		labelStyle.alignment = textAnchor;
+		labelStyle.normal.textColor = color;
 		// Font sizes are in layout units and rounded up after scaling, so they never drop to zero
 		// at small scales.
-		this.interfaceFont.ForSize(gUIStyle, Mathf.CeilToInt(fontSize * this.scaleFactor));
-		gUIStyle.wordWrap = wordWrap;
+		this.interfaceFont.ForSize(labelStyle, Mathf.CeilToInt(fontSize * this.scaleFactor));
+		labelStyle.wordWrap = wordWrap;
 		if (showBackground)
 		{
-			int num = Mathf.FloorToInt(5f * this.scaleFactor);
-			gUIStyle.padding = new RectOffset(num, num, num, num);
+			int padding = Mathf.FloorToInt(5f * this.scaleFactor);
+			labelStyle.padding = new RectOffset(padding, padding, padding, padding);
 		}
 		if (isBold)
 		{
-			gUIStyle.fontStyle = FontStyle.Bold;
+			labelStyle.fontStyle = FontStyle.Bold;
 		}
-		float num2 = 0f;
-		float num3 = 0f;
+		float minWidth = 0f;
+		float labelWidth = 0f;
 		if (wordWrap)
 		{
-			num3 = wordWrapWidth;
+			labelWidth = wordWrapWidth;
 		}
 		else
 		{
-			gUIStyle.CalcMinMaxWidth(gUIContent, out num2, out num3);
+			labelStyle.CalcMinMaxWidth(labelContent, out minWidth, out labelWidth);
 		}
-		float num4 = gUIStyle.CalcHeight(gUIContent, num3);
+		float labelHeight = labelStyle.CalcHeight(labelContent, labelWidth);
 		if (xCentered)
 		{
-			x -= num3 / 2f;
+			x -= labelWidth / 2f;
 		}
 		if (yCentered)
 		{
-			y -= num4 / 2f;
+			y -= labelHeight / 2f;
 		}
 		if (textAnchor == TextAnchor.LowerRight || textAnchor == TextAnchor.MiddleRight || textAnchor == TextAnchor.UpperRight)
 		{
-			x -= num3;
+			x -= labelWidth;
 		}
 		if (textAnchor == TextAnchor.LowerLeft || textAnchor == TextAnchor.LowerCenter || textAnchor == TextAnchor.LowerRight)
 		{
-			y -= num4;
+			y -= labelHeight;
 		}
-		Rect rect = new Rect(x, y, num3, num4);
+		Rect labelRect = new Rect(x, y, labelWidth, labelHeight);
 		if (showBackground)
 		{
 			this.textBackgroundTexture.SetPixel(0, 0, this.backgroundColor);
 			this.textBackgroundTexture.Apply();
-			GUI.DrawTexture(rect, this.textBackgroundTexture);
+			GUI.DrawTexture(labelRect, this.textBackgroundTexture);
 		}
-		GUI.Label(rect, gUIContent, gUIStyle);
-		return rect;
+		GUI.Label(labelRect, labelContent, labelStyle);
+		return labelRect;
 	}
 
 	private string AddColon(string text)
@@ -920,8 +920,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 	private bool InterpretButton(Rect buttonRect, bool isOverlay, Vector2 offset)
 	{
 		bool result = false;
-		Rect rect = new Rect(buttonRect.x + offset.x, buttonRect.y + offset.y, buttonRect.width, buttonRect.height);
-		if (!this.waitingOnSubroutine && !this.usedEvent && rect.Contains(this.mousePos))
+		Rect offsetButtonRect = new Rect(buttonRect.x + offset.x, buttonRect.y + offset.y, buttonRect.width, buttonRect.height);
+		if (!this.waitingOnSubroutine && !this.usedEvent && offsetButtonRect.Contains(this.mousePos))
 		{
 			this.cursorManager.EnableHoverGUIFlag(base.gameObject);
 			if (this.isMouseUp)
@@ -940,8 +940,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 	private bool InterpretButtonDown(Rect buttonRect, Vector2 offset)
 	{
 		bool result = false;
-		Rect rect = new Rect(buttonRect.x + offset.x, buttonRect.y + offset.y, buttonRect.width, buttonRect.height);
-		if (!this.waitingOnSubroutine && !this.usedEvent && rect.Contains(this.mousePos))
+		Rect offsetButtonRect = new Rect(buttonRect.x + offset.x, buttonRect.y + offset.y, buttonRect.width, buttonRect.height);
+		if (!this.waitingOnSubroutine && !this.usedEvent && offsetButtonRect.Contains(this.mousePos))
 		{
 			this.cursorManager.EnableHoverGUIFlag(base.gameObject);
 			if (this.isMouseDown)
@@ -958,36 +958,36 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 	{
 		float width = (float)texture.width * this.scaleFactor;
 		float height = (float)texture.height * this.scaleFactor;
-		Rect rect = new Rect(x - width / 2f, y - height / 2f, width, height);
-		GUI.DrawTexture(rect, texture);
-		return rect;
+		Rect textureRect = new Rect(x - width / 2f, y - height / 2f, width, height);
+		GUI.DrawTexture(textureRect, texture);
+		return textureRect;
 	}
 
 	private Rect DisplayHorizontallyCenteredTexture(Texture2D texture, float x, float y)
 	{
 		float width = (float)texture.width * this.scaleFactor;
 		float height = (float)texture.height * this.scaleFactor;
-		Rect rect = new Rect(x - width / 2f, y, width, height);
-		GUI.DrawTexture(rect, texture);
-		return rect;
+		Rect textureRect = new Rect(x - width / 2f, y, width, height);
+		GUI.DrawTexture(textureRect, texture);
+		return textureRect;
 	}
 
 	private Rect DisplayVerticallyCenteredTexture(Texture2D texture, float x, float y)
 	{
 		float width = (float)texture.width * this.scaleFactor;
 		float height = (float)texture.height * this.scaleFactor;
-		Rect rect = new Rect(x, y - height / 2f, width, height);
-		GUI.DrawTexture(rect, texture);
-		return rect;
+		Rect textureRect = new Rect(x, y - height / 2f, width, height);
+		GUI.DrawTexture(textureRect, texture);
+		return textureRect;
 	}
 
 	private Rect DisplayOffsetTexture(Texture2D texture, float x, float y)
 	{
 		float width = (float)texture.width * this.scaleFactor;
 		float height = (float)texture.height * this.scaleFactor;
-		Rect rect = new Rect(x, y, width, height);
-		GUI.DrawTexture(rect, texture);
-		return rect;
+		Rect textureRect = new Rect(x, y, width, height);
+		GUI.DrawTexture(textureRect, texture);
+		return textureRect;
 	}
 
 	/// <summary>
