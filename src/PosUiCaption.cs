@@ -184,15 +184,15 @@ public class PosUiCaption : MonoBehaviour, ICaption {
         if (captionBoxPng == null) {
             InitStyles();
         }
-        Event current = Event.current;
-        if (current.type == EventType.Repaint && currentText != null && currentText.Length > 0) {
-            // Progress runs from 0 to 1 over the 0.4 second slide; with endTime 0.1s away, num is
+        Event currentEvent = Event.current;
+        if (currentEvent.type == EventType.Repaint && currentText != null && currentText.Length > 0) {
+            // Progress runs from 0 to 1 over the 0.4 second slide; with endTime 0.1s away, it is
             // 1 - 0.25 = 0.75.
-            float num = 1f - Mathf.Clamp01((endTime - Time.time) / 0.4f);
-            currentHeight = Mathf.Lerp(startHeight, endHeight, num);
+            float slideProgress = 1f - Mathf.Clamp01((endTime - Time.time) / 0.4f);
+            currentHeight = Mathf.Lerp(startHeight, endHeight, slideProgress);
             // Once the hide slide completes, the text is dropped so later repaints draw nothing
             // and the cursor hover state is released.
-            if (hiding && num >= 1f) {
+            if (hiding && slideProgress >= 1f) {
                 currentText = null;
                 ClearTextContent();
                 LogicManager.InterfaceManager.CursorManager.NotifyHoverGUIExited(base.gameObject);
@@ -207,27 +207,27 @@ public class PosUiCaption : MonoBehaviour, ICaption {
                 // Lines with voice audio show only when the player has subtitles turned on; lines
                 // without audio always show.
                 if (!hasAudio || PosPrefsManager.GetGameplaySubtitles()) {
-                    Rect position = new Rect(captionBoxULRect.x, captionBoxULRect.y + currentHeight + (float)Screen.height, captionBoxULRect.width, captionBoxULRect.height);
-                    Rect position2 = new Rect(captionBoxURRect.x + EXTRA_WIDTH, captionBoxURRect.y + currentHeight + (float)Screen.height, captionBoxURRect.width, captionBoxURRect.height);
-                    Rect position3 = new Rect(captionBoxLLRect.x, captionBoxLLRect.y + currentHeight + (float)Screen.height, captionBoxLLRect.width, captionBoxLLRect.height);
-                    Rect position4 = new Rect(captionBoxLRRect.x + EXTRA_WIDTH, captionBoxLRRect.y + currentHeight + (float)Screen.height, captionBoxLRRect.width, captionBoxLRRect.height);
-                    GUI.DrawTexture(position, captionBoxUL);
-                    GUI.DrawTexture(position2, captionBoxUR);
-                    GUI.DrawTexture(position3, captionBoxLL);
-                    GUI.DrawTexture(position4, captionBoxLR);
-                    Rect position5 = new Rect(captionBoxNRect.x, captionBoxNRect.y + currentHeight + (float)Screen.height, captionBoxNRect.width + EXTRA_WIDTH, captionBoxNRect.height);
-                    Rect position6 = new Rect(captionBoxSRect.x, captionBoxSRect.y + currentHeight + (float)Screen.height, captionBoxSRect.width + EXTRA_WIDTH, captionBoxSRect.height);
-                    Rect position7 = new Rect(captionBoxERect.x + EXTRA_WIDTH, captionBoxERect.y + currentHeight + (float)Screen.height, captionBoxERect.width, captionBoxERect.height);
-                    Rect position8 = new Rect(captionBoxWRect.x, captionBoxWRect.y + currentHeight + (float)Screen.height, captionBoxWRect.width, captionBoxWRect.height);
-                    GUI.DrawTexture(position5, captionBoxN, ScaleMode.StretchToFill);
-                    GUI.DrawTexture(position6, captionBoxS, ScaleMode.StretchToFill);
-                    GUI.DrawTexture(position7, captionBoxE, ScaleMode.StretchToFill);
-                    GUI.DrawTexture(position8, captionBoxW, ScaleMode.StretchToFill);
+                    Rect upperLeftRect = new Rect(captionBoxULRect.x, captionBoxULRect.y + currentHeight + (float)Screen.height, captionBoxULRect.width, captionBoxULRect.height);
+                    Rect upperRightRect = new Rect(captionBoxURRect.x + EXTRA_WIDTH, captionBoxURRect.y + currentHeight + (float)Screen.height, captionBoxURRect.width, captionBoxURRect.height);
+                    Rect lowerLeftRect = new Rect(captionBoxLLRect.x, captionBoxLLRect.y + currentHeight + (float)Screen.height, captionBoxLLRect.width, captionBoxLLRect.height);
+                    Rect lowerRightRect = new Rect(captionBoxLRRect.x + EXTRA_WIDTH, captionBoxLRRect.y + currentHeight + (float)Screen.height, captionBoxLRRect.width, captionBoxLRRect.height);
+                    GUI.DrawTexture(upperLeftRect, captionBoxUL);
+                    GUI.DrawTexture(upperRightRect, captionBoxUR);
+                    GUI.DrawTexture(lowerLeftRect, captionBoxLL);
+                    GUI.DrawTexture(lowerRightRect, captionBoxLR);
+                    Rect topEdgeRect = new Rect(captionBoxNRect.x, captionBoxNRect.y + currentHeight + (float)Screen.height, captionBoxNRect.width + EXTRA_WIDTH, captionBoxNRect.height);
+                    Rect bottomEdgeRect = new Rect(captionBoxSRect.x, captionBoxSRect.y + currentHeight + (float)Screen.height, captionBoxSRect.width + EXTRA_WIDTH, captionBoxSRect.height);
+                    Rect rightEdgeRect = new Rect(captionBoxERect.x + EXTRA_WIDTH, captionBoxERect.y + currentHeight + (float)Screen.height, captionBoxERect.width, captionBoxERect.height);
+                    Rect leftEdgeRect = new Rect(captionBoxWRect.x, captionBoxWRect.y + currentHeight + (float)Screen.height, captionBoxWRect.width, captionBoxWRect.height);
+                    GUI.DrawTexture(topEdgeRect, captionBoxN, ScaleMode.StretchToFill);
+                    GUI.DrawTexture(bottomEdgeRect, captionBoxS, ScaleMode.StretchToFill);
+                    GUI.DrawTexture(rightEdgeRect, captionBoxE, ScaleMode.StretchToFill);
+                    GUI.DrawTexture(leftEdgeRect, captionBoxW, ScaleMode.StretchToFill);
                     // The content fill is widened one pixel each side to cover seams against the
                     // stretched edges.
-                    Rect position9 = new Rect(contentRect.x - 1f, contentRect.y + currentHeight + (float)Screen.height, contentRect.width + 2f + EXTRA_WIDTH, contentRect.height);
-                    GUI.DrawTexture(position9, contentBackground, ScaleMode.StretchToFill);
-                    GUI.Label(position9, currentTextContent, textStyle);
+                    Rect contentDrawRect = new Rect(contentRect.x - 1f, contentRect.y + currentHeight + (float)Screen.height, contentRect.width + 2f + EXTRA_WIDTH, contentRect.height);
+                    GUI.DrawTexture(contentDrawRect, contentBackground, ScaleMode.StretchToFill);
+                    GUI.Label(contentDrawRect, currentTextContent, textStyle);
                 }
             }
         }
@@ -245,7 +245,7 @@ public class PosUiCaption : MonoBehaviour, ICaption {
             DialogEvent.HasSkippableDialogEvent()
         ) {
             // Consuming the event keeps the same click from reaching other GUI layers.
-            current.Use();
+            currentEvent.Use();
             DialogEvent.SkipCurrentDialogEvent();
         }
     }
@@ -312,37 +312,37 @@ public class PosUiCaption : MonoBehaviour, ICaption {
     /// </summary>
     private void CalcLayout() {
         float scaleFactor = PosUiFitter.GetScaleFactor();
-        float num = (float)leftWidth * scaleFactor;
-        float num2 = (float)rightWidth * scaleFactor;
-        float num3 = (float)bottomHeight * scaleFactor;
-        float num4 = (float)topHeight * scaleFactor;
-        float num5 = (float)Screen.width * widthPercentage;
-        float num6 = 0f;
-        int num7 = Mathf.CeilToInt(innerPadding * scaleFactor);
-        textStyle.padding = new RectOffset(num7, num7, num7, num7);
+        float scaledLeftWidth = (float)leftWidth * scaleFactor;
+        float scaledRightWidth = (float)rightWidth * scaleFactor;
+        float scaledBottomHeight = (float)bottomHeight * scaleFactor;
+        float scaledTopHeight = (float)topHeight * scaleFactor;
+        float maxTextWidth = (float)Screen.width * widthPercentage;
+        float textWidth = 0f;
+        int scaledPadding = Mathf.CeilToInt(innerPadding * scaleFactor);
+        textStyle.padding = new RectOffset(scaledPadding, scaledPadding, scaledPadding, scaledPadding);
         // Font size combines the style size, the screen scale and the player's font preference.
         font.ForSize(textStyle, Mathf.CeilToInt(fontSize * scaleFactor * PosPrefsManager.GetFontSize()));
         textStyle.wordWrap = false;
-        float num9;
-        textStyle.CalcMinMaxWidth(currentTextContent, out num9, out num6);
-        if (!autoShrink || num6 > num5) {
+        float minTextWidth;
+        textStyle.CalcMinMaxWidth(currentTextContent, out minTextWidth, out textWidth);
+        if (!autoShrink || textWidth > maxTextWidth) {
             textStyle.wordWrap = true;
-            num6 = num5;
+            textWidth = maxTextWidth;
         }
-        float num8 = textStyle.CalcHeight(currentTextContent, num6);
-        float num10;
+        float textHeight = textStyle.CalcHeight(currentTextContent, textWidth);
+        float boxLeft;
         if (isCentered) {
             // Centring subtracts the left corner width so the text area, not the whole frame, sits
             // in the middle.
-            num10 = ((float)Screen.width - num6) / 2f - num;
+            boxLeft = ((float)Screen.width - textWidth) / 2f - scaledLeftWidth;
         }
         else {
-            num10 = leftMargin * scaleFactor;
+            boxLeft = leftMargin * scaleFactor;
         }
-        num10 += extraLeftMargin * scaleFactor;
-        float num11 = bottomMargin * scaleFactor;
+        boxLeft += extraLeftMargin * scaleFactor;
+        float scaledBottomMargin = bottomMargin * scaleFactor;
         // The full height the box travels to slide completely off the bottom.
-        maxHeight = num8 + num4 + num3 + num11;
+        maxHeight = textHeight + scaledTopHeight + scaledBottomHeight + scaledBottomMargin;
         // A fresh caption slides in from fully hidden; replacing a visible line starts from
         // wherever the box currently sits, so it does not jump back down.
         if (currentText == null) {
@@ -356,15 +356,15 @@ public class PosUiCaption : MonoBehaviour, ICaption {
         // Layout rects have y measured upward from the screen bottom as negative offsets; OnGUI
         // adds Screen.height plus currentHeight, so currentHeight of 0 shows the box fully and
         // maxHeight pushes it entirely below the screen edge.
-        captionBoxULRect = new Rect(num10, -num11 - num8 - num4 - num3, num, num4);
-        captionBoxLLRect = new Rect(num10, -num11 - num3, num, num3);
-        captionBoxURRect = new Rect(num10 + num + num6, -num11 - num8 - num4 - num3, num2, num4);
-        captionBoxLRRect = new Rect(num10 + num + num6, -num11 - num3, num2, num3);
-        captionBoxNRect = new Rect(num10 + num, -num11 - num8 - num4 - num3, num6, num4);
-        captionBoxSRect = new Rect(num10 + num, -num11 - num3, num6, num3);
-        captionBoxWRect = new Rect(num10, -num11 - num3 - num8, num, num8);
-        captionBoxERect = new Rect(num10 + num + num6, -num11 - num3 - num8, num2, num8);
-        contentRect = new Rect(num10 + num, -num11 - num8 - num3, num6, num8);
+        captionBoxULRect = new Rect(boxLeft, -scaledBottomMargin - textHeight - scaledTopHeight - scaledBottomHeight, scaledLeftWidth, scaledTopHeight);
+        captionBoxLLRect = new Rect(boxLeft, -scaledBottomMargin - scaledBottomHeight, scaledLeftWidth, scaledBottomHeight);
+        captionBoxURRect = new Rect(boxLeft + scaledLeftWidth + textWidth, -scaledBottomMargin - textHeight - scaledTopHeight - scaledBottomHeight, scaledRightWidth, scaledTopHeight);
+        captionBoxLRRect = new Rect(boxLeft + scaledLeftWidth + textWidth, -scaledBottomMargin - scaledBottomHeight, scaledRightWidth, scaledBottomHeight);
+        captionBoxNRect = new Rect(boxLeft + scaledLeftWidth, -scaledBottomMargin - textHeight - scaledTopHeight - scaledBottomHeight, textWidth, scaledTopHeight);
+        captionBoxSRect = new Rect(boxLeft + scaledLeftWidth, -scaledBottomMargin - scaledBottomHeight, textWidth, scaledBottomHeight);
+        captionBoxWRect = new Rect(boxLeft, -scaledBottomMargin - scaledBottomHeight - textHeight, scaledLeftWidth, textHeight);
+        captionBoxERect = new Rect(boxLeft + scaledLeftWidth + textWidth, -scaledBottomMargin - scaledBottomHeight - textHeight, scaledRightWidth, textHeight);
+        contentRect = new Rect(boxLeft + scaledLeftWidth, -scaledBottomMargin - textHeight - scaledBottomHeight, textWidth, textHeight);
     }
 
     /// <summary>
