@@ -37,100 +37,100 @@ public class PosUiHotspots : MonoBehaviour
 				// indices.
 				if ((hotspotStyleParameter == null))
 					continue;
-				HotspotStyle item = default(HotspotStyle);
-				item.font = new UniversalFont(PosXml.ReadParameter(hotspotStyleParameter, "Font"));
-				item.fontSize = PosXml.ReadInt(hotspotStyleParameter, "FontSize");
-				Color color = PosXml.ReadColor(hotspotStyleParameter, "BorderColor", Color.black);
+				HotspotStyle hotspotStyle = default(HotspotStyle);
+				hotspotStyle.font = new UniversalFont(PosXml.ReadParameter(hotspotStyleParameter, "Font"));
+				hotspotStyle.fontSize = PosXml.ReadInt(hotspotStyleParameter, "FontSize");
+				Color borderColor = PosXml.ReadColor(hotspotStyleParameter, "BorderColor", Color.black);
 				// A 1x1 texture with Repeat wrap stretches to fill any rect in one flat colour.
-				item.borderTexture = new Texture2D(1, 1);
-				item.borderTexture.wrapMode = TextureWrapMode.Repeat;
-				item.borderTexture.SetPixel(0, 0, color);
-				item.borderTexture.Apply();
-				Color color2 = PosXml.ReadColor(hotspotStyleParameter, "BackgroundColor", Color.white);
-				item.backgroundTexture = new Texture2D(1, 1);
-				item.backgroundTexture.wrapMode = TextureWrapMode.Repeat;
-				item.backgroundTexture.SetPixel(0, 0, color2);
-				item.backgroundTexture.Apply();
-				item.fontColor = PosXml.ReadColor(hotspotStyleParameter, "FontColor", Color.black);
-				item.borderWidth = PosXml.ReadInt(hotspotStyleParameter, "BorderWidth");
+				hotspotStyle.borderTexture = new Texture2D(1, 1);
+				hotspotStyle.borderTexture.wrapMode = TextureWrapMode.Repeat;
+				hotspotStyle.borderTexture.SetPixel(0, 0, borderColor);
+				hotspotStyle.borderTexture.Apply();
+				Color backgroundColor = PosXml.ReadColor(hotspotStyleParameter, "BackgroundColor", Color.white);
+				hotspotStyle.backgroundTexture = new Texture2D(1, 1);
+				hotspotStyle.backgroundTexture.wrapMode = TextureWrapMode.Repeat;
+				hotspotStyle.backgroundTexture.SetPixel(0, 0, backgroundColor);
+				hotspotStyle.backgroundTexture.Apply();
+				hotspotStyle.fontColor = PosXml.ReadColor(hotspotStyleParameter, "FontColor", Color.black);
+				hotspotStyle.borderWidth = PosXml.ReadInt(hotspotStyleParameter, "BorderWidth");
 				// Padding sets the shared default, and each side can override it, e.g. Padding=6
 				// with LeftPadding=2 gives 2,6,6,6.
-				int num = PosXml.ReadInt(hotspotStyleParameter, "Padding", 0);
-				item.leftPadding = PosXml.ReadInt(hotspotStyleParameter, "LeftPadding", num);
-				item.rightPadding = PosXml.ReadInt(hotspotStyleParameter, "RightPadding", num);
-				item.topPadding = PosXml.ReadInt(hotspotStyleParameter, "TopPadding", num);
-				item.bottomPadding = PosXml.ReadInt(hotspotStyleParameter, "BottomPadding", num);
-				item.hasRoundedCorners = PosXml.ReadBool(hotspotStyleParameter, "HasRoundedCorners", false);
-				item.innerRadius = PosXml.ReadInt(hotspotStyleParameter, "InnerRadius", 0);
-				if (item.hasRoundedCorners)
+				int defaultPadding = PosXml.ReadInt(hotspotStyleParameter, "Padding", 0);
+				hotspotStyle.leftPadding = PosXml.ReadInt(hotspotStyleParameter, "LeftPadding", defaultPadding);
+				hotspotStyle.rightPadding = PosXml.ReadInt(hotspotStyleParameter, "RightPadding", defaultPadding);
+				hotspotStyle.topPadding = PosXml.ReadInt(hotspotStyleParameter, "TopPadding", defaultPadding);
+				hotspotStyle.bottomPadding = PosXml.ReadInt(hotspotStyleParameter, "BottomPadding", defaultPadding);
+				hotspotStyle.hasRoundedCorners = PosXml.ReadBool(hotspotStyleParameter, "HasRoundedCorners", false);
+				hotspotStyle.innerRadius = PosXml.ReadInt(hotspotStyleParameter, "InnerRadius", 0);
+				if (hotspotStyle.hasRoundedCorners)
 				{
-					int num2 = (int)item.innerRadius;
-					int num3 = (int)item.borderWidth;
+					int innerRadius = (int)hotspotStyle.innerRadius;
+					int borderWidth = (int)hotspotStyle.borderWidth;
 					// The edge and corner textures span the inner radius plus the border width,
 					// e.g. radius 3 and border 2 give 5-pixel-wide edges and 5x5 corners.
-					int num4 = num2 + num3;
-					item.nEdge = new Texture2D(1, num4);
-					item.nEdge.wrapMode = TextureWrapMode.Repeat;
-					item.sEdge = new Texture2D(1, num4);
-					item.sEdge.wrapMode = TextureWrapMode.Repeat;
-					item.wEdge = new Texture2D(num4, 1);
-					item.wEdge.wrapMode = TextureWrapMode.Repeat;
-					item.eEdge = new Texture2D(num4, 1);
-					item.eEdge.wrapMode = TextureWrapMode.Repeat;
-					item.nwCorner = new Texture2D(num4, num4);
-					item.nwCorner.wrapMode = TextureWrapMode.Repeat;
-					item.neCorner = new Texture2D(num4, num4);
-					item.neCorner.wrapMode = TextureWrapMode.Repeat;
-					item.swCorner = new Texture2D(num4, num4);
-					item.swCorner.wrapMode = TextureWrapMode.Repeat;
-					item.seCorner = new Texture2D(num4, num4);
-					item.seCorner.wrapMode = TextureWrapMode.Repeat;
-					PosGuiLayers.InitBorders(color, num3, item.nEdge, (item.sEdge), (item.wEdge), (item.eEdge), (item.nwCorner), (item.neCorner), (item.swCorner), (item.seCorner), num2, color2);
+					int edgeWidth = innerRadius + borderWidth;
+					hotspotStyle.nEdge = new Texture2D(1, edgeWidth);
+					hotspotStyle.nEdge.wrapMode = TextureWrapMode.Repeat;
+					hotspotStyle.sEdge = new Texture2D(1, edgeWidth);
+					hotspotStyle.sEdge.wrapMode = TextureWrapMode.Repeat;
+					hotspotStyle.wEdge = new Texture2D(edgeWidth, 1);
+					hotspotStyle.wEdge.wrapMode = TextureWrapMode.Repeat;
+					hotspotStyle.eEdge = new Texture2D(edgeWidth, 1);
+					hotspotStyle.eEdge.wrapMode = TextureWrapMode.Repeat;
+					hotspotStyle.nwCorner = new Texture2D(edgeWidth, edgeWidth);
+					hotspotStyle.nwCorner.wrapMode = TextureWrapMode.Repeat;
+					hotspotStyle.neCorner = new Texture2D(edgeWidth, edgeWidth);
+					hotspotStyle.neCorner.wrapMode = TextureWrapMode.Repeat;
+					hotspotStyle.swCorner = new Texture2D(edgeWidth, edgeWidth);
+					hotspotStyle.swCorner.wrapMode = TextureWrapMode.Repeat;
+					hotspotStyle.seCorner = new Texture2D(edgeWidth, edgeWidth);
+					hotspotStyle.seCorner.wrapMode = TextureWrapMode.Repeat;
+					PosGuiLayers.InitBorders(borderColor, borderWidth, hotspotStyle.nEdge, (hotspotStyle.sEdge), (hotspotStyle.wEdge), (hotspotStyle.eEdge), (hotspotStyle.nwCorner), (hotspotStyle.neCorner), (hotspotStyle.swCorner), (hotspotStyle.seCorner), innerRadius, backgroundColor);
 				}
 				else
 				{
-					item.nEdge = item.borderTexture;
-					item.sEdge = item.borderTexture;
-					item.wEdge = item.borderTexture;
-					item.eEdge = item.borderTexture;
-					item.nwCorner = null;
-					item.neCorner = null;
-					item.swCorner = null;
-					item.seCorner = null;
+					hotspotStyle.nEdge = hotspotStyle.borderTexture;
+					hotspotStyle.sEdge = hotspotStyle.borderTexture;
+					hotspotStyle.wEdge = hotspotStyle.borderTexture;
+					hotspotStyle.eEdge = hotspotStyle.borderTexture;
+					hotspotStyle.nwCorner = null;
+					hotspotStyle.neCorner = null;
+					hotspotStyle.swCorner = null;
+					hotspotStyle.seCorner = null;
 				}
-				hotspotStyles.Add(item);
+				hotspotStyles.Add(hotspotStyle);
 			}
 		}
 		else
 		{
 			// With no style file present, exactly one style exists, so only index 0 is valid.
-			HotspotStyle item2 = default(HotspotStyle);
-			item2.font = new UniversalFont("Fonts/SubtitleFont");
-			item2.fontSize = 14f;
-			item2.borderTexture = new Texture2D(1, 1);
-			item2.borderTexture.wrapMode = TextureWrapMode.Repeat;
-			item2.borderTexture.SetPixel(0, 0, Color.black);
-			item2.borderTexture.Apply();
-			item2.backgroundTexture = new Texture2D(1, 1);
-			item2.backgroundTexture.wrapMode = TextureWrapMode.Repeat;
-			item2.backgroundTexture.SetPixel(0, 0, Color.white);
-			item2.backgroundTexture.Apply();
-			item2.fontColor = Color.black;
-			item2.borderWidth = 4f;
-			item2.leftPadding = 4f;
-			item2.rightPadding = 4f;
-			item2.topPadding = 4f;
-			item2.bottomPadding = 4f;
-			item2.hasRoundedCorners = false;
-			item2.nEdge = item2.borderTexture;
-			item2.sEdge = item2.borderTexture;
-			item2.wEdge = item2.borderTexture;
-			item2.eEdge = item2.borderTexture;
-			item2.nwCorner = null;
-			item2.neCorner = null;
-			item2.swCorner = null;
-			item2.seCorner = null;
-			hotspotStyles.Add(item2);
+			HotspotStyle defaultStyle = default(HotspotStyle);
+			defaultStyle.font = new UniversalFont("Fonts/SubtitleFont");
+			defaultStyle.fontSize = 14f;
+			defaultStyle.borderTexture = new Texture2D(1, 1);
+			defaultStyle.borderTexture.wrapMode = TextureWrapMode.Repeat;
+			defaultStyle.borderTexture.SetPixel(0, 0, Color.black);
+			defaultStyle.borderTexture.Apply();
+			defaultStyle.backgroundTexture = new Texture2D(1, 1);
+			defaultStyle.backgroundTexture.wrapMode = TextureWrapMode.Repeat;
+			defaultStyle.backgroundTexture.SetPixel(0, 0, Color.white);
+			defaultStyle.backgroundTexture.Apply();
+			defaultStyle.fontColor = Color.black;
+			defaultStyle.borderWidth = 4f;
+			defaultStyle.leftPadding = 4f;
+			defaultStyle.rightPadding = 4f;
+			defaultStyle.topPadding = 4f;
+			defaultStyle.bottomPadding = 4f;
+			defaultStyle.hasRoundedCorners = false;
+			defaultStyle.nEdge = defaultStyle.borderTexture;
+			defaultStyle.sEdge = defaultStyle.borderTexture;
+			defaultStyle.wEdge = defaultStyle.borderTexture;
+			defaultStyle.eEdge = defaultStyle.borderTexture;
+			defaultStyle.nwCorner = null;
+			defaultStyle.neCorner = null;
+			defaultStyle.swCorner = null;
+			defaultStyle.seCorner = null;
+			hotspotStyles.Add(defaultStyle);
 		}
 		blankTexture = new Texture2D(1, 1);
 		blankTexture.wrapMode = TextureWrapMode.Repeat;
@@ -163,89 +163,89 @@ public class PosUiHotspots : MonoBehaviour
 		hotspotStyle.font.ForSize(guiStyle, Mathf.CeilToInt(hotspotStyle.fontSize * scaleFactor * PosPrefsManager.GetFontSize()));
 		guiStyle.padding = new RectOffset(leftPadding, rightPadding, topPadding, bottomPadding);
 		guiStyle.normal.textColor = hotspotStyle.fontColor;
-		GUIContent gUIContent = new GUIContent(hotspotText);
-		float num = 0f;
-		float num2 = 0f;
+		GUIContent hotspotContent = new GUIContent(hotspotText);
+		float minWidth = 0f;
+		float labelWidth = 0f;
 		if (wordWrap)
 		{
-			num2 = wordWrapWidth;
+			labelWidth = wordWrapWidth;
 			guiStyle.wordWrap = true;
 		}
 		else
 		{
 			// Without wrapping, the box is as wide as the text's widest line. With wrapping, the
 			// caller's width is used as given.
-			guiStyle.CalcMinMaxWidth(gUIContent, out num, out num2);
+			guiStyle.CalcMinMaxWidth(hotspotContent, out minWidth, out labelWidth);
 		}
-		float num3 = guiStyle.CalcHeight(gUIContent, num2);
+		float labelHeight = guiStyle.CalcHeight(hotspotContent, labelWidth);
 		// This is the border thickness outside the text rect, kept at least 1 pixel so the clamps
 		// below always leave a margin.
-		float num4 = Mathf.Max((hotspotStyle.borderWidth + hotspotStyle.innerRadius) * scaleFactor, 1f);
-		Rect position2 = new Rect(0f, 0f, num2, num3);
+		float frameWidth = Mathf.Max((hotspotStyle.borderWidth + hotspotStyle.innerRadius) * scaleFactor, 1f);
+		Rect labelRect = new Rect(0f, 0f, labelWidth, labelHeight);
 		// The anchor tells which side of the point the label sits on, offset by the border so the
 		// frame does not cover the point. Middle anchors centre on the point with no offset.
 		switch (anchor)
 		{
 			case TextAnchor.UpperLeft:
-				position2.x = position.x + num4;
-				position2.y = position.y + num4;
+				labelRect.x = position.x + frameWidth;
+				labelRect.y = position.y + frameWidth;
 				break;
 			case TextAnchor.MiddleLeft:
-				position2.x = position.x + num4;
-				position2.y = position.y - num3 / 2f;
+				labelRect.x = position.x + frameWidth;
+				labelRect.y = position.y - labelHeight / 2f;
 				break;
 			case TextAnchor.LowerLeft:
-				position2.x = position.x + num4;
-				position2.y = position.y - num3 - num4;
+				labelRect.x = position.x + frameWidth;
+				labelRect.y = position.y - labelHeight - frameWidth;
 				break;
 			case TextAnchor.UpperCenter:
-				position2.x = position.x - num2 / 2f;
-				position2.y = position.y + num4;
+				labelRect.x = position.x - labelWidth / 2f;
+				labelRect.y = position.y + frameWidth;
 				break;
 			case TextAnchor.MiddleCenter:
-				position2.x = position.x - num2 / 2f;
-				position2.y = position.y - num3 / 2f;
+				labelRect.x = position.x - labelWidth / 2f;
+				labelRect.y = position.y - labelHeight / 2f;
 				break;
 			case TextAnchor.LowerCenter:
-				position2.x = position.x - num2 / 2f;
-				position2.y = position.y - num3 - num4;
+				labelRect.x = position.x - labelWidth / 2f;
+				labelRect.y = position.y - labelHeight - frameWidth;
 				break;
 			case TextAnchor.UpperRight:
-				position2.x = position.x - num2 - num4;
-				position2.y = position.y + num4;
+				labelRect.x = position.x - labelWidth - frameWidth;
+				labelRect.y = position.y + frameWidth;
 				break;
 			case TextAnchor.MiddleRight:
-				position2.x = position.x - num2 - num4;
-				position2.y = position.y - num3 / 2f;
+				labelRect.x = position.x - labelWidth - frameWidth;
+				labelRect.y = position.y - labelHeight / 2f;
 				break;
 			case TextAnchor.LowerRight:
-				position2.x = position.x - num2 - num4;
-				position2.y = position.y - num3 - num4;
+				labelRect.x = position.x - labelWidth - frameWidth;
+				labelRect.y = position.y - labelHeight - frameWidth;
 				break;
 		}
 		// These clamps push the label, border included, back inside the screen. Left and top are
 		// checked before right and bottom, so a label larger than the screen ends up pinned to the
 		// bottom-right.
-		if (position2.x - num4 < 0f)
+		if (labelRect.x - frameWidth < 0f)
 		{
-			position2.x = num4;
+			labelRect.x = frameWidth;
 		}
-		if (position2.x + position2.width + num4 >= Screen.width)
+		if (labelRect.x + labelRect.width + frameWidth >= Screen.width)
 		{
-			position2.x = Screen.width - position2.width - num4 - 1f;
+			labelRect.x = Screen.width - labelRect.width - frameWidth - 1f;
 		}
-		if (position2.y - num4 < 0f)
+		if (labelRect.y - frameWidth < 0f)
 		{
-			position2.y = num4;
+			labelRect.y = frameWidth;
 		}
-		if (position2.y + position2.height + num4 >= Screen.height)
+		if (labelRect.y + labelRect.height + frameWidth >= Screen.height)
 		{
-			position2.y = Screen.height - position2.height - num4 - 1f;
+			labelRect.y = Screen.height - labelRect.height - frameWidth - 1f;
 		}
 		// The border goes first so the background and text are drawn over its inner edge.
-		PosGuiLayers.DrawBorder(hotspotStyle.nEdge, hotspotStyle.sEdge, hotspotStyle.wEdge, hotspotStyle.eEdge, position2, num4, hotspotStyle.hasRoundedCorners, hotspotStyle.nwCorner, hotspotStyle.neCorner, hotspotStyle.swCorner, hotspotStyle.seCorner);
-		GUI.DrawTexture(position2, hotspotStyle.backgroundTexture);
-		GUI.Label(position2, gUIContent, guiStyle);
+		PosGuiLayers.DrawBorder(hotspotStyle.nEdge, hotspotStyle.sEdge, hotspotStyle.wEdge, hotspotStyle.eEdge, labelRect, frameWidth, hotspotStyle.hasRoundedCorners, hotspotStyle.nwCorner, hotspotStyle.neCorner, hotspotStyle.swCorner, hotspotStyle.seCorner);
+		GUI.DrawTexture(labelRect, hotspotStyle.backgroundTexture);
+		GUI.Label(labelRect, hotspotContent, guiStyle);
 	}
 
 	public static HotspotStyle GetHotspotStyle(int index)
@@ -257,8 +257,8 @@ public class PosUiHotspots : MonoBehaviour
 	{
         HotspotStyle hotspotStyle = hotspotStyles[index];
 		float scaleFactor = PosUiFitter.GetScaleFactor();
-		float num = Mathf.Max((hotspotStyle.borderWidth + hotspotStyle.innerRadius) * scaleFactor, 1f);
-		PosGuiLayers.DrawBorder(hotspotStyle.nEdge, hotspotStyle.sEdge, hotspotStyle.wEdge, hotspotStyle.eEdge, hotspotRect, num, hotspotStyle.hasRoundedCorners, hotspotStyle.nwCorner, hotspotStyle.neCorner, hotspotStyle.swCorner, hotspotStyle.seCorner);
+		float frameWidth = Mathf.Max((hotspotStyle.borderWidth + hotspotStyle.innerRadius) * scaleFactor, 1f);
+		PosGuiLayers.DrawBorder(hotspotStyle.nEdge, hotspotStyle.sEdge, hotspotStyle.wEdge, hotspotStyle.eEdge, hotspotRect, frameWidth, hotspotStyle.hasRoundedCorners, hotspotStyle.nwCorner, hotspotStyle.neCorner, hotspotStyle.swCorner, hotspotStyle.seCorner);
 		GUI.DrawTexture(hotspotRect, hotspotStyle.backgroundTexture);
 	}
 
@@ -266,10 +266,10 @@ public class PosUiHotspots : MonoBehaviour
 	{
         HotspotStyle hotspotStyle = hotspotStyles[index];
 		float scaleFactor = PosUiFitter.GetScaleFactor();
-		float num = Mathf.Max((hotspotStyle.borderWidth + hotspotStyle.innerRadius) * scaleFactor, 1f);
+		float frameWidth = Mathf.Max((hotspotStyle.borderWidth + hotspotStyle.innerRadius) * scaleFactor, 1f);
 		// The east edge and both east corners use the transparent texture, which leaves the right
 		// side open so the box joins a tab.
-		PosGuiLayers.DrawBorder(hotspotStyle.nEdge, hotspotStyle.sEdge, hotspotStyle.wEdge, blankTexture, hotspotRect, num, hotspotStyle.hasRoundedCorners, hotspotStyle.nwCorner, blankTexture, hotspotStyle.swCorner, blankTexture);
+		PosGuiLayers.DrawBorder(hotspotStyle.nEdge, hotspotStyle.sEdge, hotspotStyle.wEdge, blankTexture, hotspotRect, frameWidth, hotspotStyle.hasRoundedCorners, hotspotStyle.nwCorner, blankTexture, hotspotStyle.swCorner, blankTexture);
 		GUI.DrawTexture(hotspotRect, hotspotStyle.backgroundTexture);
 	}
 	

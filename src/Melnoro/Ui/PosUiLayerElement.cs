@@ -50,32 +50,32 @@ namespace Phoenix.Ui
 		{
 			this.textContent = textContent;
 			this.textStyle = textStyle;
-			float num = 0f;
-			float num2 = 0f;
-			textStyle.CalcMinMaxWidth(textContent, out num, out num2);
-			float d = textStyle.CalcHeight(textContent, num2);
+			float minWidth = 0f;
+			float maxWidth = 0f;
+			textStyle.CalcMinMaxWidth(textContent, out minWidth, out maxWidth);
+			float height = textStyle.CalcHeight(textContent, maxWidth);
 			// The anchor point is moved into screen space first, so the alignment shifts below are
 			// in unscaled pixels.
-			Vector3 vector = m.MultiplyPoint(new Vector3(x, y));
+			Vector3 anchorPoint = m.MultiplyPoint(new Vector3(x, y));
 			// Explicit centring overrides the style's alignment on that axis, and right or bottom
 			// alignment makes x or y the far edge.
 			if (xCentered)
 			{
-				vector.x -= num2 / 2f;
+				anchorPoint.x -= maxWidth / 2f;
 			}
 			else if ((textStyle.alignment == TextAnchor.UpperRight || textStyle.alignment == TextAnchor.MiddleRight || textStyle.alignment == TextAnchor.LowerRight))
 			{
-				vector.x -= num2;
+				anchorPoint.x -= maxWidth;
 			}
 			if (yCentered)
 			{
-				vector.y -= d / 2f;
+				anchorPoint.y -= height / 2f;
 			}
 			else if ((textStyle.alignment == TextAnchor.LowerLeft || textStyle.alignment == TextAnchor.LowerCenter || textStyle.alignment == TextAnchor.LowerRight))
 			{
-				vector.y -= d;
+				anchorPoint.y -= height;
 			}
-			this.rect = new Rect(vector.x, vector.y, num2, d);
+			this.rect = new Rect(anchorPoint.x, anchorPoint.y, maxWidth, height);
 			this.hitRect = this.rect;
 			this.hitRect.x -= offset.x;
 			this.hitRect.y -= offset.y;
