@@ -53,22 +53,22 @@ public class PanCamera : MonoBehaviour
 		{
 			this.cam = Camera.main;
 		}
-		LetterboxCamera component = this.cam.GetComponent<LetterboxCamera>();
-		if (!this.cam.isOrthoGraphic && component != null)
+		LetterboxCamera letterbox = this.cam.GetComponent<LetterboxCamera>();
+		if (!this.cam.isOrthoGraphic && letterbox != null)
 		{
-			this.cam.projectionMatrix = Matrix4x4.Perspective(this.cam.fieldOfView, component.targetAspect, this.cam.nearClipPlane, this.cam.farClipPlane);
+			this.cam.projectionMatrix = Matrix4x4.Perspective(this.cam.fieldOfView, letterbox.targetAspect, this.cam.nearClipPlane, this.cam.farClipPlane);
 		}
 		this.fov = this.cam.fieldOfView;
 		this.originalFOV = this.cam.fieldOfView;
-		Transform transform = base.gameObject.transform.parent.FindChild("GatePivot");
-		if (transform != null)
+		Transform gatePivot = base.gameObject.transform.parent.FindChild("GatePivot");
+		if (gatePivot != null)
 		{
-			Transform transform2 = transform.FindChild("GateOffset");
-			if (transform2 != null && transform2.GetChildCount() == 2)
+			Transform gateOffset = gatePivot.FindChild("GateOffset");
+			if (gateOffset != null && gateOffset.GetChildCount() == 2)
 			{
-				this.outerGate = transform2.GetChild(0).gameObject;
+				this.outerGate = gateOffset.GetChild(0).gameObject;
 				this.outerGateDim = this.GetDim(this.outerGate);
-				this.innerGate = transform2.GetChild(1).gameObject;
+				this.innerGate = gateOffset.GetChild(1).gameObject;
 				this.innerGateDim = this.GetDim(this.innerGate);
 				// The gate with the smaller width-to-height ratio becomes the outer gate. fovRatio
 				// and the vertical shift in SetVanishingPoint both rely on this ordering.
@@ -115,12 +115,12 @@ public class PanCamera : MonoBehaviour
 	/// </summary>
 	private Vector2 GetDim(GameObject gate)
 	{
-		string[] array = gate.name.Split(new char[]
+		string[] nameParts = gate.name.Split(new char[]
 		{
 			'_'
 		});
-		float x = (float)int.Parse(array[array.Length - 2]);
-		float y = (float)int.Parse(array[array.Length - 1]);
+		float x = (float)int.Parse(nameParts[nameParts.Length - 2]);
+		float y = (float)int.Parse(nameParts[nameParts.Length - 1]);
 		return new Vector2(x, y);
 	}
 	public void OnGUI()
@@ -186,62 +186,62 @@ public class PanCamera : MonoBehaviour
 	}
 	private void Track()
 	{
-		bool flag = false;
-		float num = Time.deltaTime * this.speedMultiplier;
-		float num2 = this.getXOffset();
-		float num3 = this.getYOffset();
-		float num4 = 0f;
+		bool offsetChanged = false;
+		float stepScale = Time.deltaTime * this.speedMultiplier;
+		float desiredXOffset = this.getXOffset();
+		float desiredYOffset = this.getYOffset();
+		float xDelta = 0f;
 		if (this.trackHorizontally)
 		{
-			num4 = this.currentXOffset - num2;
+			xDelta = this.currentXOffset - desiredXOffset;
 		}
-		float num5 = 0f;
+		float yDelta = 0f;
 		if (this.trackVertically)
 		{
-			num5 = this.currentYOffset - num3;
+			yDelta = this.currentYOffset - desiredYOffset;
 		}
 		// A distance of zero means the camera is already on target. Returning here also avoids
 		// dividing by zero below.
-		float num6 = Mathf.Sqrt(Mathf.Pow(num4, 2f) + Mathf.Pow(num5, 2f));
-		if (num6 == 0f)
+		float distance = Mathf.Sqrt(Mathf.Pow(xDelta, 2f) + Mathf.Pow(yDelta, 2f));
+		if (distance == 0f)
 		{
 			return;
 		}
 		// The step grows with distance and frame time but stays within minSpeed..maxSpeed, so far
 		// targets never jump and near ones still settle.
-		float num7 = Mathf.Min(this.maxSpeed, Mathf.Max(this.minSpeed, num6 * num));
-		float num8 = Mathf.Abs(num4 / num6 * num7);
-		float num9 = Mathf.Abs(num5 / num6 * num7);
-		if (this.trackHorizontally && num4 != 0f)
+		float step = Mathf.Min(this.maxSpeed, Mathf.Max(this.minSpeed, distance * stepScale));
+		float xStep = Mathf.Abs(xDelta / distance * step);
+		float yStep = Mathf.Abs(yDelta / distance * step);
+		if (this.trackHorizontally && xDelta != 0f)
 		{
-			if (this.currentXOffset < this.xMaxOffset && num2 > this.currentXOffset)
+			if (this.currentXOffset < this.xMaxOffset && desiredXOffset > this.currentXOffset)
 			{
 				// The result is capped at the target, the range limit and the step, then scaled by
 				// (1 - dampPercentage). A nonzero damp pulls the offset toward zero every moving
 				// frame.
-				this.currentXOffset = (1f - this.dampPercentage) * Mathf.Min(num2, Mathf.Min(this.xMaxOffset, this.currentXOffset + num8));
-				flag = true;
+				this.currentXOffset = (1f - this.dampPercentage) * Mathf.Min(desiredXOffset, Mathf.Min(this.xMaxOffset, this.currentXOffset + xStep));
+				offsetChanged = true;
 			}
-			else if (this.currentXOffset > this.xMinOffset && num2 < this.currentXOffset)
+			else if (this.currentXOffset > this.xMinOffset && desiredXOffset < this.currentXOffset)
 			{
-				this.currentXOffset = (1f - this.dampPercentage) * Mathf.Max(num2, Mathf.Max(this.xMinOffset, this.currentXOffset - num8));
-				flag = true;
+				this.currentXOffset = (1f - this.dampPercentage) * Mathf.Max(desiredXOffset, Mathf.Max(this.xMinOffset, this.currentXOffset - xStep));
+				offsetChanged = true;
 			}
 		}
-		if (this.trackVertically && num5 != 0f)
+		if (this.trackVertically && yDelta != 0f)
 		{
-			if (this.currentYOffset < this.yMaxOffset && num3 > this.currentYOffset)
+			if (this.currentYOffset < this.yMaxOffset && desiredYOffset > this.currentYOffset)
 			{
-				this.currentYOffset = (1f - this.dampPercentage) * Mathf.Min(num3, Mathf.Min(this.yMaxOffset, this.currentYOffset + num9));
-				flag = true;
+				this.currentYOffset = (1f - this.dampPercentage) * Mathf.Min(desiredYOffset, Mathf.Min(this.yMaxOffset, this.currentYOffset + yStep));
+				offsetChanged = true;
 			}
-			else if (this.currentYOffset > this.yMinOffset && num3 < this.currentYOffset)
+			else if (this.currentYOffset > this.yMinOffset && desiredYOffset < this.currentYOffset)
 			{
-				this.currentYOffset = (1f - this.dampPercentage) * Mathf.Max(num3, Mathf.Max(this.yMinOffset, this.currentYOffset - num9));
-				flag = true;
+				this.currentYOffset = (1f - this.dampPercentage) * Mathf.Max(desiredYOffset, Mathf.Max(this.yMinOffset, this.currentYOffset - yStep));
+				offsetChanged = true;
 			}
 		}
-		if (flag && this.cam.gameObject.active)
+		if (offsetChanged && this.cam.gameObject.active)
 		{
 			this.SetVanishingPoint(this.cam, new Vector2(this.currentXOffset, this.currentYOffset));
 		}
@@ -251,14 +251,14 @@ public class PanCamera : MonoBehaviour
 		// Maps target x linearly so that x == rightX gives xMinOffset and x == leftX gives
 		// xMaxOffset. With the defaults (5, -6, ±0.05), x = -0.5 gives 0. leftX equal to rightX
 		// divides by zero.
-		float num = (this.target.transform.position.x - this.rightX) * (this.xMaxOffset - this.xMinOffset) / (this.leftX - this.rightX) + this.xMinOffset;
-		return num + this.targetXOffset;
+		float mappedOffset = (this.target.transform.position.x - this.rightX) * (this.xMaxOffset - this.xMinOffset) / (this.leftX - this.rightX) + this.xMinOffset;
+		return mappedOffset + this.targetXOffset;
 	}
 	private float getYOffset()
 	{
 		// Same mapping on world z: topY gives yMinOffset and bottomY gives yMaxOffset.
-		float num = (this.target.transform.position.z - this.topY) * (this.yMaxOffset - this.yMinOffset) / (this.bottomY - this.topY) + this.yMinOffset;
-		return num + this.targetYOffset;
+		float mappedOffset = (this.target.transform.position.z - this.topY) * (this.yMaxOffset - this.yMinOffset) / (this.bottomY - this.topY) + this.yMinOffset;
+		return mappedOffset + this.targetYOffset;
 	}
 	private void ManualControl()
 	{
@@ -267,16 +267,16 @@ public class PanCamera : MonoBehaviour
 		// Factors below 1 are ignored.
 		if (this.zoom && this.zoomFactor >= 1f)
 		{
-			float num = this.fovRatio * this.fov / this.zoomFactor;
-			if (num < this.minZoom)
+			float zoomedFov = this.fovRatio * this.fov / this.zoomFactor;
+			if (zoomedFov < this.minZoom)
 			{
-				num = this.minZoom;
+				zoomedFov = this.minZoom;
 			}
-			if (num > this.maxZoom)
+			if (zoomedFov > this.maxZoom)
 			{
-				num = this.maxZoom;
+				zoomedFov = this.maxZoom;
 			}
-			this.cam.fieldOfView = num;
+			this.cam.fieldOfView = zoomedFov;
 		}
 		else if (!this.trackFOV)
 		{
@@ -297,21 +297,21 @@ public class PanCamera : MonoBehaviour
 		Matrix4x4 projectionMatrix = cam.projectionMatrix;
 		// Recovers the near-plane frustum width and height from the symmetric matrix's scale
 		// terms.
-		float num = 2f * cam.nearClipPlane / projectionMatrix.m00;
-		float num2 = 2f * cam.nearClipPlane / projectionMatrix.m11;
-		float left = -num / 2f - perspectiveOffset.x;
-		float right = left + num;
-		float num3 = -num2 / 2f - perspectiveOffset.y;
+		float frustumWidth = 2f * cam.nearClipPlane / projectionMatrix.m00;
+		float frustumHeight = 2f * cam.nearClipPlane / projectionMatrix.m11;
+		float left = -frustumWidth / 2f - perspectiveOffset.x;
+		float right = left + frustumWidth;
+		float bottom = -frustumHeight / 2f - perspectiveOffset.y;
 		if (this.useGate)
 		{
 			// The extra height the fovRatio widening added. The inner gate's local y, as a
 			// fraction of gateMaxHeight, shifts the frustum by up to half of it.
-			float num4 = num2 / this.fovRatio - num2;
-			float num5 = num4 / 2f * (this.innerGate.transform.localPosition.y / this.gateMaxHeight);
-			num3 += num5;
+			float extraHeight = frustumHeight / this.fovRatio - frustumHeight;
+			float verticalShift = extraHeight / 2f * (this.innerGate.transform.localPosition.y / this.gateMaxHeight);
+			bottom += verticalShift;
 		}
-		float top = num3 + num2;
-		cam.projectionMatrix = this.PerspectiveOffCenter(left, right, num3, top, cam.nearClipPlane, cam.farClipPlane);
+		float top = bottom + frustumHeight;
+		cam.projectionMatrix = this.PerspectiveOffCenter(left, right, bottom, top, cam.nearClipPlane, cam.farClipPlane);
 	}
 	/// <summary>
 	/// Builds the standard OpenGL-style off-centre perspective matrix. right must not equal left,
@@ -319,30 +319,30 @@ public class PanCamera : MonoBehaviour
 	/// </summary>
 	private Matrix4x4 PerspectiveOffCenter(float left, float right, float bottom, float top, float near, float far)
 	{
-		float m = 2f * near / (right - left);
-		float m2 = 2f * near / (top - bottom);
-		float m3 = (right + left) / (right - left);
-		float m4 = (top + bottom) / (top - bottom);
-		float m5 = -(far + near) / (far - near);
-		float m6 = -(2f * far * near) / (far - near);
-		float m7 = -1f;
+		float xScale = 2f * near / (right - left);
+		float yScale = 2f * near / (top - bottom);
+		float xCenterOffset = (right + left) / (right - left);
+		float yCenterOffset = (top + bottom) / (top - bottom);
+		float depthScale = -(far + near) / (far - near);
+		float depthOffset = -(2f * far * near) / (far - near);
+		float perspectiveDivide = -1f;
 		return new Matrix4x4
 		{
-			m00 = m,
+			m00 = xScale,
 			m01 = 0f,
-			m02 = m3,
+			m02 = xCenterOffset,
 			m03 = 0f,
 			m10 = 0f,
-			m11 = m2,
-			m12 = m4,
+			m11 = yScale,
+			m12 = yCenterOffset,
 			m13 = 0f,
 			m20 = 0f,
 			m21 = 0f,
-			m22 = m5,
-			m23 = m6,
+			m22 = depthScale,
+			m23 = depthOffset,
 			m30 = 0f,
 			m31 = 0f,
-			m32 = m7,
+			m32 = perspectiveDivide,
 			m33 = 0f
 		};
 	}
