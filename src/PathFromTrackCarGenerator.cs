@@ -36,8 +36,8 @@ public class PathFromTrackCarGenerator : MonoBehaviour
 	public void Update()
 	{
 		this.currentTime += Time.deltaTime;
-		RaycastHit raycastHit;
-		if (Physics.Raycast(base.transform.position, base.transform.TransformDirection(Vector3.forward), out raycastHit, 8f))
+		RaycastHit obstacleHit;
+		if (Physics.Raycast(base.transform.position, base.transform.TransformDirection(Vector3.forward), out obstacleHit, 8f))
 		{
 			return;
 		}
@@ -61,13 +61,13 @@ public class PathFromTrackCarGenerator : MonoBehaviour
 					if (this.newObj.name.Equals("TaxiSedan") || this.newObj.name.Equals("TaxiHatchback"))
 					{
 						this.newSign = (UnityEngine.Object.Instantiate(Resources.Load("DynamicLoad/Vehicles/TaxiSign"), new Vector3(-1000f, -1000f, -1000f), Quaternion.identity) as GameObject);
-						Transform[] componentsInChildren = this.newObj.GetComponentsInChildren<Transform>();
-						for (int i = 0; i < componentsInChildren.Length; i++)
+						Transform[] carTransforms = this.newObj.GetComponentsInChildren<Transform>();
+						for (int i = 0; i < carTransforms.Length; i++)
 						{
-							Transform transform = componentsInChildren[i];
-							if (transform.name == "Car:mount_Sign")
+							Transform signMount = carTransforms[i];
+							if (signMount.name == "Car:mount_Sign")
 							{
-								this.newSign.transform.parent = transform.transform;
+								this.newSign.transform.parent = signMount.transform;
 								this.newSign.transform.localPosition = Vector3.zero;
 								this.newSign.transform.localEulerAngles = Vector3.zero;
 							}
@@ -80,15 +80,15 @@ public class PathFromTrackCarGenerator : MonoBehaviour
 						this.tempPassengerCount = 1 + Mathf.RoundToInt(UnityEngine.Random.value * (float)(this.maxPassengers - 1));
 						for (int j = 1; j <= this.tempPassengerCount; j++)
 						{
-							Transform[] componentsInChildren2 = this.newObj.GetComponentsInChildren<Transform>();
-							for (int k = 0; k < componentsInChildren2.Length; k++)
+							Transform[] seatTransforms = this.newObj.GetComponentsInChildren<Transform>();
+							for (int k = 0; k < seatTransforms.Length; k++)
 							{
-								Transform transform2 = componentsInChildren2[k];
-								if (transform2.name == "Car:mount" + j.ToString())
+								Transform seatMount = seatTransforms[k];
+								if (seatMount.name == "Car:mount" + j.ToString())
 								{
 									this.randomNum = Mathf.RoundToInt(UnityEngine.Random.value * (float)(this.passengerList.Count - 1));
 									this.newPassenger = (UnityEngine.Object.Instantiate(Resources.Load("DynamicLoad/Vehicles/" + this.passengerList[this.randomNum].name), new Vector3(-1000f, -1000f, -1000f), Quaternion.identity) as GameObject);
-									this.newPassenger.transform.parent = transform2.transform;
+									this.newPassenger.transform.parent = seatMount.transform;
 									this.newPassenger.transform.localPosition = Vector3.zero;
 									this.newPassenger.transform.localEulerAngles = Vector3.zero;
 								}

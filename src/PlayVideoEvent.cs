@@ -152,26 +152,26 @@ public class PlayVideoEvent : GameEvent
 	{
 		// The negative depth draws the popup above GUI that uses a higher depth.
 		GUI.depth = -5;
-		Event current = Event.current;
+		Event guiEvent = Event.current;
 		if (this.popup)
 		{
 			float scaleFactor = PosUiFitter.GetScaleFactor();
-			Rect gUIRect = PosUiFitter.GetGUIRect();
-			float num = gUIRect.center.y - 100f * scaleFactor;
+			Rect guiRect = PosUiFitter.GetGUIRect();
+			float promptY = guiRect.center.y - 100f * scaleFactor;
 			// In the first pass, clear text only measures the label rects for the background. The
 			// labels are then drawn again in colour on top of it.
-			Rect rect = this.DisplayLabel(gUIRect.center.x, num, "SkipCutscene", Color.clear, TextAnchor.UpperCenter, true, false);
-			Rect position = this.DisplayLabel(rect.x + rect.width * 0.3f, rect.yMax, "Yes", Color.clear, TextAnchor.UpperCenter, true, false);
-			Rect rect2 = new Rect(rect.x, rect.y, rect.width, position.yMax - rect.y);
-			PosUiHotspots.DrawHotspotBackground(rect2, 0);
-			this.DisplayLabel(gUIRect.center.x, num, "SkipCutscene", this.hotspotStyle.fontColor, TextAnchor.UpperCenter, true, false);
-			position = this.DisplayLabel(rect.x + rect.width * 0.3f, rect.yMax, "Yes", this.hotspotStyle.fontColor, TextAnchor.UpperCenter, true, false);
-			Rect position2 = this.DisplayLabel(rect.x + rect.width * 0.7f, rect.yMax, "No", this.hotspotStyle.fontColor, TextAnchor.UpperCenter, true, false);
+			Rect promptRect = this.DisplayLabel(guiRect.center.x, promptY, "SkipCutscene", Color.clear, TextAnchor.UpperCenter, true, false);
+			Rect yesRect = this.DisplayLabel(promptRect.x + promptRect.width * 0.3f, promptRect.yMax, "Yes", Color.clear, TextAnchor.UpperCenter, true, false);
+			Rect backgroundRect = new Rect(promptRect.x, promptRect.y, promptRect.width, yesRect.yMax - promptRect.y);
+			PosUiHotspots.DrawHotspotBackground(backgroundRect, 0);
+			this.DisplayLabel(guiRect.center.x, promptY, "SkipCutscene", this.hotspotStyle.fontColor, TextAnchor.UpperCenter, true, false);
+			yesRect = this.DisplayLabel(promptRect.x + promptRect.width * 0.3f, promptRect.yMax, "Yes", this.hotspotStyle.fontColor, TextAnchor.UpperCenter, true, false);
+			Rect noRect = this.DisplayLabel(promptRect.x + promptRect.width * 0.7f, promptRect.yMax, "No", this.hotspotStyle.fontColor, TextAnchor.UpperCenter, true, false);
 			// Yes resumes time, stops this event and its parent sequence, and halts the movie. No
 			// only resumes.
 			if (PosGuiLayers.IsLeftMouseUp(true))
 			{
-				if (position.Contains(current.mousePosition))
+				if (yesRect.Contains(guiEvent.mousePosition))
 				{
 					this.PauseVideo();
 					this.popup = false;
@@ -184,7 +184,7 @@ public class PlayVideoEvent : GameEvent
 					this.transform.parent.GetComponent<Sequence>().Stop();
 					this.obj.GetComponent<MobileMovieTexture>().Stop();
 				}
-				if (position2.Contains(current.mousePosition))
+				if (noRect.Contains(guiEvent.mousePosition))
 				{
 					this.PauseVideo();
 					this.popup = false;
@@ -196,7 +196,7 @@ public class PlayVideoEvent : GameEvent
 			this.popup = true;
 			this.hotspotStyle = PosUiHotspots.GetHotspotStyle(0);
 			this.PauseVideo();
-			current.Use();
+			guiEvent.Use();
 		}
 	}
 
@@ -225,24 +225,24 @@ public class PlayVideoEvent : GameEvent
 	private Rect DisplayLabel(float x, float y, string text, Color color, TextAnchor textAnchor, bool xCentered, bool yCentered)
 	{
 		float scaleFactor = PosUiFitter.GetScaleFactor();
-		string text2 = PosTranslator.GetValue("GUI_Cutscene_" + text, text);
+		string translatedText = PosTranslator.GetValue("GUI_Cutscene_" + text, text);
 		int leftPadding = Mathf.CeilToInt((float)this.hotspotStyle.leftPadding * scaleFactor);
 		int rightPadding = Mathf.CeilToInt((float)this.hotspotStyle.rightPadding * scaleFactor);
 		int topPadding = Mathf.CeilToInt((float)this.hotspotStyle.topPadding * scaleFactor);
 		int bottomPadding = Mathf.CeilToInt((float)this.hotspotStyle.bottomPadding * scaleFactor);
-		GUIStyle gUIStyle = new GUIStyle();
-		this.hotspotStyle.font.ForSize(gUIStyle, Mathf.CeilToInt((float)this.hotspotStyle.fontSize * scaleFactor * 1.5f));
-		gUIStyle.padding = new RectOffset(leftPadding, rightPadding, topPadding, bottomPadding);
-		gUIStyle.normal.textColor = color;
-		GUIContent content = new GUIContent(text2);
-		gUIStyle.alignment = textAnchor;
-		float num = 0f;
-		float num2 = 0f;
-		gUIStyle.CalcMinMaxWidth(content, out num, out num2);
-		float height = gUIStyle.CalcHeight(content, num2);
+		GUIStyle labelStyle = new GUIStyle();
+		this.hotspotStyle.font.ForSize(labelStyle, Mathf.CeilToInt((float)this.hotspotStyle.fontSize * scaleFactor * 1.5f));
+		labelStyle.padding = new RectOffset(leftPadding, rightPadding, topPadding, bottomPadding);
+		labelStyle.normal.textColor = color;
+		GUIContent content = new GUIContent(translatedText);
+		labelStyle.alignment = textAnchor;
+		float minWidth = 0f;
+		float maxWidth = 0f;
+		labelStyle.CalcMinMaxWidth(content, out minWidth, out maxWidth);
+		float height = labelStyle.CalcHeight(content, maxWidth);
 		if (xCentered)
 		{
-			x -= num2 / 2f;
+			x -= maxWidth / 2f;
 		}
 		if (yCentered)
 		{
@@ -250,14 +250,14 @@ public class PlayVideoEvent : GameEvent
 		}
 		if (textAnchor == TextAnchor.UpperRight)
 		{
-			x -= num2;
+			x -= maxWidth;
 		}
 		if (textAnchor == TextAnchor.LowerLeft || textAnchor == TextAnchor.LowerCenter)
 		{
 			y -= height;
 		}
-		Rect result = new Rect(x, y, num2, height);
-		GUI.Label(result, content, gUIStyle);
+		Rect result = new Rect(x, y, maxWidth, height);
+		GUI.Label(result, content, labelStyle);
 		return result;
 	}
 

@@ -37,29 +37,29 @@ public class PlayerChangeEvent : GameEvent
 				this.oldPlayerCharacter.layer = LayerMask.NameToLayer("NPC");
 				// Iterating a Transform visits direct children only, so deeper descendants keep
 				// their layer.
-				foreach (Transform transform in this.oldPlayerCharacter.transform)
+				foreach (Transform oldPlayerChild in this.oldPlayerCharacter.transform)
 				{
-					if (transform.gameObject.layer != LayerMask.NameToLayer("NPC"))
+					if (oldPlayerChild.gameObject.layer != LayerMask.NameToLayer("NPC"))
 					{
-						transform.gameObject.layer = LayerMask.NameToLayer("NPC");
+						oldPlayerChild.gameObject.layer = LayerMask.NameToLayer("NPC");
 					}
 				}
 				this.newPlayerCharacter.tag = "Player";
 				this.newPlayerCharacter.GetComponent<ClickCharacterNavMeshController>().enabled = true;
 				this.newPlayerCharacter.GetComponent<NPCNavMeshController>().enabled = false;
 				this.newPlayerCharacter.layer = LayerMask.NameToLayer("Player");
-				foreach (Transform transform2 in this.newPlayerCharacter.transform)
+				foreach (Transform newPlayerChild in this.newPlayerCharacter.transform)
 				{
-					if (transform2.gameObject.layer != LayerMask.NameToLayer("Player"))
+					if (newPlayerChild.gameObject.layer != LayerMask.NameToLayer("Player"))
 					{
-						transform2.gameObject.layer = LayerMask.NameToLayer("Player");
+						newPlayerChild.gameObject.layer = LayerMask.NameToLayer("Player");
 					}
 				}
 				// The camera is pointed at the new player character.
-				PanCamera component = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PanCamera>();
-				if (component != null)
+				PanCamera panCamera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PanCamera>();
+				if (panCamera != null)
 				{
-					component.target = this.newPlayerCharacter;
+					panCamera.target = this.newPlayerCharacter;
 				}
 				// Listeners swap only when the new one is disabled and the old one enabled, so
 				// exactly one stays active.
