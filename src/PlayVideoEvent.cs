@@ -226,12 +226,12 @@ public class PlayVideoEvent : GameEvent
 	{
 		float scaleFactor = PosUiFitter.GetScaleFactor();
 		string translatedText = PosTranslator.GetValue("GUI_Cutscene_" + text, text);
-		int leftPadding = Mathf.CeilToInt((float)this.hotspotStyle.leftPadding * scaleFactor);
-		int rightPadding = Mathf.CeilToInt((float)this.hotspotStyle.rightPadding * scaleFactor);
-		int topPadding = Mathf.CeilToInt((float)this.hotspotStyle.topPadding * scaleFactor);
-		int bottomPadding = Mathf.CeilToInt((float)this.hotspotStyle.bottomPadding * scaleFactor);
+		int leftPadding = Mathf.CeilToInt(this.hotspotStyle.leftPadding * scaleFactor);
+		int rightPadding = Mathf.CeilToInt(this.hotspotStyle.rightPadding * scaleFactor);
+		int topPadding = Mathf.CeilToInt(this.hotspotStyle.topPadding * scaleFactor);
+		int bottomPadding = Mathf.CeilToInt(this.hotspotStyle.bottomPadding * scaleFactor);
 		GUIStyle labelStyle = new GUIStyle();
-		this.hotspotStyle.font.ForSize(labelStyle, Mathf.CeilToInt((float)this.hotspotStyle.fontSize * scaleFactor * 1.5f));
+		this.hotspotStyle.font.ForSize(labelStyle, Mathf.CeilToInt(this.hotspotStyle.fontSize * scaleFactor * 1.5f));
 		labelStyle.padding = new RectOffset(leftPadding, rightPadding, topPadding, bottomPadding);
 		labelStyle.normal.textColor = color;
 		GUIContent content = new GUIContent(translatedText);

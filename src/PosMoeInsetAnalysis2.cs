@@ -420,8 +420,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		float largeMargin = 40f * this.scaleFactor;
 		Rect screenRect = PosUiFitter.GetGUIRect();
 		GUI.DrawTexture(screenRect, this.backgroundTexture);
-		float windowWidth = (float)this.layer1Texture.width * this.scaleFactor;
-		float windowHeight = (float)this.layer1Texture.height * this.scaleFactor;
+		float windowWidth = this.layer1Texture.width * this.scaleFactor;
+		float windowHeight = this.layer1Texture.height * this.scaleFactor;
 		Rect windowRect = new Rect(screenRect.center.x - windowWidth / 2f, screenRect.center.y - windowHeight / 2f, windowWidth, windowHeight);
 		GUI.DrawTexture(windowRect, this.layer1Texture);
 		GUI.DrawTexture(windowRect, this.layer2Texture);
@@ -453,10 +453,10 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		float layoutX = listStartX;
 		float verticalSpacing = 10f * this.scaleFactor;
 		float layoutY = verticalSpacing;
-		float dividerWidth = (float)this.dataPointDividerTexture.width * this.scaleFactor;
-		float dividerHeight = (float)this.dataPointDividerTexture.height * this.scaleFactor;
-		float borderWidth = (float)this.dataPointBorderTexture.width * this.scaleFactor;
-		float borderHeight = (float)this.dataPointBorderTexture.height * this.scaleFactor;
+		float dividerWidth = this.dataPointDividerTexture.width * this.scaleFactor;
+		float dividerHeight = this.dataPointDividerTexture.height * this.scaleFactor;
+		float borderWidth = this.dataPointBorderTexture.width * this.scaleFactor;
+		float borderHeight = this.dataPointBorderTexture.height * this.scaleFactor;
 		float wordWrapWidth = 287f * this.scaleFactor;
 		if (PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
 		{
@@ -515,8 +515,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		// newly answered hotspot reaches its full scroll range one frame late.
 		this.dataPointsFullHeight = layoutY;
 		GUI.EndScrollView();
-		float puzzleImageWidth = (float)this.puzzleImage.width * this.scaleFactor;
-		float puzzleImageHeight = (float)this.puzzleImage.height * this.scaleFactor;
+		float puzzleImageWidth = this.puzzleImage.width * this.scaleFactor;
+		float puzzleImageHeight = this.puzzleImage.height * this.scaleFactor;
 		Rect puzzleImageRect = new Rect(windowRect.x + 120f * this.scaleFactor, windowRect.y + 230f * this.scaleFactor, puzzleImageWidth, puzzleImageHeight);
 		GUI.DrawTexture(puzzleImageRect, this.puzzleImage);
 		bool mouseOverChoicePanel = false;
@@ -527,8 +527,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		{
 			mouseOverChoicePanel = true;
 		}
-		float markerWidth = (float)this.analyzeOff.width * this.scaleFactor;
-		float markerHeight = (float)this.analyzeOff.height * this.scaleFactor;
+		float markerWidth = this.analyzeOff.width * this.scaleFactor;
+		float markerHeight = this.analyzeOff.height * this.scaleFactor;
 		Vector2 markerOffset = new Vector2(5f, 23f) * this.scaleFactor;
 		if (!PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
 		{
@@ -575,8 +575,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		}
 		if (this.currentHotspot != null)
 		{
-			float radioWidth = (float)this.radioOnTexture.width * this.scaleFactor;
-			float radioHeight = (float)this.radioOnTexture.height * this.scaleFactor;
+			float radioWidth = this.radioOnTexture.width * this.scaleFactor;
+			float radioHeight = this.radioOnTexture.height * this.scaleFactor;
 			float panelGap = 5f * this.scaleFactor;
 			float choiceLabelOffsetY = 3f * this.scaleFactor;
 			float choicePanelWidth = radioWidth + panelGap + wordWrapWidth;
@@ -584,8 +584,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 			Color panelTextColor = Color.clear;
 			if (this.currentHotspotHasRect)
 			{
-				float previewWidth = (float)this.currentHotspotImage.width * this.scaleFactor;
-				float previewHeight = (float)this.currentHotspotImage.height * this.scaleFactor;
+				float previewWidth = this.currentHotspotImage.width * this.scaleFactor;
+				float previewHeight = this.currentHotspotImage.height * this.scaleFactor;
 				// The hotspot's preview image sits right-aligned just above the panel, with a gap
 				// of 4*panelGap, which is 20 units at scale 1.
 				Rect previewRect = new Rect(this.currentHotspotRect.xMax - previewWidth, this.currentHotspotRect.y - previewHeight - panelGap * 4f, previewWidth, previewHeight);
@@ -657,8 +657,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		if (answeredCount == this.analysisHotspots.Count && !PosScript.GetGlobalBool("Analysis_Inset_" + this.puzzleName + "_IsSolved"))
 		{
 			this.ShowTutorial("_InsetTutorial2");
-			float finishWidth = (float)this.finishOn.width * this.scaleFactor;
-			float finishHeight = (float)this.finishOn.height * this.scaleFactor;
+			float finishWidth = this.finishOn.width * this.scaleFactor;
+			float finishHeight = this.finishOn.height * this.scaleFactor;
 			Rect finishRect = new Rect(dataPointsViewRect.x, dataPointsViewRect.yMax + 20f * this.scaleFactor, finishWidth, finishHeight);
 			if (finishRect.Contains(this.mousePos))
 			{
@@ -701,8 +701,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		this.interfaceFont = this.wideFont;
 		this.DisplayLabel(windowRect.x + 1000f * this.scaleFactor, windowRect.y + 1140f * this.scaleFactor, this.SpaceLabel(this.puzzleName), this.cyanColor, 26f, TextAnchor.MiddleCenter, true, true, false, 0f, false, false);
 		this.interfaceFont = this.narrowFont;
-		float exitWidth = (float)this.exitOn.width * this.scaleFactor;
-		float exitHeight = (float)this.exitOn.height * this.scaleFactor;
+		float exitWidth = this.exitOn.width * this.scaleFactor;
+		float exitHeight = this.exitOn.height * this.scaleFactor;
 		Rect exitRect = new Rect(windowRect.x + 1710f * this.scaleFactor, windowRect.y + 1130f * this.scaleFactor, exitWidth, exitHeight);
 		if (exitRect.Contains(this.mousePos))
 		{
@@ -726,8 +726,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 			this.interfaceFont = this.wideMediumFont;
 			this.DisplayLabel(tryAgainRect.x + smallMargin, tryAgainRect.y + smallMargin, "_TryAgainMessage", this.cyanColor, 22f, TextAnchor.UpperLeft, false, false, true, tryAgainWidth - smallMargin * 2f, false, false);
 			this.interfaceFont = this.narrowFont;
-			float tryAgainButtonWidth = (float)this.buttonOn.width * this.scaleFactor;
-			float tryAgainButtonHeight = (float)this.buttonOn.height * this.scaleFactor;
+			float tryAgainButtonWidth = this.buttonOn.width * this.scaleFactor;
+			float tryAgainButtonHeight = this.buttonOn.height * this.scaleFactor;
 			Rect tryAgainButtonRect = new Rect(tryAgainRect.center.x - tryAgainButtonWidth / 2f, tryAgainRect.yMax - largeMargin - tryAgainButtonHeight, tryAgainButtonWidth, tryAgainButtonHeight);
 			if (tryAgainButtonRect.Contains(this.mousePos))
 			{
@@ -956,8 +956,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 
 	private Rect DisplayCenteredTexture(Texture2D texture, float x, float y)
 	{
-		float width = (float)texture.width * this.scaleFactor;
-		float height = (float)texture.height * this.scaleFactor;
+		float width = texture.width * this.scaleFactor;
+		float height = texture.height * this.scaleFactor;
 		Rect textureRect = new Rect(x - width / 2f, y - height / 2f, width, height);
 		GUI.DrawTexture(textureRect, texture);
 		return textureRect;
@@ -965,8 +965,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 
 	private Rect DisplayHorizontallyCenteredTexture(Texture2D texture, float x, float y)
 	{
-		float width = (float)texture.width * this.scaleFactor;
-		float height = (float)texture.height * this.scaleFactor;
+		float width = texture.width * this.scaleFactor;
+		float height = texture.height * this.scaleFactor;
 		Rect textureRect = new Rect(x - width / 2f, y, width, height);
 		GUI.DrawTexture(textureRect, texture);
 		return textureRect;
@@ -974,8 +974,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 
 	private Rect DisplayVerticallyCenteredTexture(Texture2D texture, float x, float y)
 	{
-		float width = (float)texture.width * this.scaleFactor;
-		float height = (float)texture.height * this.scaleFactor;
+		float width = texture.width * this.scaleFactor;
+		float height = texture.height * this.scaleFactor;
 		Rect textureRect = new Rect(x, y - height / 2f, width, height);
 		GUI.DrawTexture(textureRect, texture);
 		return textureRect;
@@ -983,8 +983,8 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 
 	private Rect DisplayOffsetTexture(Texture2D texture, float x, float y)
 	{
-		float width = (float)texture.width * this.scaleFactor;
-		float height = (float)texture.height * this.scaleFactor;
+		float width = texture.width * this.scaleFactor;
+		float height = texture.height * this.scaleFactor;
 		Rect textureRect = new Rect(x, y, width, height);
 		GUI.DrawTexture(textureRect, texture);
 		return textureRect;
@@ -1014,9 +1014,9 @@ public class PosMoeInsetAnalysis2 : MonoBehaviour
 		this.oldVerticalScrollbarStyle = new GUIStyle(GUI.skin.verticalScrollbar);
 		this.oldVerticalScrollbarThumbStyle = new GUIStyle(GUI.skin.verticalScrollbarThumb);
 		GUI.skin.verticalScrollbar.normal.background = this.scrollBarTexture;
-		GUI.skin.verticalScrollbar.fixedWidth = (float)this.scrollBarTexture.width * this.scaleFactor;
+		GUI.skin.verticalScrollbar.fixedWidth = this.scrollBarTexture.width * this.scaleFactor;
 		GUI.skin.verticalScrollbarThumb.normal.background = this.scrollThumbTexture;
-		GUI.skin.verticalScrollbarThumb.fixedWidth = (float)this.scrollThumbTexture.width * this.scaleFactor;
+		GUI.skin.verticalScrollbarThumb.fixedWidth = this.scrollThumbTexture.width * this.scaleFactor;
 	}
 
 	private void UnsetScrollbarStyle()

@@ -207,25 +207,25 @@ public class PosUiCaption : MonoBehaviour, ICaption {
                 // Lines with voice audio show only when the player has subtitles turned on; lines
                 // without audio always show.
                 if (!hasAudio || PosPrefsManager.GetGameplaySubtitles()) {
-                    Rect upperLeftRect = new Rect(captionBoxULRect.x, captionBoxULRect.y + currentHeight + (float)Screen.height, captionBoxULRect.width, captionBoxULRect.height);
-                    Rect upperRightRect = new Rect(captionBoxURRect.x + EXTRA_WIDTH, captionBoxURRect.y + currentHeight + (float)Screen.height, captionBoxURRect.width, captionBoxURRect.height);
-                    Rect lowerLeftRect = new Rect(captionBoxLLRect.x, captionBoxLLRect.y + currentHeight + (float)Screen.height, captionBoxLLRect.width, captionBoxLLRect.height);
-                    Rect lowerRightRect = new Rect(captionBoxLRRect.x + EXTRA_WIDTH, captionBoxLRRect.y + currentHeight + (float)Screen.height, captionBoxLRRect.width, captionBoxLRRect.height);
+                    Rect upperLeftRect = new Rect(captionBoxULRect.x, captionBoxULRect.y + currentHeight + Screen.height, captionBoxULRect.width, captionBoxULRect.height);
+                    Rect upperRightRect = new Rect(captionBoxURRect.x + EXTRA_WIDTH, captionBoxURRect.y + currentHeight + Screen.height, captionBoxURRect.width, captionBoxURRect.height);
+                    Rect lowerLeftRect = new Rect(captionBoxLLRect.x, captionBoxLLRect.y + currentHeight + Screen.height, captionBoxLLRect.width, captionBoxLLRect.height);
+                    Rect lowerRightRect = new Rect(captionBoxLRRect.x + EXTRA_WIDTH, captionBoxLRRect.y + currentHeight + Screen.height, captionBoxLRRect.width, captionBoxLRRect.height);
                     GUI.DrawTexture(upperLeftRect, captionBoxUL);
                     GUI.DrawTexture(upperRightRect, captionBoxUR);
                     GUI.DrawTexture(lowerLeftRect, captionBoxLL);
                     GUI.DrawTexture(lowerRightRect, captionBoxLR);
-                    Rect topEdgeRect = new Rect(captionBoxNRect.x, captionBoxNRect.y + currentHeight + (float)Screen.height, captionBoxNRect.width + EXTRA_WIDTH, captionBoxNRect.height);
-                    Rect bottomEdgeRect = new Rect(captionBoxSRect.x, captionBoxSRect.y + currentHeight + (float)Screen.height, captionBoxSRect.width + EXTRA_WIDTH, captionBoxSRect.height);
-                    Rect rightEdgeRect = new Rect(captionBoxERect.x + EXTRA_WIDTH, captionBoxERect.y + currentHeight + (float)Screen.height, captionBoxERect.width, captionBoxERect.height);
-                    Rect leftEdgeRect = new Rect(captionBoxWRect.x, captionBoxWRect.y + currentHeight + (float)Screen.height, captionBoxWRect.width, captionBoxWRect.height);
+                    Rect topEdgeRect = new Rect(captionBoxNRect.x, captionBoxNRect.y + currentHeight + Screen.height, captionBoxNRect.width + EXTRA_WIDTH, captionBoxNRect.height);
+                    Rect bottomEdgeRect = new Rect(captionBoxSRect.x, captionBoxSRect.y + currentHeight + Screen.height, captionBoxSRect.width + EXTRA_WIDTH, captionBoxSRect.height);
+                    Rect rightEdgeRect = new Rect(captionBoxERect.x + EXTRA_WIDTH, captionBoxERect.y + currentHeight + Screen.height, captionBoxERect.width, captionBoxERect.height);
+                    Rect leftEdgeRect = new Rect(captionBoxWRect.x, captionBoxWRect.y + currentHeight + Screen.height, captionBoxWRect.width, captionBoxWRect.height);
                     GUI.DrawTexture(topEdgeRect, captionBoxN, ScaleMode.StretchToFill);
                     GUI.DrawTexture(bottomEdgeRect, captionBoxS, ScaleMode.StretchToFill);
                     GUI.DrawTexture(rightEdgeRect, captionBoxE, ScaleMode.StretchToFill);
                     GUI.DrawTexture(leftEdgeRect, captionBoxW, ScaleMode.StretchToFill);
                     // The content fill is widened one pixel each side to cover seams against the
                     // stretched edges.
-                    Rect contentDrawRect = new Rect(contentRect.x - 1f, contentRect.y + currentHeight + (float)Screen.height, contentRect.width + 2f + EXTRA_WIDTH, contentRect.height);
+                    Rect contentDrawRect = new Rect(contentRect.x - 1f, contentRect.y + currentHeight + Screen.height, contentRect.width + 2f + EXTRA_WIDTH, contentRect.height);
                     GUI.DrawTexture(contentDrawRect, contentBackground, ScaleMode.StretchToFill);
                     GUI.Label(contentDrawRect, currentTextContent, textStyle);
                 }
@@ -312,11 +312,11 @@ public class PosUiCaption : MonoBehaviour, ICaption {
     /// </summary>
     private void CalcLayout() {
         float scaleFactor = PosUiFitter.GetScaleFactor();
-        float scaledLeftWidth = (float)leftWidth * scaleFactor;
-        float scaledRightWidth = (float)rightWidth * scaleFactor;
-        float scaledBottomHeight = (float)bottomHeight * scaleFactor;
-        float scaledTopHeight = (float)topHeight * scaleFactor;
-        float maxTextWidth = (float)Screen.width * widthPercentage;
+        float scaledLeftWidth = leftWidth * scaleFactor;
+        float scaledRightWidth = rightWidth * scaleFactor;
+        float scaledBottomHeight = bottomHeight * scaleFactor;
+        float scaledTopHeight = topHeight * scaleFactor;
+        float maxTextWidth = Screen.width * widthPercentage;
         float textWidth = 0f;
         int scaledPadding = Mathf.CeilToInt(innerPadding * scaleFactor);
         textStyle.padding = new RectOffset(scaledPadding, scaledPadding, scaledPadding, scaledPadding);
@@ -334,7 +334,7 @@ public class PosUiCaption : MonoBehaviour, ICaption {
         if (isCentered) {
             // Centring subtracts the left corner width so the text area, not the whole frame, sits
             // in the middle.
-            boxLeft = ((float)Screen.width - textWidth) / 2f - scaledLeftWidth;
+            boxLeft = (Screen.width - textWidth) / 2f - scaledLeftWidth;
         }
         else {
             boxLeft = leftMargin * scaleFactor;
