@@ -142,15 +142,6 @@ namespace UnityEngine
         {
             return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
         }
-
-        public string ToString(string format)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})",
-                r.ToString(format, CultureInfo.InvariantCulture),
-                g.ToString(format, CultureInfo.InvariantCulture),
-                b.ToString(format, CultureInfo.InvariantCulture),
-                a.ToString(format, CultureInfo.InvariantCulture));
-        }
     }
 
     public struct Color32
@@ -183,28 +174,9 @@ namespace UnityEngine
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
 
-        public static Color32 Lerp(Color32 a, Color32 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color32(
-                (byte)(a.r + (b.r - a.r) * t),
-                (byte)(a.g + (b.g - a.g) * t),
-                (byte)(a.b + (b.b - a.b) * t),
-                (byte)(a.a + (b.a - a.a) * t));
-        }
-
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
-        }
-
-        public string ToString(string format)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})",
-                r.ToString(format, CultureInfo.InvariantCulture),
-                g.ToString(format, CultureInfo.InvariantCulture),
-                b.ToString(format, CultureInfo.InvariantCulture),
-                a.ToString(format, CultureInfo.InvariantCulture));
         }
     }
 }
