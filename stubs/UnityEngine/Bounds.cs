@@ -199,10 +199,5 @@ namespace UnityEngine
         {
             return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
         }
-
-        public string ToString(string format)
-        {
-            return string.Format("Center: {0}, Extents: {1}", m_Center.ToString(format), m_Extents.ToString(format));
-        }
     }
 }

@@ -193,14 +193,5 @@ namespace UnityEngine
         {
             return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
         }
-
-        public string ToString(string format)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0}, y:{1}, width:{2}, height:{3})",
-                x.ToString(format, CultureInfo.InvariantCulture),
-                y.ToString(format, CultureInfo.InvariantCulture),
-                width.ToString(format, CultureInfo.InvariantCulture),
-                height.ToString(format, CultureInfo.InvariantCulture));
-        }
     }
 }
