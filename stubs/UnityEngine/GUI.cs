@@ -274,6 +274,12 @@ namespace UnityEngine
             Record("Button", position, content.text, content.image ?? (style != null ? style.normal.background : null), style);
             if (evt == null || !enabled)
                 return false;
+            return Released(position, id, evt);
+        }
+
+        /// <summary>A press inside takes the hot control; true on the release inside, which sets changed.</summary>
+        static bool Released(Rect position, int id, Event evt)
+        {
             if (evt.type == EventType.MouseDown && MouseIn(position))
             {
                 GUIUtility.hotControl = id;
@@ -299,19 +305,7 @@ namespace UnityEngine
             Record(value ? "Toggle(on)" : "Toggle", position, content.text, content.image, style);
             if (evt == null || !enabled)
                 return value;
-            if (evt.type == EventType.MouseDown && MouseIn(position))
-            {
-                GUIUtility.hotControl = id;
-                evt.Use();
-            }
-            else if (evt.type == EventType.MouseUp && MouseIn(position))
-            {
-                GUIUtility.hotControl = 0;
-                evt.Use();
-                changed = true;
-                return !value;
-            }
-            return value;
+            return Released(position, id, evt) ? !value : value;
         }
 
         // ---- text entry ----
