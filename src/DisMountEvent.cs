@@ -123,6 +123,9 @@ public class DisMountEvent : GameEvent
 			if (!parentObj || !parentObjArgument.ToString().Equals("None")) {
 				parentObj = GameObject.Find(parentObjName);
 			}
+			if (!dismountMarker || !dismountMarkerArgument.ToString().Equals("None")) {
+				dismountMarker = GameObject.Find(dismountMarkerName);
+			}
 			
 			
 			// The marker move comes after the fixed reposition, so the marker wins when both are
