@@ -12,8 +12,9 @@ public class HintPageRevealAnswerEvent : GameEvent
     /// </summary>
     public override void Play()
     {
-        // Runs again on each Play, including a resume.
-        PosScript.RevealAnswer(this.Uuid);
+        // A resume after a pause reveals nothing more.
+        if (!this.isPaused)
+            PosScript.RevealAnswer(this.Uuid);
         base.Play();
     }
 }

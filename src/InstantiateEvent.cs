@@ -21,7 +21,7 @@ public class InstantiateEvent : GameEvent
 
     public override void Play()
     {
-        if (!muteEvent)
+        if (!muteEvent && !isPaused)
         {
             // The clone is renamed without the "(Clone)" suffix Unity adds, so lookups by
             // nameOfObject find it.

@@ -43,7 +43,8 @@ public class PlayVideoEvent : GameEvent
 	private bool extraTrack4Playing;
 
 	/// <summary>
-	/// Shared by every instance. Each unmuted Play adds one and each unmuted Stop removes one.
+	/// Shared by every instance. Each unmuted Play adds one (a resume adds none) and each unmuted
+	/// Stop removes one.
 	/// IsPlayingVideo reports any video still counted, and ResetVideoCount forces the count to
 	/// zero.
 	/// </summary>
@@ -83,7 +84,10 @@ public class PlayVideoEvent : GameEvent
 	{
 		if (!this.muteEvent)
 		{
-			PlayVideoEvent.totalVideos++;
+			if (!this.isPaused)
+			{
+				PlayVideoEvent.totalVideos++;
+			}
 			this.playingVideo = true;
 			if (this.obj)
 			{
