@@ -204,42 +204,42 @@ public class HeadTurnEvent : GameEvent {
 			}
 			
 			
-			if (EyeGroup.turnLeftRight)
+			if (EyeGroup.turnLeftRight && currentObj)
 			{
 				// Eye clips are per character, so the object name is part of the clip name and
-				// asset path; currentObj must not be null here.
+				// asset path; without currentObj nothing is set up.
 				EyeGroup.clipName = "Script_TalkHead_"+currentObj.name+"_EyeTurnLeft"+EyeGroup.turnlayer;
 				EyeGroup.clipName2 = "Script_TalkHead_"+currentObj.name+"_EyeTurnRight"+EyeGroup.turnlayer;
 			}
 			
-			if (EyeGroup.turnUpDown)
+			if (EyeGroup.turnUpDown && currentObj)
 			{
 				EyeGroup.clipName3 = "Script_TalkHead_"+currentObj.name+"_EyeTurnUp"+EyeGroup.turnlayer;
 				EyeGroup.clipName4 = "Script_TalkHead_"+currentObj.name+"_EyeTurnDown"+EyeGroup.turnlayer;
 			}
 			
 
-		   	if (GeneralGroup.turnLeftRight)
+		   	if (GeneralGroup.turnLeftRight && currentObj)
 			{
 				initializeHeadTurnDirection(clipName, clipName2, "Generic@Script"+currentHeadTurnPrefix+"_TalkHead_HeadTurnTilt"+GeneralGroup.layer, GeneralGroup.turnLeftRightWeightCurve, normalizedTime, GeneralGroup.lookStartSpeed, GeneralGroup.layer.ToString() );
 			}
 
-			if (GeneralGroup.turnUpDown)
+			if (GeneralGroup.turnUpDown && currentObj)
 			{
 				initializeHeadTurnDirection(clipName3, clipName4, "Generic@Script"+currentHeadTurnPrefix+"_TalkHead_HeadTurnTilt"+GeneralGroup.layer, GeneralGroup.turnUpDownWeightCurve, normalizedTime, GeneralGroup.lookStartSpeed, GeneralGroup.layer.ToString() );
 			}
 
-			if (GeneralGroup.tiltLeftRight)
+			if (GeneralGroup.tiltLeftRight && currentObj)
 			{	
 				initializeHeadTurnDirection(clipName5, clipName6, "Generic@Script"+currentHeadTurnPrefix+"_TalkHead_HeadTurnTilt"+GeneralGroup.layer, GeneralGroup.tiltLeftRightWeightCurve, normalizedTime, GeneralGroup.lookStartSpeed, GeneralGroup.layer.ToString() );
 			}
 
-		   	if (EyeGroup.turnLeftRight)
+		   	if (EyeGroup.turnLeftRight && currentObj)
 			{
 				initializeHeadTurnDirection(EyeGroup.clipName, EyeGroup.clipName2, "Generic@Script_TalkHead_"+currentObj.name+"_EyeTurn", EyeGroup.turnLeftRightWeightCurve, eyeTurnNormalizedTime, EyeGroup.turnStartSpeed, EyeGroup.turnlayer.ToString() );
 			}
 
-			if (EyeGroup.turnUpDown)
+			if (EyeGroup.turnUpDown && currentObj)
 			{
 				initializeHeadTurnDirection(EyeGroup.clipName3, EyeGroup.clipName4, "Generic@Script_TalkHead_"+currentObj.name+"_EyeTurn", EyeGroup.turnUpDownWeightCurve, eyeTurnNormalizedTime, EyeGroup.turnStartSpeed, EyeGroup.turnlayer.ToString() );
 			}
