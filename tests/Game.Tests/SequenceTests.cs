@@ -235,6 +235,7 @@ namespace Game.Tests
                 e.GeneralGroup.turnLeftRight = true;
                 e.GeneralGroup.turnLeftRightWeightCurve = new AnimationCurve(new Keyframe(0f, 0.5f), new Keyframe(1f, 0.5f));
             });
+            Add<HeadTurnEvent>(seq, "Absent", 0, 2, e => { e.objName = "Nobody"; e.GeneralGroup.turnLeftRight = true; e.EyeGroup.turnLeftRight = true; });
             Add<AnimMultiEvent>(seq, "Bow", 2.5, 1, e => e.AnimationGroup = new[] { new AnimMultiEventAnimation { obj = extra, animationClip = extra.animation.GetClip("Bow"), animStartFrame = 15 } });
             Add<MultiAnimEvent>(seq, "Nod", 3.5, 0.5, e => { e.objectNames = new[] { "Extra" }; e.animNames = new[] { "Nod" }; });
             Add<MotionGroupEvent>(seq, "Run", 2.5, 0.5, e => { e.objName = "Hero"; e.newMotionGroup = "MotionGroup2"; });
@@ -407,6 +408,8 @@ namespace Game.Tests
             Thing("Spot", yaw: 90f);
             Thing("Table", 1f, 1f, 1f);
             Thing("Lamp", -5f);
+            var mug = Thing("Mug", parent: hero);
+            PosScript.GlobalContext.Set("EventArg1", "Lamp");
             Add<TeleportEvent>(seq, "ToShelf", 0, 0.1, e => { e.objName = "Crate"; e.teleportMarkerName = "Shelf"; });
             Add<TransformEvent>(seq, "Slide", 0.5, 1, e => { e.objName = "Crate"; e.transformMarkerName = "Floor"; });
             Add<ScaleGameObjectEvent>(seq, "Grow", 0.5, 1, e => { e.gameObjectName = "Crate"; e.finalScale = new Vector3(3f, 3f, 3f); e.isInstant = false; });
@@ -420,6 +423,7 @@ namespace Game.Tests
             Add<RotateWithCurveEvent>(seq, "Spin", 2, 2, e => { e.objName = "Hero"; e.transformMarkerName = "Spot"; e.RotYWeightCurve = Linear; });
             Add<RotateEvent>(seq, "Face", 4.5, 4, e => { e.objName = "Hero"; e.targetName = "Lamp"; e.slowlyRotate = true; });
             Add<DisMountEvent>(seq, "Drop", 4.5, 0.1, e => { e.disMountObjName = "Cup"; e.dismountToMarker = true; e.dismountMarkerName = "Table"; });
+            Add<DisMountEvent>(seq, "Put", 4.5, 0.1, e => { e.disMountObjName = "Mug"; e.dismountToMarker = true; e.dismountMarkerArgument = DisMountEvent.argsEnum.EventArg1; });
 
             seq.Play();
             RunSeconds(0.3);
@@ -433,10 +437,12 @@ namespace Game.Tests
             RunSeconds(2);
             Assert.InRange(crate.transform.position.x, 2.2f, 2.8f);
             Assert.InRange(hero.transform.eulerAngles.y, 40f, 50f);
+            PosScript.GlobalContext.Set("EventArg1", "Table");
             RunSeconds(1.7);
             Near(Vector3.zero, crate.transform.position);
             Assert.Equal(new Vector3(1f, 1f, 1f), cup.transform.position);
             Assert.Equal("Table", cup.transform.parent.name);
+            Assert.Equal("Table", mug.transform.parent.name);
             RunSeconds(3.3);
             Assert.True(seq.IsPlaying);
             Assert.Equal(270f, hero.transform.eulerAngles.y, 1);
@@ -557,7 +563,7 @@ namespace Game.Tests
             var tv = Thing("Tv");
             var movie = tv.AddComponent<MobileMovieTexture>();
             tv.AddComponent<AudioSource>();
-            Add<InstantiateEvent>(seq, "Zoom", 0, 0.1, e => e.nameOfObject = "Letter");
+            Add<InstantiateEvent>(seq, "Zoom", 0, 2, e => e.nameOfObject = "Letter");
             Add<DestroyObjectEvent>(seq, "Break", 0, 0.1, e => e.objName = "Vase");
             Add<DynamicLoadEvent>(seq, "Arrive", 0, 0.1, e => { e.nameOfObject = "Visitor"; e.startingPositionMarkerName = "Doorway"; });
             Add<ColliderEvent>(seq, "Block", 0, 0.1, e => e.colliderObjectName = "Gate");
@@ -581,6 +587,10 @@ namespace Game.Tests
             Assert.True(movie.IsPlaying);
             Assert.Equal("Intro.ogv", movie.Path);
             Assert.True(tv.audio.isPlaying);
+            seq.Pause();
+            seq.Play();
+            RunSeconds(0.1);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<GameObject>(), o => o.name == "Letter");
 
             Host.Click(640f, 600f);
             Assert.Equal(0f, Time.timeScale);
@@ -613,7 +623,7 @@ namespace Game.Tests
             PosScript.ClearHintBook();
             Add<HintPageAddEvent>(seq, "Clue", 0, 0.1, e => { e.Uuid = "clue"; e.TotalAnswers = 2; });
             Add<HintPageAddEvent>(seq, "Old", 0, 0.1, e => e.Uuid = "old");
-            Add<HintPageRevealAnswerEvent>(seq, "Reveal", 0.5, 0.1, e => e.Uuid = "clue");
+            Add<HintPageRevealAnswerEvent>(seq, "Reveal", 0.5, 1, e => e.Uuid = "clue");
             Add<HintPageRemoveEvent>(seq, "Drop", 0.5, 0.1, e => e.Uuid = "old");
 
             seq.Play();
@@ -623,6 +633,10 @@ namespace Game.Tests
             RunSeconds(0.5);
             var page = Assert.Single(PosScript.GetHintBooks());
             Assert.Equal("clue", page.uuid);
+            Assert.Equal(1, page.GetTotalRevealedAnswers());
+            seq.Pause();
+            seq.Play();
+            RunSeconds(0.1);
             Assert.Equal(1, page.GetTotalRevealedAnswers());
         }
 
